@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class AbstractTapAction : MonoBehaviour 
+{
+	public abstract void actionOnTap ();
+}

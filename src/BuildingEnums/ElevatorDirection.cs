@@ -1,0 +1,9 @@
+namespace BuildingEnums
+{
+    public enum ElevatorDirection
+    {
+        Stationary,
+        Up,
+        Down
+    }
+}

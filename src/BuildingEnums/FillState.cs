@@ -1,0 +1,10 @@
+namespace BuildingEnums
+{
+    public enum FillState
+    {
+        Empty,
+        Emptying,
+        Filled,
+        Filling
+    }
+}

@@ -1,0 +1,12 @@
+namespace BuildingEnums
+{
+    public enum FloorType
+    {
+        Office,
+        Residential,
+        Utility,
+        Undefined,
+        StructureCloseUpSpecial,
+        StoreFront
+    }
+}

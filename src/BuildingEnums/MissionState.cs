@@ -1,0 +1,9 @@
+namespace BuildingEnums
+{
+    public enum MissionState
+    {
+        PreMission,
+        OnMission,
+        PostMission
+    }
+}

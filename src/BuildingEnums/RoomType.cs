@@ -1,0 +1,13 @@
+namespace BuildingEnums
+{
+    public enum RoomType
+    {
+        Undefined,
+        Bathroom,
+        Kitchen,
+        Utility,
+        StoreFront,
+        Other,
+        Double
+    }
+}

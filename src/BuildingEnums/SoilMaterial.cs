@@ -1,0 +1,9 @@
+namespace BuildingEnums
+{
+    public enum SoilMaterial
+    {
+        Bedrock,
+        Gravel,
+        Clay
+    }
+}

@@ -1,0 +1,8 @@
+namespace BuildingEnums
+{
+    public enum StructureImpact
+    {
+        Wind,
+        Earthquake
+    }
+}

@@ -1,0 +1,8 @@
+namespace BuildingEnums
+{
+    public enum UtilityType
+    {
+        Water,
+        Electricity
+    }
+}

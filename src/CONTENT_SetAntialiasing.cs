@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CONTENT_SetAntialiasing : MonoBehaviour {
+
+    public int Value = 8;
+
+	// Use this for initialization
+	public void Start () {
+        QualitySettings.antiAliasing = Value;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class CONTENT_SetDragThreshold : MonoBehaviour {
+
+    void Start()
+    {
+    }
+}

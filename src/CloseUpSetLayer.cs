@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CloseUpSetLayer : MonoBehaviour {
+
+    public BuildingLayer Layer;
+
+    void Awake ()
+    {
+        Layer.visible = true;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DeactivateOnLoad : MonoBehaviour
+{
+    public GameObject target;
+    void Awake()
+    {
+        target.SetActive(false);
+    }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ElectricityFlowPerRoom_ToLeft : UtilityFlowPerRoom_ToLeft
+{
+
+}

@@ -1,0 +1,4 @@
+public interface IAction : IActionOrTrigger
+{
+	void OnEvent();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IActionForAnimator 
+{
+	void OnEvent(Animator animator);
+}

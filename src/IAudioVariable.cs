@@ -1,0 +1,4 @@
+public interface IAudioVariable 
+{
+	void registerAudioVariables(AudioVariableMasterList master);
+}

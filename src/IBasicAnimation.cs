@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IBasicAnimation
+{
+	float performAnimation(float duration);
+	float performAnimation();
+}

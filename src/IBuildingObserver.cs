@@ -1,0 +1,4 @@
+public interface IBuildingObserver {
+
+     void handleBuildingChange();
+}

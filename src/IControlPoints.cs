@@ -1,0 +1,4 @@
+public interface IControlPoints {
+	SCR_ControlPoint[] ControlPoints { get; }
+
+}

@@ -1,0 +1,4 @@
+public interface IExternalTriggerEvent 
+{
+	void ExternalTriggerEvent();
+}

@@ -1,0 +1,4 @@
+public interface IInterpolatable<T> {
+	float Length();
+	T Interpolate(float t);
+}

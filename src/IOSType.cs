@@ -1,0 +1,5 @@
+public enum IOSType {
+	iPad,
+	iPhone,
+	iPadPro
+}

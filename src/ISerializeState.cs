@@ -1,0 +1,14 @@
+public interface ISerializeState {
+
+	string serializationType ();
+
+	bool shouldUpdate();
+
+	bool shouldSaveToFile();
+
+	bool serializationEnabled {get; set;}
+
+	void serialize(JSONObject obj);
+	
+	void deserialize(JSONObject obj);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITBSelectionBarItemDisposalDestroyer
+{
+	bool deleteItem(GameObject obj);
+}

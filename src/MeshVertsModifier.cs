@@ -1,0 +1,9 @@
+/*
+ * An empty component that declares no fields or methods of its own.
+ */
+using UnityEngine;
+using Daltevio;
+
+public class MeshVertsModifier : MonoBehaviour
+{
+}

@@ -1,0 +1,1 @@
+public enum ModifyType {Copy,Delete}

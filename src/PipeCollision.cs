@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PipeCollision : MonoBehaviour
+{
+	public BoxCollider2D boxCollider;
+}

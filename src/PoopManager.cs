@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PoopManager : MonoBehaviour
+{
+	
+	private ToiletSeat[] _toilets;
+}

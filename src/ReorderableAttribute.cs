@@ -1,0 +1,5 @@
+using UnityEngine;   // Required for PropertyDrawers to work
+
+public class ReorderableAttribute : PropertyAttribute
+{
+}

@@ -1,0 +1,5 @@
+namespace SVGImporter {
+	public interface ISVGShape {
+		SVGPath[] shape{get;}
+	}
+}

@@ -1,0 +1,8 @@
+namespace SVGImporter {
+
+	public enum SVGAssetFormat {
+		Opaque,
+		Transparent,
+		uGUI
+	}
+}

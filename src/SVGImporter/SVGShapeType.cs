@@ -1,0 +1,9 @@
+namespace SVGImporter {
+
+	public enum SVGShapeType {
+		NONE,
+		FILL,
+		STROKE,
+		ANTIALIASING
+	}
+}

@@ -1,0 +1,8 @@
+namespace SVGImporter {
+
+	public enum SVGUseGradients {
+		Always,
+		Auto,
+		Never
+	}
+}

@@ -1,0 +1,1 @@
+public enum ShapeType {linear,sine,circle,none}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TBCollectionViewCell : MonoBehaviour {
+	public virtual string reuseIdentifier {
+		get { return GetType().Name; }
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TBSetTimeScale : MonoBehaviour
+{
+	public float timeScale = 1;
+	
+	private void OnEnable(){
+		Time.timeScale = timeScale;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using RTL;
+using Daltevio;
+
+public class TestHierarchyUtils : MonoBehaviour
+{
+	public Transform from;
+	public Transform to;
+
+	void Start ()
+	{
+		Transform lca = TBHierarchyUtils.findLCA(from, to);
+		string pathToRoot = TBHierarchyUtils.findPath(from, to);
+	}
+}

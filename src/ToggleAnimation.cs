@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ToggleAnimation : MonoBehaviour {
+  public Animator animation;
+  public bool AnimationEnabled;
+
+  void OnEnable(){
+    animation.enabled = AnimationEnabled;
+  }
+}

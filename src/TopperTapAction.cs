@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TopperTapAction : MonoBehaviour {
+	public virtual void actionOnTap(){
+	}
+}

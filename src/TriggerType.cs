@@ -1,0 +1,1 @@
+public enum TriggerType {Random, InOrder}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UnityToolbag
+{
+    /// <summary>
+    /// Show a sorting layer selection field in the inspector.
+    /// </summary>
+    public class SortingLayerAttribute : PropertyAttribute
+    {
+    }
+}

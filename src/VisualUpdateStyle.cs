@@ -1,0 +1,1 @@
+public enum VisualUpdateStyle {Static, Dynamic}

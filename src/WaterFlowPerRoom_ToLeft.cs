@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WaterFlowPerRoom_ToLeft : UtilityFlowPerRoom_ToLeft
+{
+
+}

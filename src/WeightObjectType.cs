@@ -1,0 +1,1 @@
+public enum WeightObjectType {Boulder,Boat,Elephant,Giraffe,Whale, Dino}
