@@ -430,7 +430,7 @@ public class BuildingGenerator : MonoBehaviour, IAudioVariable {
 		if (floorTypeAdded == BuildingEnums.FloorType.Undefined)
 			floorTypeAdded = FloorCreation.anticipateFloorType;
 
-		if (floorTypeAdded == BuildingEnums.FloorType.Commercial && _addCommercial != null)
+		if (floorTypeAdded == BuildingEnums.FloorType.Office && _addCommercial != null)
 			_addCommercial.pulseValue(1f);
 		else if (floorTypeAdded == BuildingEnums.FloorType.Residential && _addResidential != null)
 			_addResidential.pulseValue(1f);

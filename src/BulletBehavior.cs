@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTL;
 
 public class BulletBehavior : MonoBehaviour
 {

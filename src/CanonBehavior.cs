@@ -1,6 +1,5 @@
 using UnityEngine;
 using Daltevio;
-using RTL;
 
 public class CanonBehavior : MonoBehaviour
 {

@@ -22,6 +22,10 @@ public static class CloudExternal
 	[DllImport ("__Internal")]
 	public extern static void RequestAllRecordsFromCloudWithUser (string userId);
 	#else
-	//Obj-C plugin is only available for iPad
+	//Obj-C plugin is only available for iPad; elsewhere the calls go to the stand-in iCloudPlugin
+	public static void InitializeCloudContainer(string containerId) { iCloudPlugin.InitializeCloudContainer(containerId); }
+	public static void AddRecordToCloud(string recordId, string basePath, string screenShotPath, string displayName, string dateStr, string userId, bool commit) { iCloudPlugin.AddRecordToCloud(recordId, basePath, screenShotPath, displayName, dateStr, userId, commit); }
+	public static void DeleteRecordFromCloud(string recordID, bool commit) { iCloudPlugin.DeleteRecordFromCloud(recordID, commit); }
+	public static void RequestAllRecordsFromCloudWithUser(string userId) { iCloudPlugin.RequestAllRecordsFromCloudWithUser(userId); }
 	#endif
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Daltevio;
 using DG.Tweening;
-using RTL;
 
 public class EFFECT_Fade : MonoBehaviour
 {

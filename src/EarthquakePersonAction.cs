@@ -1,6 +1,4 @@
 using UnityEngine;
-using Pathfinding;
-using Ninjafoo.DeepLinking;
 
 public class EarthquakePersonAction : AbstractFixedDurationPersonAction {
 	public EarthquakePersonAction (Person person, float duration) : base (person, duration) {

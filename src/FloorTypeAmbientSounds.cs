@@ -94,7 +94,7 @@ public class FloorTypeAmbientSounds : MonoBehaviour
 				float floorPosY = buildingFloor.transform.position.y;
 				if (floorPosY < cameraBoundsMaxY && floorPosY > cameraBoundsMinY) {
 
-					if (buildingFloor.floorType == BuildingEnums.FloorType.Commercial) {
+					if (buildingFloor.floorType == BuildingEnums.FloorType.Office) {
 						commercialFloors++;
 					} 
 					else if (buildingFloor.floorType == BuildingEnums.FloorType.Residential) {

@@ -1,4 +1,3 @@
-using I2.Loc;
 
 public static class HindiReshape
 {

@@ -575,7 +575,7 @@ public class MainScenePeopleManager : PeopleManager, IAudioVariable {
 		{
 			Person p = all_true_persons[i];
 			p.manifest.clear(true);
-			AbstractPersonAction ride = PersonActionFactory.callElevatorAndGoToRandomFloor(p);
+			List<AbstractPersonAction> ride = PersonActionFactory.callElevatorAndGoToRandomFloor(p);
 			p.manifest.appendActions(ride, PersonActionManifest.AppendBehavior.CancelCurrentAndInsertAtFront);
 		}
 	}

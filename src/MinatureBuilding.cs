@@ -36,7 +36,7 @@ public class MinatureBuilding : MonoBehaviour {
 			Vector2	topPosition	=	new Vector2(boxCollider.bounds.center.x, boxCollider.bounds.max.y);
 			GameObject top	= Instantiate(topPrefabs[_buildingTopIndex], topPosition, Quaternion.identity) as GameObject;
 			top.transform.parent	=	transform;
-			Bounds	b				=	top.worldBoundsOfRenderers();
+			Bounds	b				=	TBMeasuring.worldBoundsOfRenderers(top);
 			top.transform.localScale *= boxCollider.bounds.size.x / b.size.x;
 			Collider2D[]	collider	=	top.GetComponentsInChildren<Collider2D>();
 			StartCoroutine(turnOffCollider(collider));

@@ -152,7 +152,7 @@ public class PeopleManager : MonoBehaviour
 		{
 			personPrefab = personPrefabNoKid;		
 		}
-		else if (singleFloor.floorType == BuildingEnums.FloorType.OfficeSpace)
+		else if (singleFloor.floorType == BuildingEnums.FloorType.Office)
 		{
 			personPrefab = personPrefabNoKid;		
 		}

@@ -46,7 +46,7 @@ public class PlaneObject : SimpleLocomotion, IAudioVariable
 
 	public void registerAudioVariables(AudioVariableMasterList master)
 	{
-		master.registerAudioVariable("Mass Damper Snaps", out damperSnapAudio, 0f);
+		master.registerAudioVariable("Mass Damper Snaps", ref damperSnapAudio, 0f);
 	}
 
     //this function deliberately hard-codes building height by changing offset with the top of the building in inspector

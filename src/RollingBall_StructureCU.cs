@@ -49,7 +49,7 @@ public class RollingBall_StructureCU : MonoBehaviour
     
     body = GetComponent<Rigidbody2D>();
 
-    if (TBIOSDeviceType.GetIOSType() == IOSModelType.IPad)
+    if (TBIOSDeviceType.GetIOSType() == IOSType.iPad)
     {
       minLocalX = leftWallIpad.transform.localPosition.x + ballRadius;
       maxLocalX = rightWallIpad.transform.localPosition.x - ballRadius; 

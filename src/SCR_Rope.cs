@@ -200,7 +200,7 @@ public class SCR_Rope : Visual
     {
         var sleep = IsSleeping();
 
-        UpdateStyle = sleep ? VisualUpdateStyle.Realtime : VisualUpdateStyle.Dynamic;
+        UpdateStyle = sleep ? VisualUpdateStyle.Static : VisualUpdateStyle.Dynamic;
 
         base.LateUpdate();
 

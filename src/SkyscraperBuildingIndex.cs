@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RTLNetwork;
 using System;
 using System.IO;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RTLNetwork;
 using System.IO;
 
 public class SkyscraperDeserializer : MonoBehaviour

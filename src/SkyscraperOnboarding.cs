@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using RTLNetwork;
 
 public class SkyscraperOnboarding : MonoBehaviour {
 	public Camera mainCamera;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLNetwork;
 using System;
 using System.IO;
 

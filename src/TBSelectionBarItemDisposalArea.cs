@@ -6,7 +6,6 @@ using UnityToolbag;
 using TouchScript.Gestures;
 
 using Daltevio;
-using Daltevio.Instance;
 
 using DG.Tweening;
 
@@ -132,8 +131,8 @@ public class TBSelectionBarItemDisposalArea : TBSelectionBarItemDisposalLayers
       
       if ( ! area.OverlapPoint( position ) )
       {
-        obj.setLayerRecursively( tb.worldLayer );
-        obj.setSortingLayerRecursively( tb.worldSortingLayer );
+        TBLayerUtils.setLayerRecursively( obj, tb.worldLayer );
+        TBLayerUtils.setSortingLayerRecursively( obj, tb.worldSortingLayer );
         obj.transform.position = mapPositionToNewCamera( obj.transform.position, tb.disposalCamera, tb.worldCamera );
         TBSelectionBarItem item = obj.GetComponent<TBSelectionBarItem>();
         if ( item != null )
@@ -154,8 +153,8 @@ public class TBSelectionBarItemDisposalArea : TBSelectionBarItemDisposalLayers
         position = obj.transform.position;
       if ( area.OverlapPoint( position ) )
       {
-        obj.setLayerRecursively( tb.disposalLayer );
-        obj.setSortingLayerRecursively( tb.disposalSortingLayer );
+        TBLayerUtils.setLayerRecursively( obj, tb.disposalLayer );
+        TBLayerUtils.setSortingLayerRecursively( obj, tb.disposalSortingLayer );
         obj.transform.position = mapPositionToNewCamera( obj.transform.position, tb.worldCamera, tb.disposalCamera );
         TBSelectionBarItem item = obj.GetComponent<TBSelectionBarItem>();
         if ( item != null )

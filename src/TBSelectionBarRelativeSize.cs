@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Daltevio;
-using Daltevio.Instance;
 
 
 [RequireComponent( typeof( TBSelectionBar ) )]

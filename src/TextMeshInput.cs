@@ -1,6 +1,5 @@
 using UnityEngine;
 using TouchScript.Gestures;
-using RTL;
 using Daltevio;
 
 public class TextMeshInput : MonoBehaviour

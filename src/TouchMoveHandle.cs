@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTL;
 using TouchScript.Gestures.Simple;
 
 

@@ -1,0 +1,17 @@
+// The game's scenes, written as code (no engine scene files exist): each scene's builder, registered in build order.
+using UnityEngine.SceneManagement;
+
+namespace Scenes
+{
+    public static class SceneRegistry
+    {
+        public static void RegisterAll()
+        {
+            SceneManager.Register("Scene Preload", PreloadScene.Build);
+            SceneManager.Register("Scene Dashboard", () => { });
+            SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);
+            SceneManager.Register("Skyscraper", () => { });
+            SceneManager.Register("Skyline", () => { });
+        }
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine's audio (AudioSource, AudioClip, AudioListener) and UnityEngine.Audio's mixer: nothing is
+// heard; a source plays from Play until its clip's length has passed on the simulated clock, unless it loops.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        AudioClip() { }
+        // A blank clip: its length is lengthSamples / frequency seconds.
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool playOnAwake { get; set; } = true;
+
+        float addedAt, playStart = float.NaN, oneShotEnd;
+        bool touched;
+        internal override void OnComponentAdded() { addedAt = Time.time; }
+
+        float Duration(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
+        public void Play() { touched = true; playStart = clip != null ? Time.time : float.NaN; }
+        public void Stop() { touched = true; playStart = float.NaN; oneShotEnd = 0; }
+        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Time.time + Duration(clip));
+        }
+        // Until a first Play or Stop, a source with playOnAwake and a clip plays from when it was added.
+        public bool isPlaying
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return false;
+                float start = touched ? playStart : playOnAwake && clip != null ? addedAt : float.NaN;
+                bool main = !float.IsNaN(start) && clip != null && (loop || Time.time < start + Duration(clip));
+                return main || Time.time < oneShotEnd;
+            }
+        }
+    }
+
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        internal readonly List<AudioMixerSnapshot> snapshots = new List<AudioMixerSnapshot>();
+
+        // Stand-in: a parameter is exposed once set (a scene exposes one by setting its starting value).
+        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
+        public AudioMixerSnapshot FindSnapshot(string name) => snapshots.Find(s => s.name == name);
+        /// <summary>Stand-in: the snapshot last transitioned to.</summary>
+        public AudioMixerSnapshot activeSnapshot { get; internal set; }
+    }
+
+    public class AudioMixerSnapshot : Object
+    {
+        // Stand-in: Unity makes snapshots only in the editor; a scene makes one on its mixer with this.
+        public AudioMixerSnapshot(AudioMixer mixer, string name) { audioMixer = mixer; this.name = name; mixer.snapshots.Add(this); }
+        public AudioMixer audioMixer { get; }
+        public void TransitionTo(float timeToReach) { audioMixer.activeSnapshot = this; }
+    }
+}

@@ -1,0 +1,204 @@
+// Stand-in for UnityEngine.Collider2D, BoxCollider2D and EdgeCollider2D: each shape is mirrored as Aether.Physics2D
+// fixtures, on its Rigidbody2D's body or, without one, on a static body of its own (the world lives in Physics2D.cs).
+using System;
+using System.Collections.Generic;
+using nkast.Aether.Physics2D.Collision.Shapes;
+using nkast.Aether.Physics2D.Common;
+using nkast.Aether.Physics2D.Dynamics;
+using AV = nkast.Aether.Physics2D.Common.Vector2;
+
+namespace UnityEngine
+{
+    public abstract class Collider2D : Behaviour
+    {
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] Vector2 m_Offset;
+        [SerializeField] PhysicsMaterial2D m_Material;
+        [NonSerialized] internal int id;
+        [NonSerialized] internal List<Fixture> fixtures;
+        [NonSerialized] internal Body owner;
+        [NonSerialized] Body staticBody;
+        [NonSerialized] internal bool dirty;
+        [NonSerialized] AV[] builtPoints;
+        [NonSerialized] bool builtTrigger;
+        [NonSerialized] float builtFriction, builtBounce;
+
+        internal override void OnComponentAdded() => Physics2D.Register(this);
+        internal override void OnComponentDestroyed() => Physics2D.Unregister(this);
+
+        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+        public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var rb = t.gameObject.GetComponent<Rigidbody2D>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
+
+        // The shape's points in the collider transform's local space (offset included).
+        internal abstract Vector2[] LocalPoints();
+        internal abstract void CreateFixtures(Body b, AV[] pts);
+
+        public Bounds bounds
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return default(Bounds);
+                var m = transform.localToWorldMatrix;
+                float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
+                foreach (var p in LocalPoints())
+                {
+                    var w = m.MultiplyPoint3x4(p);
+                    minX = Math.Min(minX, w.x); minY = Math.Min(minY, w.y); maxX = Math.Max(maxX, w.x); maxY = Math.Max(maxY, w.y);
+                }
+                return new Bounds(new Vector3((minX + maxX) / 2, (minY + maxY) / 2, transform.position.z), new Vector3(maxX - minX, maxY - minY, 0));
+            }
+        }
+
+        public bool OverlapPoint(Vector2 point)
+        {
+            Physics2D.SyncWorld();
+            if (fixtures == null) return false;
+            var p = new AV(point.x, point.y);
+            foreach (var f in fixtures) if (f.TestPoint(ref p)) return true;
+            return false;
+        }
+
+        // Before a step or query: put the fixtures on the right body, rebuilt when the shape, as seen from that body, changed.
+        internal void Sync()
+        {
+            if (!isActiveAndEnabled) { Clear(); return; }
+            var rb = attachedRigidbody;
+            if (rb != null && !rb.Active) { Clear(); return; }
+            var t = transform;
+            Body b;
+            Vector2 bpos;
+            float bdeg;
+            if (rb != null)
+            {
+                if (staticBody != null) { RemoveFixtures(); Physics2D.World.Remove(staticBody); staticBody = null; }
+                b = rb.body; bpos = rb.posSeen; bdeg = rb.degSeen;
+            }
+            else
+            {
+                bpos = t.position; bdeg = t.eulerAngles.z;
+                if (staticBody == null) staticBody = Physics2D.World.CreateBody(new AV(bpos.x, bpos.y), bdeg * Mathf.Deg2Rad, BodyType.Static);
+                else if (staticBody.Position.X != bpos.x || staticBody.Position.Y != bpos.y || staticBody.Rotation != bdeg * Mathf.Deg2Rad)
+                {
+                    staticBody.SetTransform(new AV(bpos.x, bpos.y), bdeg * Mathf.Deg2Rad);
+                    WakeTouching(staticBody);
+                }
+                b = staticBody;
+            }
+            var m = t.localToWorldMatrix;
+            var local = LocalPoints();
+            var pts = new AV[local.Length];
+            float rad = -bdeg * Mathf.Deg2Rad, c = (float)Math.Cos(rad), s = (float)Math.Sin(rad);
+            for (int i = 0; i < local.Length; i++)
+            {
+                var w = m.MultiplyPoint3x4(local[i]);
+                float dx = w.x - bpos.x, dy = w.y - bpos.y;
+                pts[i] = new AV(c * dx - s * dy, s * dx + c * dy);
+            }
+            float friction = m_Material != null ? m_Material.friction : 0.4f, bounce = m_Material != null ? m_Material.bounciness : 0f;
+            if (!dirty && owner == b && builtTrigger == m_IsTrigger && builtFriction == friction && builtBounce == bounce && Same(pts, builtPoints, bpos)) return;
+            RemoveFixtures();
+            dirty = false;
+            owner = b; builtPoints = pts; builtTrigger = m_IsTrigger; builtFriction = friction; builtBounce = bounce;
+            if (fixtures == null) fixtures = new List<Fixture>();
+            CreateFixtures(b, pts);
+            foreach (var f in fixtures)
+            {
+                f.Tag = this;
+                f.IsSensor = m_IsTrigger;
+                f.Friction = friction;
+                f.Restitution = bounce;
+            }
+            rb?.ApplyMass();
+        }
+
+        // Matrix round-off grows with the distance from the origin: compare with a tolerance that follows it.
+        static bool Same(AV[] a, AV[] b, Vector2 origin)
+        {
+            if (b == null || a.Length != b.Length) return false;
+            float tol = 1e-5f * (1 + Math.Abs(origin.x) + Math.Abs(origin.y));
+            for (int i = 0; i < a.Length; i++)
+                if (Math.Abs(a[i].X - b[i].X) > tol + 1e-5f * Math.Abs(b[i].X) || Math.Abs(a[i].Y - b[i].Y) > tol + 1e-5f * Math.Abs(b[i].Y)) return false;
+            return true;
+        }
+
+        void RemoveFixtures()
+        {
+            if (fixtures != null && owner != null && owner.World != null)
+            {
+                WakeTouching(owner);
+                foreach (var f in fixtures) owner.Remove(f);
+                (owner.Tag as Rigidbody2D)?.ApplyMass();
+            }
+            fixtures?.Clear();
+            owner = null;
+            builtPoints = null;
+        }
+
+        static void WakeTouching(Body b)
+        {
+            if (b.BodyType != BodyType.Static) b.Awake = true;
+            for (var e = b.ContactList; e != null; e = e.Next)
+                if (e.Other.BodyType != BodyType.Static) e.Other.Awake = true;
+        }
+
+        internal void Clear()
+        {
+            RemoveFixtures();
+            if (staticBody != null) { if (staticBody.World != null) staticBody.World.Remove(staticBody); staticBody = null; }
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        [SerializeField] Vector2 m_Size = Vector2.one;
+        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
+
+        internal override Vector2[] LocalPoints()
+        {
+            Vector2 o = offset, h = m_Size * 0.5f;
+            return new[] { new Vector2(o.x - h.x, o.y - h.y), new Vector2(o.x + h.x, o.y - h.y), new Vector2(o.x + h.x, o.y + h.y), new Vector2(o.x - h.x, o.y + h.y) };
+        }
+
+        internal override void CreateFixtures(Body b, AV[] pts)
+        {
+            var v = new Vertices(pts);
+            if (Math.Abs(v.GetSignedArea()) < 1e-8f) return;
+            v.ForceCounterClockWise();
+            fixtures.Add(b.CreateFixture(new PolygonShape(v, 1f)));
+        }
+    }
+
+    public class EdgeCollider2D : Collider2D
+    {
+        [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
+        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; } }
+        public int pointCount => m_Points.Length;
+
+        internal override Vector2[] LocalPoints()
+        {
+            var r = new Vector2[m_Points.Length];
+            for (int i = 0; i < r.Length; i++) r[i] = m_Points[i] + offset;
+            return r;
+        }
+
+        internal override void CreateFixtures(Body b, AV[] pts)
+        {
+            for (int i = 0; i + 1 < pts.Length; i++)
+                if ((pts[i + 1] - pts[i]).LengthSquared() > 1e-10f) fixtures.Add(b.CreateFixture(new EdgeShape(pts[i], pts[i + 1])));
+        }
+    }
+}
