@@ -40,9 +40,9 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         float m_Speed = 1f;
-        Dictionary<int, float> parameters;
-        string state;
-        float stateStart, stateBase;
+        [System.NonSerialized] Dictionary<int, float> parameters;
+        [System.NonSerialized] string state;
+        [System.NonSerialized] float stateStart, stateBase;
 
         internal override void OnComponentAdded() { stateStart = Time.time; }
 

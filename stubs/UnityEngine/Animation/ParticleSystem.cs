@@ -26,10 +26,10 @@ namespace UnityEngine
         public ParticleSystemSimulationSpace simulationSpace { get; set; }
 
         /// <summary>Stand-in: how many particles Emit has made.</summary>
-        public int emittedCount { get; private set; }
-        List<float> deaths;
-        float addedAt, playStart;
-        bool touched, playing;
+        public int emittedCount => deaths == null ? 0 : deaths.Count;
+        [System.NonSerialized] List<float> deaths;
+        [System.NonSerialized] float addedAt, playStart;
+        [System.NonSerialized] bool touched, playing;
         internal override void OnComponentAdded() { addedAt = Time.time; }
 
         public void Play(bool withChildren = true)
@@ -54,7 +54,6 @@ namespace UnityEngine
 
         public void Emit(Particle particle)
         {
-            emittedCount++;
             (deaths ?? (deaths = new List<float>())).Add(Time.time + particle.lifetime);
         }
         public int particleCount => deaths == null ? 0 : deaths.FindAll(d => d > Time.time).Count;

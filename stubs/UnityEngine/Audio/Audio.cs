@@ -24,8 +24,8 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
 
-        float addedAt, playStart = float.NaN, oneShotEnd;
-        bool touched;
+        [System.NonSerialized] float addedAt, playStart = float.NaN, oneShotEnd;
+        [System.NonSerialized] bool touched;
         internal override void OnComponentAdded() { addedAt = Time.time; }
 
         float Duration(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 1e-6f);

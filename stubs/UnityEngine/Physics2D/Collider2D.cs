@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Collider2D, BoxCollider2D and EdgeCollider2D: each shape is mirrored as Aether.Physics2D
-// fixtures, on its Rigidbody2D's body or, without one, on a static body of its own (the world lives in Physics2D.cs).
+// Stand-in for UnityEngine.Collider2D, BoxCollider2D and EdgeCollider2D, mirrored as Aether.Physics2D fixtures: only what src/ calls.
 using System;
 using System.Collections.Generic;
 using nkast.Aether.Physics2D.Collision.Shapes;
@@ -22,12 +21,16 @@ namespace UnityEngine
         [NonSerialized] AV[] builtPoints;
         [NonSerialized] bool builtTrigger;
         [NonSerialized] float builtFriction, builtBounce;
+        [NonSerialized] internal int version;
+        [NonSerialized] int builtVersion;
+        [NonSerialized] Vector3 seenPos, seenScale, seenBodyPose;
+        [NonSerialized] Quaternion seenRot;
 
         internal override void OnComponentAdded() => Physics2D.Register(this);
         internal override void OnComponentDestroyed() => Physics2D.Unregister(this);
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; version++; } }
         public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
         public Rigidbody2D attachedRigidbody
@@ -47,16 +50,27 @@ namespace UnityEngine
         internal abstract Vector2[] LocalPoints();
         internal abstract void CreateFixtures(Body b, AV[] pts);
 
+        // World points from position, rotation and lossy scale (no matrices: they are slow in the stand-in).
+        internal Vector2[] WorldPoints()
+        {
+            var t = transform;
+            Vector3 p = t.position, s = t.lossyScale;
+            var r = t.rotation;
+            Vector3 ax = r * new Vector3(s.x, 0, 0), ay = r * new Vector3(0, s.y, 0);
+            var pts = LocalPoints();
+            for (int i = 0; i < pts.Length; i++)
+                pts[i] = new Vector2(p.x + ax.x * pts[i].x + ay.x * pts[i].y, p.y + ax.y * pts[i].x + ay.y * pts[i].y);
+            return pts;
+        }
+
         public Bounds bounds
         {
             get
             {
                 if (!isActiveAndEnabled) return default(Bounds);
-                var m = transform.localToWorldMatrix;
                 float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-                foreach (var p in LocalPoints())
+                foreach (var w in WorldPoints())
                 {
-                    var w = m.MultiplyPoint3x4(p);
                     minX = Math.Min(minX, w.x); minY = Math.Min(minY, w.y); maxX = Math.Max(maxX, w.x); maxY = Math.Max(maxY, w.y);
                 }
                 return new Bounds(new Vector3((minX + maxX) / 2, (minY + maxY) / 2, transform.position.z), new Vector3(maxX - minX, maxY - minY, 0));
@@ -79,6 +93,14 @@ namespace UnityEngine
             var rb = attachedRigidbody;
             if (rb != null && !rb.Active) { Clear(); return; }
             var t = transform;
+            Vector3 wp = t.position, ws = t.lossyScale, bodyPose = rb != null ? new Vector3(rb.posSeen.x, rb.posSeen.y, rb.degSeen) : Vector3.zero;
+            var wr = t.rotation;
+            float friction = m_Material != null ? m_Material.friction : 0.4f, bounce = m_Material != null ? m_Material.bounciness : 0f;
+            // Nothing moved or changed since the last build: keep the fixtures.
+            if (!dirty && owner != null && owner == (rb != null ? rb.body : staticBody) && version == builtVersion && builtTrigger == m_IsTrigger
+                && builtFriction == friction && builtBounce == bounce && Eq(wp, seenPos) && Eq(ws, seenScale) && Eq(bodyPose, seenBodyPose)
+                && wr.x == seenRot.x && wr.y == seenRot.y && wr.z == seenRot.z && wr.w == seenRot.w) return;
+            seenPos = wp; seenScale = ws; seenBodyPose = bodyPose; seenRot = wr;
             Body b;
             Vector2 bpos;
             float bdeg;
@@ -89,7 +111,7 @@ namespace UnityEngine
             }
             else
             {
-                bpos = t.position; bdeg = t.eulerAngles.z;
+                bpos = wp; bdeg = t.eulerAngles.z;
                 if (staticBody == null) staticBody = Physics2D.World.CreateBody(new AV(bpos.x, bpos.y), bdeg * Mathf.Deg2Rad, BodyType.Static);
                 else if (staticBody.Position.X != bpos.x || staticBody.Position.Y != bpos.y || staticBody.Rotation != bdeg * Mathf.Deg2Rad)
                 {
@@ -98,21 +120,19 @@ namespace UnityEngine
                 }
                 b = staticBody;
             }
-            var m = t.localToWorldMatrix;
-            var local = LocalPoints();
-            var pts = new AV[local.Length];
+            var world = WorldPoints();
+            var pts = new AV[world.Length];
             float rad = -bdeg * Mathf.Deg2Rad, c = (float)Math.Cos(rad), s = (float)Math.Sin(rad);
-            for (int i = 0; i < local.Length; i++)
+            for (int i = 0; i < world.Length; i++)
             {
-                var w = m.MultiplyPoint3x4(local[i]);
+                var w = world[i];
                 float dx = w.x - bpos.x, dy = w.y - bpos.y;
                 pts[i] = new AV(c * dx - s * dy, s * dx + c * dy);
             }
-            float friction = m_Material != null ? m_Material.friction : 0.4f, bounce = m_Material != null ? m_Material.bounciness : 0f;
-            if (!dirty && owner == b && builtTrigger == m_IsTrigger && builtFriction == friction && builtBounce == bounce && Same(pts, builtPoints, bpos)) return;
+            if (!dirty && owner == b && version == builtVersion && builtTrigger == m_IsTrigger && builtFriction == friction && builtBounce == bounce && Same(pts, builtPoints, bpos)) return;
             RemoveFixtures();
             dirty = false;
-            owner = b; builtPoints = pts; builtTrigger = m_IsTrigger; builtFriction = friction; builtBounce = bounce;
+            owner = b; builtPoints = pts; builtTrigger = m_IsTrigger; builtFriction = friction; builtBounce = bounce; builtVersion = version;
             if (fixtures == null) fixtures = new List<Fixture>();
             CreateFixtures(b, pts);
             foreach (var f in fixtures)
@@ -124,6 +144,8 @@ namespace UnityEngine
             }
             rb?.ApplyMass();
         }
+
+        static bool Eq(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
 
         // Matrix round-off grows with the distance from the origin: compare with a tolerance that follows it.
         static bool Same(AV[] a, AV[] b, Vector2 origin)
@@ -165,7 +187,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         [SerializeField] Vector2 m_Size = Vector2.one;
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
+        public Vector2 size { get { return m_Size; } set { m_Size = value; version++; } }
 
         internal override Vector2[] LocalPoints()
         {
@@ -185,7 +207,7 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; } }
+        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; version++; } }
         public int pointCount => m_Points.Length;
 
         internal override Vector2[] LocalPoints()

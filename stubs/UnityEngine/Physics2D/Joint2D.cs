@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Joint2D, AnchoredJoint2D and DistanceJoint2D: mirrored as an Aether.Physics2D distance
-// joint, or a rope joint when maxDistanceOnly (the world lives in Physics2D.cs).
+// Stand-in for UnityEngine.Joint2D and DistanceJoint2D, mirrored as an Aether.Physics2D distance or rope joint: only what src/ calls.
 using System;
 using nkast.Aether.Physics2D.Dynamics;
 using nkast.Aether.Physics2D.Dynamics.Joints;

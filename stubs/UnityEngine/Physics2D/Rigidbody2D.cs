@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody2D: its settings drive an Aether.Physics2D body (the world lives in Physics2D.cs).
+// Stand-in for UnityEngine.Rigidbody2D, driving an Aether.Physics2D body: only what src/ calls.
 using System;
 using nkast.Aether.Physics2D.Dynamics;
 using AV = nkast.Aether.Physics2D.Common.Vector2;
@@ -49,7 +49,12 @@ namespace UnityEngine
         {
             if (body == null) return;
             var type = m_BodyType == RigidbodyType2D.Dynamic ? BodyType.Dynamic : m_BodyType == RigidbodyType2D.Kinematic ? BodyType.Kinematic : BodyType.Static;
-            if (body.BodyType != type) body.BodyType = type;
+            if (body.BodyType != type)
+            {
+                // A body made kinematic stops where it is (the game's dragged and "frozen" bodies rely on it).
+                if (type == BodyType.Kinematic) { body.LinearVelocity = AV.Zero; body.AngularVelocity = 0; }
+                body.BodyType = type;
+            }
             body.LinearDamping = m_LinearDrag;
             body.AngularDamping = m_AngularDrag;
             bool fixedRot = (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0;

@@ -10,8 +10,9 @@ namespace UnityEngine
     {
         // Replaced, never changed in place, so a copy that shares it stays apart.
         Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-        internal Object owner;
+        [System.NonSerialized] internal Object owner;
 
+        Material() { }
         public Material(Shader shader) { this.shader = shader; SetColor("_Color", Color.white); }
         public Material(Material source)
         {

@@ -6,16 +6,16 @@ namespace UnityEngine
     {
         // Arrays are replaced, never changed in place: getters hand out copies, as Unity's do.
         Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
-        Vector2[] m_UV = new Vector2[0], m_UV2 = new Vector2[0];
+        Vector2[] m_UV = new Vector2[0], m_UV2 = new Vector2[0], m_UV3 = new Vector2[0];
         Color[] m_Colors = new Color[0];
         int[] m_Triangles = new int[0];
         Bounds m_Bounds;
-        internal Object owner;
+        [System.NonSerialized] internal Object owner;
 
         public Mesh() { }
         internal Mesh Copy() => new Mesh
         {
-            name = name, m_Vertices = m_Vertices, m_Normals = m_Normals, m_UV = m_UV, m_UV2 = m_UV2,
+            name = name, m_Vertices = m_Vertices, m_Normals = m_Normals, m_UV = m_UV, m_UV2 = m_UV2, m_UV3 = m_UV3,
             m_Colors = m_Colors, m_Triangles = m_Triangles, m_Bounds = m_Bounds
         };
 
@@ -24,6 +24,7 @@ namespace UnityEngine
         public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
         public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
+        public Vector2[] uv3 { get { return Copy(m_UV3); } set { m_UV3 = Copy(value); } }
         public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
         public Color32[] colors32
         {
@@ -37,7 +38,7 @@ namespace UnityEngine
 
         public void Clear()
         {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; m_UV2 = new Vector2[0];
+            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; m_UV2 = new Vector2[0]; m_UV3 = new Vector2[0];
             m_Colors = new Color[0]; m_Triangles = new int[0]; m_Bounds = default(Bounds);
         }
         public void Optimize() { }

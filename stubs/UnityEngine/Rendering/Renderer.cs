@@ -6,10 +6,8 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        static readonly List<string> sortingLayers = new List<string> { "Default" };
         Material[] m_Materials = new Material[0];
-        int m_SortingLayerID, m_SortingOrder;
-        Dictionary<string, object> block;
+        [System.NonSerialized] Dictionary<string, object> block;
 
         public bool enabled { get; set; } = true;
 
@@ -30,16 +28,19 @@ namespace UnityEngine
             return world;
         }
 
-        // Visible when enabled, active and its bounds overlap the main camera's view.
+        // Visible when enabled, active and its bounds overlap the view of a camera.
         public bool isVisible
         {
             get
             {
-                var cam = Camera.main;
-                if (!enabled || !gameObject.activeInHierarchy || cam == null) return false;
-                Vector3 a = cam.ViewportToWorldPoint(Vector3.zero), c = cam.ViewportToWorldPoint(Vector3.one);
+                if (!enabled || !gameObject.activeInHierarchy) return false;
                 var b = bounds;
-                return b.max.x >= Mathf.Min(a.x, c.x) && b.min.x <= Mathf.Max(a.x, c.x) && b.max.y >= Mathf.Min(a.y, c.y) && b.min.y <= Mathf.Max(a.y, c.y);
+                foreach (var cam in Camera.allCameras)
+                {
+                    Vector3 p = cam.ViewportToWorldPoint(Vector3.zero), q = cam.ViewportToWorldPoint(Vector3.one);
+                    if (b.max.x >= Mathf.Min(p.x, q.x) && b.min.x <= Mathf.Max(p.x, q.x) && b.max.y >= Mathf.Min(p.y, q.y) && b.min.y <= Mathf.Max(p.y, q.y)) return true;
+                }
+                return false;
             }
         }
 
@@ -72,21 +73,32 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
-        public string sortingLayerName
-        {
-            get { return m_SortingLayerID >= 0 && m_SortingLayerID < sortingLayers.Count ? sortingLayers[m_SortingLayerID] : ""; }
-            set
-            {
-                int i = sortingLayers.IndexOf(value ?? "");
-                if (i < 0) { sortingLayers.Add(value ?? ""); i = sortingLayers.Count - 1; }
-                m_SortingLayerID = i;
-            }
-        }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
+        public int sortingLayerID { get; set; }
+        public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
+        public int sortingOrder { get; set; }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties == null ? null : new Dictionary<string, object>(properties.values); }
         public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.values = block == null ? new Dictionary<string, object>() : new Dictionary<string, object>(block); }
+    }
+
+    public struct SortingLayer
+    {
+        // There are no project settings: the layers are the game's, bottom to top, as Daltevio.TBChangeRenderSettings
+        // names them; a name not among them is added on top when first used. Default keeps id 0.
+        static readonly List<string> names = new List<string> { "Air", "Behind Terrain", "OnTerrain", "Default", "Robot Back",
+            "Robot Back Above", "Robot Chassis", "Robot Front", "Robot Front Above", "Front of Robot", "Front of Terrain",
+            "Below Draggin", "Robot Back Dragging", "Robot Chassis Dragging", "Robot Front Dragging", "Foreground" };
+        const int DefaultValue = 3;
+        static int Id(int value) => value == DefaultValue ? 0 : value + 1;
+
+        public static int NameToID(string name)
+        {
+            int v = names.IndexOf(name ?? "");
+            if (v < 0) { names.Add(name ?? ""); v = names.Count - 1; }
+            return Id(v);
+        }
+        public static int GetLayerValueFromID(int id) => id == 0 ? DefaultValue : id - 1 < names.Count && id - 1 != DefaultValue ? id - 1 : 0;
+        public static string IDToName(int id) => id == 0 || (id - 1 < names.Count && id - 1 != DefaultValue && id > 0) ? names[GetLayerValueFromID(id)] : "";
     }
 
     public class MeshRenderer : Renderer

@@ -1,0 +1,170 @@
+// Stand-in for TouchScript's Tap, Press, Release, LongPress and Flick gestures (TouchScript.Gestures, older API). Distances are in cm.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TouchScript.Gestures
+{
+    public class TapGesture : Gesture
+    {
+        [SerializeField] float timeLimit = float.PositiveInfinity;
+        [SerializeField] float distanceLimit = 1f;
+        float startTime;
+        Vector2 startPosition;
+
+        public float TimeLimit { get => timeLimit; set => timeLimit = value; }
+        public float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
+        public event EventHandler<EventArgs> Tapped;
+
+        internal override void touchesBegan(IList<TouchPoint> touches)
+        {
+            if (activeTouches.Count > touches.Count) return;
+            startTime = Time.time;
+            startPosition = ScreenPosition;
+        }
+
+        internal override void touchesMoved(IList<TouchPoint> touches)
+        {
+            if ((ScreenPosition - startPosition).magnitude > DistanceLimit * Dpcm) setState(GestureState.Failed);
+        }
+
+        internal override void touchesEnded(IList<TouchPoint> touches)
+        {
+            if (AllEnding(touches)) setState(Time.time - startTime <= TimeLimit ? GestureState.Recognized : GestureState.Failed);
+        }
+
+        protected override void onRecognized()
+        {
+            Tapped?.Invoke(this, EventArgs.Empty);
+            send("OnTap");
+        }
+    }
+
+    public class PressGesture : Gesture
+    {
+        public event EventHandler<EventArgs> Pressed;
+
+        internal override void touchesBegan(IList<TouchPoint> touches)
+        {
+            if (activeTouches.Count == touches.Count) setState(GestureState.Recognized);
+        }
+
+        internal override bool CanPreventGesture(Gesture gesture) => Delegate != null && !Delegate.ShouldRecognizeSimultaneously(this, gesture);
+        internal override bool CanBePreventedByGesture(Gesture gesture) => Delegate != null && !Delegate.ShouldRecognizeSimultaneously(this, gesture);
+
+        protected override void onRecognized()
+        {
+            Pressed?.Invoke(this, EventArgs.Empty);
+            send("OnPress");
+        }
+    }
+
+    public class ReleaseGesture : Gesture
+    {
+        public event EventHandler<EventArgs> Released;
+
+        internal override void touchesEnded(IList<TouchPoint> touches)
+        {
+            if (AllEnding(touches)) setState(GestureState.Recognized);
+        }
+
+        internal override bool CanPreventGesture(Gesture gesture) => Delegate != null && !Delegate.ShouldRecognizeSimultaneously(this, gesture);
+        internal override bool CanBePreventedByGesture(Gesture gesture) => Delegate != null && !Delegate.ShouldRecognizeSimultaneously(this, gesture);
+
+        protected override void onRecognized()
+        {
+            Released?.Invoke(this, EventArgs.Empty);
+            send("OnRelease");
+        }
+    }
+
+    public class LongPressGesture : Gesture
+    {
+        [SerializeField] float timeToPress = 1f;
+        [SerializeField] float distanceLimit = float.PositiveInfinity;
+        float startTime;
+        Vector2 startPosition;
+
+        public float TimeToPress { get => timeToPress; set => timeToPress = value; }
+        public float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
+        public event EventHandler<EventArgs> LongPressed;
+
+        internal override void touchesBegan(IList<TouchPoint> touches)
+        {
+            if (activeTouches.Count > touches.Count) return;
+            startTime = Time.time;
+            startPosition = ScreenPosition;
+        }
+
+        internal override void touchesMoved(IList<TouchPoint> touches)
+        {
+            if ((ScreenPosition - startPosition).magnitude > DistanceLimit * Dpcm) setState(GestureState.Failed);
+        }
+
+        internal override void touchesEnded(IList<TouchPoint> touches)
+        {
+            if (AllEnding(touches)) setState(GestureState.Failed);
+        }
+
+        internal override void frameUpdate()
+        {
+            if (State == GestureState.Possible && activeTouches.Count > 0 && !Waiting && Time.time - startTime >= TimeToPress)
+                setState(GestureState.Recognized);
+        }
+
+        protected override void onRecognized()
+        {
+            LongPressed?.Invoke(this, EventArgs.Empty);
+            send("OnLongPress");
+        }
+    }
+
+    public class FlickGesture : Gesture
+    {
+        [SerializeField] float flickTime = 0.1f;
+        [SerializeField] float minDistance = 1f;
+        [SerializeField] float movementThreshold = 0.5f;
+        readonly List<KeyValuePair<float, Vector2>> track = new List<KeyValuePair<float, Vector2>>();
+        Vector2 movedBy;
+        bool moving;
+
+        public float FlickTime { get => flickTime; set => flickTime = value; }
+        public float MinDistance { get => minDistance; set => minDistance = value; }
+        public float MovementThreshold { get => movementThreshold; set => movementThreshold = value; }
+        public Vector2 ScreenFlickVector { get; private set; }
+        public float ScreenFlickTime { get; private set; }
+        public event EventHandler<EventArgs> Flicked;
+
+        internal override void touchesBegan(IList<TouchPoint> touches)
+        {
+            if (activeTouches.Count == touches.Count) { track.Clear(); movedBy = Vector2.zero; moving = false; }
+            track.Add(new KeyValuePair<float, Vector2>(Time.time, ScreenPosition));
+        }
+
+        internal override void touchesMoved(IList<TouchPoint> touches)
+        {
+            movedBy += ScreenPosition - PreviousScreenPosition;
+            if (movedBy.magnitude >= MovementThreshold * Dpcm) moving = true;
+            track.Add(new KeyValuePair<float, Vector2>(Time.time, ScreenPosition));
+        }
+
+        // The flick is the movement over the last FlickTime seconds before release.
+        internal override void touchesEnded(IList<TouchPoint> touches)
+        {
+            if (!AllEnding(touches)) return;
+            if (!moving) { setState(GestureState.Failed); return; }
+            var now = Time.time;
+            var from = track[0];
+            foreach (var p in track) if (p.Key <= now - FlickTime) from = p;
+            ScreenFlickVector = ScreenPosition - from.Value;
+            ScreenFlickTime = now - from.Key;
+            setState(ScreenFlickVector.magnitude < MinDistance * Dpcm ? GestureState.Failed : GestureState.Recognized);
+        }
+
+        protected override void onRecognized()
+        {
+            Flicked?.Invoke(this, EventArgs.Empty);
+            send("OnFlick");
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Runs the player as a child process (game statics don't leak between tests) on a data folder, feeding it commands.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+public sealed class PlayerRun : IDisposable
+{
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+
+    public string Play(string scene, params string[] commands)
+    {
+        var player = Path.Combine(AppContext.BaseDirectory, "player.dll");
+        var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{scene}\" --data \"{Data}\" --seed 1")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        using var p = Process.Start(psi);
+        var stdout = p.StandardOutput.ReadToEndAsync();
+        var stderr = p.StandardError.ReadToEndAsync();
+        foreach (var c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.Close();
+        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
+        return stdout.Result + stderr.Result;
+    }
+
+    public void Dispose() { if (Directory.Exists(Data)) Directory.Delete(Data, true); }
+}
