@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's Animator and its controller, clips and state info: parameters are kept; the current
-// state's normalizedTime advances with the simulated clock over its clip's length (one second for a blank clip).
+// Stand-in for UnityEngine's Animator and its controller, clips and state info: parameters kept; normalizedTime runs on the simulated clock.
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine's ParticleSystem (the Unity 5 properties src uses) and ParticleSystemRenderer: a state
-// holder; nothing is simulated. It plays from Play until Stop, or, when not looping, for its duration and the
-// particles' lifetime; Emit keeps count of the particles emitted and of those still alive.
+// Stand-in for UnityEngine's ParticleSystem (the Unity 5 properties src uses) and ParticleSystemRenderer: a state holder, nothing simulated.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -42,6 +40,7 @@ namespace UnityEngine
         }
         IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
+        // From Play (or from being added, with playOnAwake) until Stop; without loop, for duration plus startLifetime.
         public bool isPlaying
         {
             get
@@ -52,6 +51,7 @@ namespace UnityEngine
         }
         public bool isStopped => !isPlaying;
 
+        // Emit keeps count of the particles made and, by their lifetime, of those still alive.
         public void Emit(Particle particle)
         {
             (deaths ?? (deaths = new List<float>())).Add(Time.time + particle.lifetime);

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's audio (AudioSource, AudioClip, AudioListener) and UnityEngine.Audio's mixer: nothing is
-// heard; a source plays from Play until its clip's length has passed on the simulated clock, unless it loops.
+// Stand-in for UnityEngine's AudioSource/AudioClip/AudioListener and UnityEngine.Audio's mixer: plays on the simulated clock, silent.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,6 +27,7 @@ namespace UnityEngine
         [System.NonSerialized] bool touched;
         internal override void OnComponentAdded() { addedAt = Time.time; }
 
+        // A source plays from Play until its clip's length (at its pitch) has passed, unless it loops.
         float Duration(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
         public void Play() { touched = true; playStart = clip != null ? Time.time : float.NaN; }
         public void Stop() { touched = true; playStart = float.NaN; oneShotEnd = 0; }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode debug drawing (GUI, GUIStyle, GUIText, Gizmos) and QualitySettings:
-// nothing is drawn headless; settings are kept.
+// Stand-in for UnityEngine's GUI, GUIStyle, GUIText, Gizmos and QualitySettings: nothing is drawn headless; settings are kept.
 namespace UnityEngine
 {
     public class GUIStyleState

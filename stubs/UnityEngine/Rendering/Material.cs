@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's Material, Shader (globals), Texture, Texture2D, RenderTexture and Sprite: state holders
-// that keep what is set; Texture2D.EncodeToPNG writes a real PNG of the pixels set.
+// Stand-in for UnityEngine's Material, Shader (globals), Texture, Texture2D (EncodeToPNG writes a real PNG), RenderTexture, Sprite: state holders.
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's Mesh (real vertex data and bounds), MeshFilter (per-instance mesh on first access) and
-// TextMesh (text kept; its block's size estimated for the renderer's bounds).
+// Stand-in for UnityEngine's Mesh (real data and bounds), MeshFilter (own copy on first .mesh) and TextMesh (text block size estimated).
 namespace UnityEngine
 {
     public sealed class Mesh : Object

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer,
-// TrailRenderer) and MaterialPropertyBlock: state holders; bounds come from the mesh, sprite, text or points.
+// Stand-in for UnityEngine's renderers, SortingLayer and MaterialPropertyBlock: state holders; bounds from the mesh, sprite, text or points.
 using System.Collections.Generic;
 
 namespace UnityEngine
