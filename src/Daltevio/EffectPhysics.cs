@@ -2,6 +2,8 @@ using UnityEngine;
 
 public delegate Vector2 EvaulateForce(Vector2 pos, Vector2 velocity);
 
+public enum ForceStyle {Repulse, Directional};
+
 namespace Daltevio
 {
     public class EffectPhysics

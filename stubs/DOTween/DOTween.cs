@@ -129,6 +129,7 @@ namespace DG.Tweening
             t.Apply(loop, pos);
             if (!t.active) return;
             Fire(t.onUpdate);
+            if (!t.active) return;
             bool done = to >= full;
             if (done && !t.completed) { t.completed = true; Fire(t.onComplete); }
             else if (!done) t.completed = false;

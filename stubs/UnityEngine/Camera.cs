@@ -27,6 +27,14 @@ namespace UnityEngine
         public int pixelHeight => Mathf.RoundToInt(Screen.height * rect.height);
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
         public void ResetAspect() => aspectValue = 0;
+        Matrix4x4? worldToCamera;
+        /// <summary>Unity's view matrix (camera space looks down -z); kept as set until reset.</summary>
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get { return worldToCamera ?? Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
+            set { worldToCamera = value; }
+        }
+        public void ResetWorldToCameraMatrix() => worldToCamera = null;
         public void Render() { }
 
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
