@@ -472,6 +472,7 @@ namespace UnityEngine
                 Call(i.owner, i.method);
             }
             CallAll("LateUpdate");
+            CallAll("OnGUI");
             ResumeCoroutines(w => w is WaitForEndOfFrame);
             foreach (var t in timedDestroys.Where(t => Time.time >= t.at).ToList()) { timedDestroys.Remove(t); MarkDestroy(t.obj); }
             while (destroyQueue.Count > 0)
