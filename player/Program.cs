@@ -8,6 +8,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using TouchScript;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public static class Program
@@ -62,6 +64,19 @@ public class Commands
             case "pause": Engine.Pause(true); Engine.Step(); break;
             case "resume": Engine.Pause(false); Engine.Step(); break;
             case "dump": Dump(rest); break;
+            case "tap": { var id = TouchInput.Begin(Point(rest)); Engine.Step(); TouchInput.End(id); Engine.Run(0.1f); break; }
+            case "press": pressed = TouchInput.Begin(Point(rest)); Engine.Step(); break;
+            case "release": if (pressed > 0) TouchInput.End(pressed); pressed = 0; Engine.Step(); break;
+            case "longpress": { var id = TouchInput.Begin(Point(rest)); Engine.Run(1.5f); TouchInput.End(id); Engine.Step(); break; }
+            case "drag": Drag(rest); break;
+            case "flick": { var a = Args(rest); var p = Point(a[0]); Move(new[] { p }, new[] { p + Vec(a[1]) }, 0.05f); break; }
+            case "pinch":
+            {
+                var a = Args(rest); var p = Point(a[0]); var d = new Vector2(50, 0); var f = F(a[1]);
+                Move(new[] { p - d, p + d }, new[] { p - d * f, p + d * f }, 0.3f);
+                break;
+            }
+            case "click": Click(rest); break;
             case "quit": Application.Quit(); return false;
             default: output.WriteLine("[player] unknown command: " + verb); break;
         }
@@ -69,6 +84,66 @@ public class Commands
     }
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static Vector2 Vec(string s) { var xy = s.Split(','); return new Vector2(F(xy[0]), F(xy[1])); }
+    int pressed;
+
+    /// <summary>Splits "T1 T2 rest": a target is a path (may hold spaces, up to the next known target) or x,y.</summary>
+    static string[] Args(string s)
+    {
+        var words = s.Split(' ');
+        var result = new System.Collections.Generic.List<string>();
+        var current = "";
+        foreach (var w in words)
+        {
+            var candidate = current.Length == 0 ? w : current + " " + w;
+            if (current.Length > 0 && (IsTarget(current) && !IsTarget(candidate))) { result.Add(current); current = w; }
+            else current = candidate;
+        }
+        if (current.Length > 0) result.Add(current);
+        return result.ToArray();
+    }
+    static bool IsTarget(string s) => s.Contains(",") && s.Split(',').All(x => float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) || FindPath(s) != null;
+
+    /// <summary>A screen point: "x,y", or the centre of an object (its collider, else its renderer, else its position).</summary>
+    public static Vector2 Point(string target)
+    {
+        if (target.Contains(",") && !target.Contains("/") && FindPath(target) == null) return Vec(target);
+        var go = FindPath(target) ?? throw new ArgumentException("not found: " + target);
+        var col = go.GetComponent<Collider2D>();
+        var ren = go.GetComponent<Renderer>();
+        var world = col != null && col.enabled ? col.bounds.center : ren != null ? ren.bounds.center : go.transform.position;
+        var cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
+        return cam.WorldToScreenPoint(world);
+    }
+
+    void Drag(string rest)
+    {
+        var a = Args(rest);
+        Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, a.Length > 2 ? F(a[2]) : 0.5f);
+    }
+
+    /// <summary>Fingers down at the starts, moved over simulated frames to the ends, then lifted.</summary>
+    static void Move(Vector2[] from, Vector2[] to, float seconds)
+    {
+        var ids = from.Select(p => TouchInput.Begin(p)).ToArray();
+        Engine.Step();
+        var frames = Math.Max(2, (int)Math.Round(seconds * 60));
+        for (int f = 1; f <= frames; f++)
+        {
+            for (int i = 0; i < ids.Length; i++) TouchInput.Move(ids[i], Vector2.Lerp(from[i], to[i], (float)f / frames));
+            Engine.Step();
+        }
+        foreach (var id in ids) TouchInput.End(id);
+        Engine.Run(0.1f);
+    }
+
+    void Click(string path)
+    {
+        var go = FindPath(path);
+        if (go == null) { output.WriteLine("[player] not found: " + path); return; }
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Engine.Step();
+    }
 
     public static GameObject FindPath(string path)
     {
