@@ -1,4 +1,5 @@
-// Helpers the scene builders share: the main camera and blank placeholders for missing art.
+// Helpers the scene builders share: the main camera, blank placeholders for missing art, colliders.
+using TouchScript.Gestures;
 using UnityEngine;
 
 namespace Scenes
@@ -13,6 +14,49 @@ namespace Scenes
             cam.orthographic = true;
             cam.orthographicSize = size;
             return cam;
+        }
+
+        /// <summary>An empty child object (or a root when parent is null).</summary>
+        public static GameObject Child(string name, Transform parent, float x = 0, float y = 0, float z = 0)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.transform.localPosition = new Vector3(x, y, z);
+            return go;
+        }
+
+        static Mesh quad;
+        /// <summary>Blank art: a unit quad centred on the object, scaled to the size.</summary>
+        public static MeshRenderer Quad(GameObject go, float width, float height, float offsetY = 0)
+        {
+            if (quad == null)
+            {
+                quad = new Mesh { name = "Blank Quad" };
+                quad.vertices = new[] { new Vector3(-0.5f, -0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0.5f, 0.5f), new Vector3(0.5f, -0.5f) };
+                quad.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+                quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+            }
+            var art = Child(go.name + " Art", go.transform, 0, offsetY);
+            art.transform.localScale = new Vector3(width, height, 1);
+            art.AddComponent<MeshFilter>().sharedMesh = quad;
+            var r = art.AddComponent<MeshRenderer>();
+            r.sharedMaterial = new Material(Shader.Find("Unlit/Color"));
+            return r;
+        }
+
+        public static BoxCollider2D Box(GameObject go, float width, float height, float offsetY = 0)
+        {
+            var box = go.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(width, height);
+            box.offset = new Vector2(0, offsetY);
+            return box;
+        }
+
+        public static T Gesture<T>(GameObject go) where T : Gesture
+        {
+            var g = go.GetComponent<T>() ?? go.AddComponent<T>();
+            g.UseSendMessage = true;
+            return g;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Scenes
             SceneManager.Register("Scene Preload", PreloadScene.Build);
             SceneManager.Register("Scene Dashboard", () => { });
             SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);
-            SceneManager.Register("Skyscraper", () => { });
+            SceneManager.Register("Skyscraper", SkyscraperScene.Build);
             SceneManager.Register("Skyline", () => { });
         }
     }

@@ -82,6 +82,7 @@ namespace UnityEngine
             go.components.Add(c);
             if (c is Transform tr) go.SetTransform(tr);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
+            InitSerialized(c, 0);
             c.OnComponentAdded();
             if (lifecycle && suppressLifecycle == 0 && c is MonoBehaviour b && go.activeInHierarchy) WakeBehaviour(b);
             return c;
@@ -364,6 +365,27 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
         static readonly Assembly engineAssembly = typeof(Engine).Assembly;
+        /// <summary>As Unity's serializer does: serialized fields left null get an empty string, array, list or object.</summary>
+        static void InitSerialized(object o, int depth)
+        {
+            for (var t = o.GetType(); t != null && t.Assembly != engineAssembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f, false) || f.GetValue(o) != null) continue;
+                    var ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (depth < 5 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        v = Activator.CreateInstance(ft);
+                        InitSerialized(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(o, v);
+                }
+        }
         static void CopyFields(object from, object to, Dictionary<object, object> map, int depth = 0)
         {
             for (var t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)

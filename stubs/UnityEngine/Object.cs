@@ -18,7 +18,7 @@ namespace UnityEngine
         readonly int id = nextId++;
         string objName = "";
         internal bool destroyed, destroyPending;
-        public string name { get { return objName; } set { objName = value; } }
+        public virtual string name { get { return objName; } set { objName = value; } }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id;
         public override int GetHashCode() => id;
@@ -93,7 +93,7 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public new string name { get { return go.name; } set { go.name = value; } }
+        public override string name { get { return go.name; } set { go.name = value; } }
         /// <summary>Stand-in hook: after the component is added to a GameObject (Instantiate too), before Awake.</summary>
         internal virtual void OnComponentAdded() { }
         /// <summary>Stand-in hook: when the component or its GameObject is destroyed.</summary>
