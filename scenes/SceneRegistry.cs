@@ -1,4 +1,5 @@
 // The game's scenes, written as code (no engine scene files exist): each scene's builder, registered in build order.
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Scenes
@@ -12,6 +13,8 @@ namespace Scenes
             SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);
             SceneManager.Register("Skyscraper", SkyscraperScene.Build);
             SceneManager.Register("Skyline", () => { });
+            // What the game loads by Resources path: the prefabs SkyscraperSerializer names in a saved building.
+            Resources.Register("Prefab SingleFloor", () => SkyscraperScene.FloorPrefab().gameObject);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Scenes
             nav.serializer.gameContainerToSerialize = building.gameObject;
             nav.deserializer = nav.gameObject.AddComponent<SkyscraperDeserializer>();
             nav.deserializer.gameContainerToSerialize = building.gameObject;
-            nav.buildingMetaInfos = new SerializeStateAbstract[0];
+            nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
             //TRAY SkyscraperTray.Build(cam);
         }
@@ -101,8 +101,10 @@ namespace Scenes
             return gen;
         }
 
+        static SingleFloor floorPrefab;
         /// <summary>One floor: pan to move it, tap to bounce; its rooms come from FloorCreation's room prefabs.</summary>
-        public static SingleFloor FloorPrefab()
+        public static SingleFloor FloorPrefab() => floorPrefab ? floorPrefab : floorPrefab = MakeFloorPrefab();
+        static SingleFloor MakeFloorPrefab()
         {
             var go = Engine.NewPrefab("Prefab SingleFloor");
             go.tag = "floor";
@@ -154,6 +156,7 @@ namespace Scenes
             var queue = Scenes.Build.Child("Elevator Queue", go.transform).AddComponent<ElevatorPeopleQueue>();
             queue.floor = floor;
             floor.elevatorPeopleQueue = queue;
+            go.AddComponent<SerializeStateFloor>();
             return floor;
         }
 
