@@ -48,7 +48,21 @@ namespace Scenes
             nav.deserializer.gameContainerToSerialize = building.gameObject;
             nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
+            HomeButton(cam);
             //TRAY SkyscraperTray.Build(cam);
+        }
+
+        /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
+        static void HomeButton(Camera cam)
+        {
+            var go = Scenes.Build.Child("Home Button", cam.transform, -8.5f, 6.2f, 5);
+            Scenes.Build.Box(go, 1, 1);
+            Scenes.Build.Quad(go, 1, 1);
+            Scenes.Build.Gesture<TapGesture>(go);
+            var nav = go.AddComponent<NavigationEvent>();
+            nav.navigateToScene = SceneStringAttribute.kDashboardScene;
+            go.AddComponent<TapButtonAction>().tapEvent.AddPersistentListener(nav, "navigationRequest");
+            go.AddComponent<PersistentBehaviorBackButton>().navigationEvent = nav;
         }
 
         static StateBehaviorManager.StateInfo State(string name, int uuid) => new StateBehaviorManager.StateInfo { name = name, uuid = uuid };
