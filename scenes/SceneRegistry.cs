@@ -9,10 +9,10 @@ namespace Scenes
         public static void RegisterAll()
         {
             SceneManager.Register("Scene Preload", PreloadScene.Build);
-            SceneManager.Register("Scene Dashboard", () => { });
+            DashboardScene.Register();
             SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);
             SceneManager.Register("Skyscraper", SkyscraperScene.Build);
-            SceneManager.Register("Skyline", () => { });
+            SceneManager.Register("Skyline", SkylineScene.Build);
             // What the game loads by Resources path: the prefabs SkyscraperSerializer names in a saved building.
             Resources.Register("Prefab SingleFloor", () => SkyscraperScene.FloorPrefab().gameObject);
         }

@@ -171,6 +171,7 @@ namespace Scenes
             queue.floor = floor;
             floor.elevatorPeopleQueue = queue;
             go.AddComponent<SerializeStateFloor>();
+            go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
             return floor;
         }
 

@@ -195,6 +195,7 @@ public class MinatureBuildingDeserializer : MonoBehaviour, IAudioVariable {
 
 		SkyscraperBuildingIndex.removeRecordAtIndex(serializeIndex, false);
 		SkyscraperBuildingIndex.addGame(record, gameObjectIndex);
+		SkyscraperBuildingIndex.save();
 
 		_moveAndDeleteObjects[gameObjectIndex].serializeIndex = gameObjectIndex;
 		_moveAndDeleteObjects[gameObjectIndex].gameObject.transform.DOMove(_spawnPositions[gameObjectIndex], 0.5f).SetEase(Ease.OutBounce, 2f);

@@ -3,8 +3,8 @@
  * it away. When the pan begins, it enlarges the tower and raises StartMovingSkyscraper. During the
  * drag, horizontal travel of whole spacing steps near the original height asks the deserializer to
  * rearrange the towers, and reaching the upper-right quarter of the screen raises
- * MovingSkyscraper. On release it restores sorting layers, saves the new position if the tower is
- * near its row, plays rock particles, and raises StopMovingSkyscraper with whether to tween back.
+ * MovingSkyscraper. On release it restores sorting layers, saves the new order, plays rock particles
+ * if the tower is near its row, and raises StopMovingSkyscraper with whether to tween back.
  * The events are static, so every listener hears every tower.
  */
 using UnityEngine;
@@ -23,8 +23,7 @@ public class MoveAndDeleteSkyscrapers : MonoBehaviour, IGestureDelegate {
 	public delegate void MovingSkyscraperEvent(Vector3 worldPosition);
 	public delegate void StartMovingSkyscraperEvent();
 	/// <summary>
-	/// buildingShouldTweenBack is false when the tower was dropped near its row and its new
-	/// position was saved.
+	/// buildingShouldTweenBack is false when the tower was dropped near its row.
 	/// </summary>
 	public delegate void StopMovingSkyscraperEvent(MoveAndDeleteSkyscrapers skyscraper, bool buildingShouldTweenBack, Vector3 worldPosition);
 	public static event MovingSkyscraperEvent MovingSkyscraper;
@@ -148,10 +147,11 @@ public class MoveAndDeleteSkyscrapers : MonoBehaviour, IGestureDelegate {
         changeSortingOrderOnPress.moveLayersBackToOriginalLayer();
 
 		if (SkyscraperBuildingIndex.gameCount > 1) {
+            // The order the drag made is committed wherever the tower is dropped: the neighbours already
+            // took their new slots and indices. A drop within 5 units of the row also plays the particles
+            // after 0.25 s, and listeners are told not to tween the tower back.
+            minatureBuildingDeserializer.serializeNewPosition(serializeIndex, gameObjectIndex);
 			if (Mathf.Abs(transform.position.y - parentOriginalPosition.y) < 5.0f) {
-                // A drop within 5 units of the row commits the order to the deserializer and plays
-                // the particles after 0.25 s. Listeners are then told not to tween the tower back.
-                minatureBuildingDeserializer.serializeNewPosition(serializeIndex, gameObjectIndex);
                 buildingShouldTweenBack = false;
                 StartCoroutine(playParticles(0.25f));
             }

@@ -30,6 +30,13 @@ public class Amplitude
     {
         var props = eventParams == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventParams);
         Recorded.Add((evt, props));
-        Debug.Log("[analytics] " + evt + " {" + string.Join(", ", props.Select(kv => kv.Key + ": " + System.Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture))) + "}");
+        Debug.Log("[analytics] " + evt + " {" + string.Join(", ", props.Select(kv => kv.Key + ": " + Show(kv.Value))) + "}");
+    }
+
+    // A list value (e.g. an array of language codes) prints as [a, b].
+    static string Show(object value)
+    {
+        if (value is System.Collections.IEnumerable list && !(value is string)) return "[" + string.Join(", ", list.Cast<object>().Select(Show)) + "]";
+        return System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 }

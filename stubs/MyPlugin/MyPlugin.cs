@@ -1,11 +1,15 @@
 // Stand-in for MyPlugin, the native app-shell plug-in (billing, installed apps, device language, preferences); only what src/ calls.
 using System;
 using System.Globalization;
+using System.Runtime.CompilerServices;
+
+// Only the tests' assembly sees the paid switch.
+[assembly: InternalsVisibleTo("Tests")]
 
 public static class MyPlugin
 {
-    // Only tests may set this; the app always answers unpaid.
-    public static bool SubscriptionPaidForTests = false;
+    // Only tests may set this (internal, seen by the Tests assembly alone); the app always answers unpaid.
+    internal static bool SubscriptionPaidForTests = false;
 
     public static bool unityValidateSubscription(string bundleIdentifier) { return SubscriptionPaidForTests; }
 

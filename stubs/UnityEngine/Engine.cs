@@ -365,7 +365,7 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
         static readonly Assembly engineAssembly = typeof(Engine).Assembly;
-        /// <summary>As Unity's serializer does: serialized fields left null get an empty string, array, list or object.</summary>
+        /// <summary>As Unity's serializer does: serialized fields left null get an empty string, array, list or object (not System types such as Dictionary, which Unity leaves null).</summary>
         static void InitSerialized(object o, int depth)
         {
             for (var t = o.GetType(); t != null && t.Assembly != engineAssembly; t = t.BaseType)
@@ -378,7 +378,7 @@ namespace UnityEngine
                     else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (depth < 5 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                             && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                             && ft.IsDefined(typeof(SerializableAttribute), false) && !(ft.Namespace ?? "").StartsWith("System") && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         v = Activator.CreateInstance(ft);
                         InitSerialized(v, depth + 1);
