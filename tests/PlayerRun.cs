@@ -14,6 +14,9 @@ public sealed class PlayerRun : IDisposable
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
+        // The device language comes from the system culture: fixed, so runs read the same everywhere.
+        psi.Environment["LANG"] = "en_US.UTF-8";
+        psi.Environment.Remove("LC_ALL");
         using var p = Process.Start(psi);
         var stdout = p.StandardOutput.ReadToEndAsync();
         var stderr = p.StandardError.ReadToEndAsync();
