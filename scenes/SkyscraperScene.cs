@@ -49,7 +49,7 @@ namespace Scenes
             nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
             HomeButton(cam);
-            //TRAY SkyscraperTray.Build(cam);
+            SkyscraperTray.Build(cam);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
