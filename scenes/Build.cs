@@ -52,6 +52,21 @@ namespace Scenes
             return box;
         }
 
+        /// <summary>A fade over the camera's view: its overlay tweens to the colour when the object is enabled.</summary>
+        public static FadeInOutOnEnable Fade(string name, Camera cam, Color to, bool active)
+        {
+            var go = Child(name, cam.transform, 0, 0, 1);
+            var overlay = Child("Overlay", go.transform);
+            overlay.AddComponent<SpriteRenderer>().color = active ? Color.white : Color.clear;
+            var fade = go.AddComponent<FadeInOutOnEnable>();
+            fade.animateOnEnable = true;
+            fade.color = to;
+            fade.defaultDuration = 0.5f;
+            fade.fadableObjects = new System.Collections.Generic.List<GameObject> { overlay };
+            go.SetActive(active);
+            return fade;
+        }
+
         public static T Gesture<T>(GameObject go) where T : Gesture
         {
             var g = go.GetComponent<T>() ?? go.AddComponent<T>();

@@ -43,8 +43,8 @@ namespace Scenes
             skyline.backgroundPrefabs = new[] { new MinatureBuildingDeserializer.BackgroundPrefabs { buildingPrefab = BackgroundPrefab(), percent = 1 } };
             skyline.tbPanZoomController = panZoom;
             skyline.simplePanGesture = cameraPan;
-            skyline.fadeIn = Fade("Fade In", cam, Color.clear, true);
-            skyline.fadeOut = Fade("Fade Out", cam, Color.white, false);
+            skyline.fadeIn = Scenes.Build.Fade("Fade In", cam, Color.clear, true);
+            skyline.fadeOut = Scenes.Build.Fade("Fade Out", cam, Color.white, false);
 
             var nav = new GameObject("Navigation");
             skyline.loadScene = nav.AddComponent<TBLoadScene>();
@@ -83,20 +83,6 @@ namespace Scenes
             trash.particleSys = Scenes.Build.Child("Dust", go.transform).AddComponent<ParticleSystem>();
             Daltevio.TBLayerUtils.setLayerRecursively(go, LayerMask.NameToLayer("UI"));
             return trash;
-        }
-
-        static FadeInOutOnEnable Fade(string name, Camera cam, Color to, bool active)
-        {
-            var go = Scenes.Build.Child(name, cam.transform, 0, 0, 1);
-            var overlay = Scenes.Build.Child("Overlay", go.transform);
-            overlay.AddComponent<SpriteRenderer>().color = active ? Color.white : Color.clear;
-            var fade = go.AddComponent<FadeInOutOnEnable>();
-            fade.animateOnEnable = true;
-            fade.color = to;
-            fade.defaultDuration = 0.5f;
-            fade.fadableObjects = new List<GameObject> { overlay };
-            go.SetActive(active);
-            return fade;
         }
 
         static SerializeStateMinatureBuilding miniature;

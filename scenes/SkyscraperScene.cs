@@ -40,8 +40,8 @@ namespace Scenes
             nav.buildingLayersController = layers;
             nav.startInState = NoneState;
             nav.homeSceneLoader = nav.gameObject.AddComponent<TBLoadScene>();
-            nav.fadeIn = Fade("Fade In", cam, Color.clear, true);
-            nav.fadeOut = Fade("Fade Out", cam, Color.white, false);
+            nav.fadeIn = Scenes.Build.Fade("Fade In", cam, Color.clear, true);
+            nav.fadeOut = Scenes.Build.Fade("Fade Out", cam, Color.white, false);
             nav.serializer = nav.gameObject.AddComponent<SkyscraperSerializer>();
             nav.serializer.gameContainerToSerialize = building.gameObject;
             nav.deserializer = nav.gameObject.AddComponent<SkyscraperDeserializer>();
@@ -76,20 +76,6 @@ namespace Scenes
             Scenes.Build.Gesture<SimplePanGesture>(surface);
             var panZoom = surface.AddComponent<TBPanZoomController>();
             panZoom.panZoomCamera = cam;
-        }
-
-        static FadeInOutOnEnable Fade(string name, Camera cam, Color to, bool active)
-        {
-            var go = Scenes.Build.Child(name, cam.transform, 0, 0, 1);
-            var overlay = Scenes.Build.Child("Overlay", go.transform);
-            overlay.AddComponent<SpriteRenderer>().color = active ? Color.white : Color.clear;
-            var fade = go.AddComponent<FadeInOutOnEnable>();
-            fade.animateOnEnable = true;
-            fade.color = to;
-            fade.defaultDuration = 0.5f;
-            fade.fadableObjects = new List<GameObject> { overlay };
-            go.SetActive(active);
-            return fade;
         }
 
         static BuildingGenerator Building()
