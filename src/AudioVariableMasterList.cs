@@ -58,11 +58,4 @@ public class AudioVariableMasterList : MonoBehaviour
         }
         variable = existing;
     }
-
-    public AudioVariableInfo getAudioVariable(string name)
-    {
-        AudioVariableInfo variable;
-        _variables.TryGetValue(name, out variable);
-        return variable;
-    }
 }

@@ -4,15 +4,12 @@ using UnityEngine;
 public class MediaPlayerCtrl : MonoBehaviour
 {
     public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED, STOPPED, ERROR }
-    public enum MEDIAPLAYER_ERROR { MEDIA_ERROR_IO }
 
     public delegate void VideoEnd();
     public delegate void VideoFirstFrameReady();
-    public delegate void VideoError(MEDIAPLAYER_ERROR errorCode, MEDIAPLAYER_ERROR errorCodeExtra);
 
     public VideoEnd OnEnd;
     public VideoFirstFrameReady OnVideoFirstFrameReady;
-    public VideoError OnVideoError;
 
     MEDIAPLAYER_STATE state = MEDIAPLAYER_STATE.NOT_READY;
 
@@ -24,6 +21,5 @@ public class MediaPlayerCtrl : MonoBehaviour
     {
         state = MEDIAPLAYER_STATE.ERROR;
         Debug.Log("MediaPlayerCtrl: cannot open " + strFileName);
-        if (OnVideoError != null) OnVideoError(MEDIAPLAYER_ERROR.MEDIA_ERROR_IO, MEDIAPLAYER_ERROR.MEDIA_ERROR_IO);
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         internal static float levelLoadTime;
         internal static void Advance()
         {
@@ -44,18 +43,14 @@ namespace UnityEngine
         static void Write(string prefix, object m) { lock (Output) Output.WriteLine(prefix + (m == null ? "Null" : m.ToString())); }
         public static void Log(object m) => Write("", m);
         public static void Log(object m, Object context) => Write("", m);
-        public static void LogFormat(string f, params object[] a) => Write("", string.Format(f, a));
         public static void LogWarning(object m) => Write("[warning] ", m);
         public static void LogWarning(object m, Object context) => Write("[warning] ", m);
-        public static void LogWarningFormat(string f, params object[] a) => Write("[warning] ", string.Format(f, a));
         public static void LogError(object m) => Write("[error] ", m);
         public static void LogError(object m, Object context) => Write("[error] ", m);
-        public static void LogErrorFormat(string f, params object[] a) => Write("[error] ", string.Format(f, a));
         public static void LogException(Exception e) => Write("[exception] ", e);
         public static void LogException(Exception e, Object context) => Write("[exception] ", e);
         public static void Assert(bool condition) { if (!condition) Write("[assert] ", "Assertion failed"); }
         public static void Assert(bool condition, object m) { if (!condition) Write("[assert] ", m); }
-        public static void Break() { }
         // Editor drawing: nothing to draw without a renderer.
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
@@ -74,25 +69,16 @@ namespace UnityEngine
         static string dataPath = Path.GetFullPath("data");
         /// <summary>The data folder (the player's --data).</summary>
         public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } internal set { dataPath = Path.GetFullPath(value); } }
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string bundleIdentifier => "skyscraper";
         public static string identifier => bundleIdentifier;
         public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         [Obsolete] public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
-        [Obsolete] public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
         [Obsolete] public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
         [Obsolete] public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        [Obsolete] public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
         public static bool isQuitting { get; private set; }
         public static void Quit() { isQuitting = true; Engine.Quit(); }
-        public static void OpenURL(string url) => Debug.Log("[open url] " + url);
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
@@ -108,7 +94,6 @@ namespace UnityEngine
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
         public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         /// <summary>Stand-in: the player's --size.</summary>
         public static void SetSize(int w, int h) { width = w; height = h; }
@@ -147,8 +132,6 @@ namespace UnityEngine
         public static float GetFloat(string k) => GetFloat(k, 0);
         public static float GetFloat(string k, float d) => Values.TryGetValue(k, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : d;
         public static bool HasKey(string k) => Values.ContainsKey(k);
-        public static void DeleteKey(string k) { if (Values.Remove(k)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Resources
@@ -173,9 +156,7 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object =>
             registry.Keys.Where(k => k == path || k.StartsWith(path.TrimEnd('/') + "/") || path == "").Select(k => Load(k, typeof(T))).OfType<T>().ToArray();
         public static Object[] LoadAll(string path) => LoadAll<Object>(path);
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path));
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object o) { }
     }
 
     public class ResourceRequest : AsyncOperation

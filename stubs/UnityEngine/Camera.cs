@@ -26,7 +26,6 @@ namespace UnityEngine
         public int pixelWidth => Mathf.RoundToInt(Screen.width * rect.width);
         public int pixelHeight => Mathf.RoundToInt(Screen.height * rect.height);
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
-        public void ResetAspect() => aspectValue = 0;
         Matrix4x4? worldToCamera;
         /// <summary>Unity's view matrix (camera space looks down -z); kept as set until reset.</summary>
         public Matrix4x4 worldToCameraMatrix
@@ -40,7 +39,6 @@ namespace UnityEngine
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current => main;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         // Camera space: x right, y up, z forward (the view direction).
         Vector3 ViewportToLocal(Vector3 v)
@@ -85,8 +83,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
         public int length => keys.Length;
         public Keyframe this[int i] => keys[i];
@@ -130,7 +126,6 @@ namespace UnityEngine
     {
         public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         public GradientAlphaKey[] alphaKeys { get; set; } = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
         public Color Evaluate(float t)
         {
             var c = Pick(colorKeys.Select(k => (k.time, (Vector4)k.color)).ToArray(), t);
@@ -160,8 +155,6 @@ namespace UnityEngine.SceneManagement
         public string name => SceneManager.NameOf(handle);
         public int buildIndex => SceneManager.IndexOf(name);
         public bool isLoaded => handle != 0 && handle == SceneManager.activeHandle;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() { var h = handle; return Engine.Roots().Where(g => g.sceneHandle == h).ToArray(); }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -184,10 +177,7 @@ namespace UnityEngine.SceneManagement
         public static void Register(string name, Action build) => scenes.Add((name, build));
         internal static string NameOf(int handle) => names.TryGetValue(handle, out var n) ? n : "";
         internal static int IndexOf(string name) => scenes.FindIndex(s => s.name == name);
-        public static int sceneCount => activeHandle == 0 ? 0 : 1;
-        public static int sceneCountInBuildSettings => scenes.Count;
         public static Scene GetActiveScene() => new Scene(activeHandle);
-        public static Scene GetSceneByName(string name) => NameOf(activeHandle) == name ? GetActiveScene() : default(Scene);
 
         public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
         public static void LoadScene(string name, LoadSceneMode mode)

@@ -16,7 +16,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => new SceneManagement.Scene(sceneHandle);
 
         public GameObject() : this("New Game Object") { }
@@ -33,13 +32,6 @@ namespace UnityEngine
         }
         internal void SetTransform(Transform t) { tr = t; }
 
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            return go;
-        }
 
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy
@@ -53,7 +45,6 @@ namespace UnityEngine
         }
         [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public void SetActive(bool value) => Engine.SetActive(this, value);
-        [Obsolete] public void SetActiveRecursively(bool value) { foreach (var t in tr.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value); }
         public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -97,7 +88,6 @@ namespace UnityEngine
         public static GameObject Find(string name) => Engine.Find(name);
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
         public void SendMessage(string m) => SendMessage(m, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string m, object v) => SendMessage(m, v, SendMessageOptions.RequireReceiver);

@@ -63,7 +63,6 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type t) => Engine.FindObjects(t).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type t) => Engine.FindObjects(t).ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type t) => Engine.FindObjects(t, true).ToArray();
     }
 
     public class ScriptableObject : Object
@@ -159,7 +158,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
@@ -174,10 +172,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine c) => Engine.StopCoroutines(this, x => x == c);
         public void StopCoroutine(IEnumerator e) => Engine.StopCoroutines(this, x => x.root == e);
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, x => x.methodName == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, x => true);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
         public bool IsInvoking() => Engine.IsInvoking(this, null);

@@ -24,9 +24,6 @@ namespace UnityEngine
         internal string name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(name);
-        public int fullPathHash => Animator.StringToHash("Base Layer." + name);
-        public bool IsName(string name) => name == this.name || name == "Base Layer." + this.name;
     }
 
     public struct AnimatorClipInfo

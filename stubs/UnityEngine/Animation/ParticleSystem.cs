@@ -23,8 +23,6 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public ParticleSystemSimulationSpace simulationSpace { get; set; }
 
-        /// <summary>Stand-in: how many particles Emit has made.</summary>
-        public int emittedCount => deaths == null ? 0 : deaths.Count;
         [System.NonSerialized] List<float> deaths;
         [System.NonSerialized] float addedAt, playStart;
         [System.NonSerialized] bool touched, playing;
@@ -56,7 +54,6 @@ namespace UnityEngine
         {
             (deaths ?? (deaths = new List<float>())).Add(Time.time + particle.lifetime);
         }
-        public int particleCount => deaths == null ? 0 : deaths.FindAll(d => d > Time.time).Count;
     }
 
     public sealed class ParticleSystemRenderer : Renderer { }

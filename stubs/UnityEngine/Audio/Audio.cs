@@ -66,7 +66,6 @@ namespace UnityEngine.Audio
         // Stand-in: a parameter is exposed once set (a scene exposes one by setting its starting value).
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public AudioMixerSnapshot FindSnapshot(string name) => snapshots.Find(s => s.name == name);
         /// <summary>Stand-in: the snapshot last transitioned to.</summary>
         public AudioMixerSnapshot activeSnapshot { get; internal set; }
     }

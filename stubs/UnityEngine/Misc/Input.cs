@@ -1,5 +1,5 @@
 // Stand-in for Unity's device input (Input, Gyroscope, TouchScreenKeyboard, SystemInfo): no sensors, no keyboard;
-// touches come through the TouchScript stand-in. Only a key press (the player's back key) can be fed in.
+// touches come through the TouchScript stand-in.
 namespace UnityEngine
 {
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
@@ -8,23 +8,11 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Gyroscope gyroscope = new Gyroscope();
-        static KeyCode pressedKey;
-        static int pressedFrame = -1;
 
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
         public static Gyroscope gyro => gyroscope;
 
-        /// <summary>Stand-in only: the key reads as pressed down during the first frame in which it is asked for.</summary>
-        public static void PressKey(KeyCode key) { pressedKey = key; pressedFrame = -1; }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            if (key == KeyCode.None || key != pressedKey) return false;
-            if (pressedFrame == -1) pressedFrame = Time.frameCount;
-            if (pressedFrame == Time.frameCount) return true;
-            pressedKey = KeyCode.None;
-            return false;
-        }
+        public static bool GetKeyDown(KeyCode key) => false;
     }
 
     public class Gyroscope

@@ -208,7 +208,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
         public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; version++; } }
-        public int pointCount => m_Points.Length;
 
         internal override Vector2[] LocalPoints()
         {

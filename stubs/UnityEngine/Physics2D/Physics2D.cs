@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         static World world;
         static Vector2 gravityValue = new Vector2(0, -9.81f);
@@ -205,7 +204,6 @@ namespace UnityEngine
             long k = Key(collider1, collider2);
             if (ignore ? ignored.Add(k) : ignored.Remove(k)) collider1.dirty = collider2.dirty = true;
         }
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => ignored.Contains(Key(collider1, collider2));
 
         // ---- Queries: on the current transforms; triggers are hit too (Unity's default). ----
 
@@ -265,11 +263,8 @@ namespace UnityEngine
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => PointList(point, layerMask).FirstOrDefault();
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => PointList(point, layerMask).ToArray();
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = DefaultRaycastLayers) => Fill(PointList(point, layerMask), results);
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => CircleList(point, radius, layerMask).FirstOrDefault();
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => CircleList(point, radius, layerMask).ToArray();
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers) => Fill(CircleList(point, radius, layerMask), results);
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) => AreaList(pointA, pointB, layerMask).FirstOrDefault();
         public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) => AreaList(pointA, pointB, layerMask).ToArray();
         public static int OverlapAreaNonAlloc(Vector2 pointA, Vector2 pointB, Collider2D[] results, int layerMask = DefaultRaycastLayers) => Fill(AreaList(pointA, pointB, layerMask), results);
 
@@ -300,10 +295,6 @@ namespace UnityEngine
             RayList(origin, direction, distance, layerMask).FirstOrDefault();
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             RayList(origin, direction, distance, layerMask).ToArray();
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Fill(RayList(origin, direction, distance, layerMask), results);
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) =>
-            RayList(start, end - start, (end - start).magnitude, layerMask).FirstOrDefault();
         public static int LinecastNonAlloc(Vector2 start, Vector2 end, RaycastHit2D[] results, int layerMask = DefaultRaycastLayers) =>
             Fill(RayList(start, end - start, (end - start).magnitude, layerMask), results);
 
@@ -328,8 +319,6 @@ namespace UnityEngine
             return hits;
         }
 
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            CircleCastList(origin, radius, direction, distance, layerMask).FirstOrDefault();
         public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Fill(CircleCastList(origin, radius, direction, distance, layerMask), results);
     }

@@ -28,15 +28,12 @@ namespace UnityEngine
 
         void Set(string name, object value) => m_Properties = new Dictionary<string, object>(m_Properties ?? new Dictionary<string, object>()) { [name] = value };
         T Get<T>(string name) { object v; return m_Properties != null && m_Properties.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
-        public bool HasProperty(string name) => m_Properties != null && m_Properties.ContainsKey(name);
         public void SetFloat(string name, float value) => Set(name, value);
         public float GetFloat(string name) => Get<float>(name);
         public void SetInt(string name, int value) => Set(name, (float)value);
         public int GetInt(string name) => (int)Get<float>(name);
         public void SetColor(string name, Color value) => Set(name, value);
         public Color GetColor(string name) => Get<Color>(name);
-        public void SetVector(string name, Vector4 value) => Set(name, value);
-        public Vector4 GetVector(string name) => Get<Vector4>(name);
         public void SetTexture(string name, Texture value) => Set(name, value);
         public Texture GetTexture(string name) => Get<Texture>(name);
     }
@@ -53,9 +50,7 @@ namespace UnityEngine
             return s;
         }
         public static void SetGlobalFloat(string name, float value) => globals[name] = new Vector4(value, 0, 0, 0);
-        public static float GetGlobalFloat(string name) { Vector4 v; return globals.TryGetValue(name, out v) ? v.x : 0f; }
         public static void SetGlobalVector(string name, Vector4 value) => globals[name] = value;
-        public static Vector4 GetGlobalVector(string name) { Vector4 v; return globals.TryGetValue(name, out v) ? v : default(Vector4); }
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -77,7 +72,6 @@ namespace UnityEngine
             m_Pixels = new Color[width * height];
         }
         public TextureFormat format { get; private set; }
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
         public void Apply() { }
         // Nothing is rendered, so there are no pixels to read back: the texture keeps what it holds.

@@ -77,7 +77,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties == null ? null : new Dictionary<string, object>(properties.values); }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.values = block == null ? new Dictionary<string, object>() : new Dictionary<string, object>(block); }
     }
 
     public struct SortingLayer
@@ -149,7 +148,6 @@ namespace UnityEngine
             if (index < 0 || index >= positionCount) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => m_Positions[index];
 
         internal override Bounds WorldBounds()
         {

@@ -61,7 +61,6 @@ namespace UnityEngine.Events
 
         protected void AddCall(Delegate d) { if (d != null) Calls.Add(d); }
         protected void RemoveCall(Delegate d) => Calls.RemoveAll(x => x.Equals(d));
-        public void RemoveAllListeners() => Calls.Clear();
 
         /// <summary>Runs the persistent calls, then hands back the runtime listeners (as they were) for a typed call.</summary>
         protected T[] Prepare<T>(params object[] args) where T : Delegate
