@@ -5,16 +5,12 @@ using UnityEngine;
 
 namespace TouchScript.Gestures
 {
-    public class TapGesture : Gesture
+    /// <summary>Stand-in only: what Tap and LongPress share, the finger's start and failing once it strays past DistanceLimit.</summary>
+    public abstract class HeldGesture : Gesture
     {
-        [SerializeField] float timeLimit = float.PositiveInfinity;
-        [SerializeField] float distanceLimit = 1f;
-        float startTime;
-        Vector2 startPosition;
-
-        public float TimeLimit { get => timeLimit; set => timeLimit = value; }
-        public float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
-        public event EventHandler<EventArgs> Tapped;
+        protected float startTime;
+        protected Vector2 startPosition;
+        public abstract float DistanceLimit { get; set; }
 
         internal override void touchesBegan(IList<TouchPoint> touches)
         {
@@ -27,6 +23,16 @@ namespace TouchScript.Gestures
         {
             if ((ScreenPosition - startPosition).magnitude > DistanceLimit * Dpcm) setState(GestureState.Failed);
         }
+    }
+
+    public class TapGesture : HeldGesture
+    {
+        [SerializeField] float timeLimit = float.PositiveInfinity;
+        [SerializeField] float distanceLimit = 1f;
+
+        public float TimeLimit { get => timeLimit; set => timeLimit = value; }
+        public override float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
+        public event EventHandler<EventArgs> Tapped;
 
         internal override void touchesEnded(IList<TouchPoint> touches)
         {
@@ -78,28 +84,14 @@ namespace TouchScript.Gestures
         }
     }
 
-    public class LongPressGesture : Gesture
+    public class LongPressGesture : HeldGesture
     {
         [SerializeField] float timeToPress = 1f;
         [SerializeField] float distanceLimit = float.PositiveInfinity;
-        float startTime;
-        Vector2 startPosition;
 
         public float TimeToPress { get => timeToPress; set => timeToPress = value; }
-        public float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
+        public override float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
         public event EventHandler<EventArgs> LongPressed;
-
-        internal override void touchesBegan(IList<TouchPoint> touches)
-        {
-            if (activeTouches.Count > touches.Count) return;
-            startTime = Time.time;
-            startPosition = ScreenPosition;
-        }
-
-        internal override void touchesMoved(IList<TouchPoint> touches)
-        {
-            if ((ScreenPosition - startPosition).magnitude > DistanceLimit * Dpcm) setState(GestureState.Failed);
-        }
 
         internal override void touchesEnded(IList<TouchPoint> touches)
         {
