@@ -67,6 +67,20 @@ namespace Scenes
             return fade;
         }
 
+        /// <summary>A button whose tap (and, with deviceBack, the device's back button) asks for a scene through a NavigationEvent.</summary>
+        public static NavigationEvent NavigationButton(string name, Transform parent, float x, float y, string scene, bool deviceBack)
+        {
+            var go = Child(name, parent, x, y, 5);
+            Box(go, 1, 1);
+            Quad(go, 1, 1);
+            Gesture<TapGesture>(go);
+            var nav = go.AddComponent<NavigationEvent>();
+            nav.navigateToScene = scene;
+            go.AddComponent<TapButtonAction>().tapEvent.AddPersistentListener(nav, "navigationRequest");
+            if (deviceBack) go.AddComponent<PersistentBehaviorBackButton>().navigationEvent = nav;
+            return nav;
+        }
+
         public static T Gesture<T>(GameObject go) where T : Gesture
         {
             var g = go.GetComponent<T>() ?? go.AddComponent<T>();

@@ -23,12 +23,7 @@ namespace Scenes
             cam.gameObject.AddComponent<TBCameraLayer2D>();
             TouchControl(cam);
 
-            var states = new GameObject("State Manager").AddComponent<StateBehaviorManager>();
-            states.states = new List<StateBehaviorManager.StateInfo>
-            {
-                State("None", NoneState), State("Electricity", ElectricityState), State("Water", WaterState),
-                State("Structure", StructureState), State("Transport", TransportState),
-            };
+            StateManager();
             new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
 
             var building = Building();
@@ -50,19 +45,22 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            SkyscraperLayers.Build(cam);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
-        static void HomeButton(Camera cam)
+        static void HomeButton(Camera cam) => Scenes.Build.NavigationButton("Home Button", cam.transform, -8.5f, 6.2f, SceneStringAttribute.kDashboardScene, true);
+
+        /// <summary>The state machine: none, then one state a building layer.</summary>
+        internal static StateBehaviorManager StateManager()
         {
-            var go = Scenes.Build.Child("Home Button", cam.transform, -8.5f, 6.2f, 5);
-            Scenes.Build.Box(go, 1, 1);
-            Scenes.Build.Quad(go, 1, 1);
-            Scenes.Build.Gesture<TapGesture>(go);
-            var nav = go.AddComponent<NavigationEvent>();
-            nav.navigateToScene = SceneStringAttribute.kDashboardScene;
-            go.AddComponent<TapButtonAction>().tapEvent.AddPersistentListener(nav, "navigationRequest");
-            go.AddComponent<PersistentBehaviorBackButton>().navigationEvent = nav;
+            var states = new GameObject("State Manager").AddComponent<StateBehaviorManager>();
+            states.states = new List<StateBehaviorManager.StateInfo>
+            {
+                State("None", NoneState), State("Electricity", ElectricityState), State("Water", WaterState),
+                State("Structure", StructureState), State("Transport", TransportState),
+            };
+            return states;
         }
 
         static StateBehaviorManager.StateInfo State(string name, int uuid) => new StateBehaviorManager.StateInfo { name = name, uuid = uuid };
@@ -78,7 +76,7 @@ namespace Scenes
             panZoom.panZoomCamera = cam;
         }
 
-        static BuildingGenerator Building()
+        internal static BuildingGenerator Building()
         {
             var go = new GameObject("Building");
             var gen = go.AddComponent<BuildingGenerator>();

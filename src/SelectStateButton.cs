@@ -76,8 +76,8 @@ public class SelectStateButton : MonoBehaviour
 	
 	public void toggle ()
 	{
-		if (_isEnabled) {
-		}
+		if (_isEnabled)
+			unselectState();
 		else
 			selectState();
 	}
