@@ -48,6 +48,7 @@ namespace Scenes
             nav.deserializer.gameContainerToSerialize = building.gameObject;
             nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
+            People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
         }

@@ -436,7 +436,8 @@ namespace UnityEngine
             if (!t.IsValueType && (t.IsDefined(typeof(SerializableAttribute), false) || (engineType && t.Assembly == engineAssembly)))
             {
                 object copy;
-                try { copy = Activator.CreateInstance(t, true); } catch { return v; }
+                // A serializable class without a parameterless constructor is made as Unity's serializer makes it: uninitialised.
+                try { copy = Activator.CreateInstance(t, true); } catch (MissingMethodException) { copy = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t); }
                 CopyFields(v, copy, map, depth + 1);
                 return copy;
             }
