@@ -43,6 +43,7 @@ namespace Scenes
             nav.deserializer.gameContainerToSerialize = building.gameObject;
             nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
+            People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
