@@ -109,6 +109,7 @@ public class Commands
     {
         if (target.Contains(",") && !target.Contains("/") && FindPath(target) == null) return Vec(target);
         var go = FindPath(target) ?? throw new ArgumentException("not found: " + target);
+        if (go.transform is RectTransform) return go.transform.position; // UI on an overlay canvas stands in screen pixels
         var col = go.GetComponent<Collider2D>();
         var ren = go.GetComponent<Renderer>();
         var world = col != null && col.enabled ? col.bounds.center : ren != null ? ren.bounds.center : go.transform.position;
@@ -119,7 +120,21 @@ public class Commands
     void Drag(string rest)
     {
         var a = Args(rest);
-        Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, a.Length > 2 ? F(a[2]) : 0.5f);
+        var ui = ExecuteEvents.GetEventHandler<IDragHandler>(FindPath(a[0]));
+        if (ui != null) DragUI(ui, Point(a[0]), Point(a[1]), a.Length > 2 ? F(a[2]) : 0.5f);
+        else Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, a.Length > 2 ? F(a[2]) : 0.5f);
+    }
+
+    /// <summary>A drag on UI (a path under a canvas): the pointer's moves go to the drag handler over simulated frames.</summary>
+    static void DragUI(GameObject handler, Vector2 from, Vector2 to, float seconds)
+    {
+        var frames = Math.Max(2, (int)Math.Round(seconds * 60));
+        for (int f = 1; f <= frames; f++)
+        {
+            ExecuteEvents.Execute(handler, new PointerEventData(EventSystem.current) { delta = (to - from) / frames }, ExecuteEvents.dragHandler);
+            Engine.Step();
+        }
+        Engine.Run(0.1f);
     }
 
     /// <summary>Fingers down at the starts, moved over simulated frames to the ends, then lifted.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI, Canvas, CanvasRenderer): plain state holders with only what src/ calls;
-// Button and Toggle answer a pointer click as in Unity, so the player can click them.
+// Button and Toggle answer a pointer click as in Unity, so the player can click them; a ScrollRect scrolls when dragged.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -75,17 +75,36 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    /// <summary>A vertical drag moves the content, clamped to its height over the view (the ScrollRect's own rect; no
+    /// elastic overshoot), and reports the normalized position (1 at the top) through onValueChanged, as Unity's does.</summary>
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         float vertical = 1f;
 
+        float Scrollable => content == null ? 0 : Mathf.Max(0, content.rect.height - ((RectTransform)transform).rect.height);
+
         public float verticalNormalizedPosition
         {
             get { return vertical; }
-            set { if (vertical == value) return; vertical = value; onValueChanged.Invoke(new Vector2(0, vertical)); }
+            set
+            {
+                if (vertical == value) return;
+                vertical = value;
+                if (content != null) content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1 - value) * Scrollable);
+                onValueChanged.Invoke(new Vector2(0, vertical));
+            }
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (content == null || !IsActive()) return;
+            var scrollable = Scrollable;
+            var y = Mathf.Clamp(content.anchoredPosition.y + eventData.delta.y, 0, scrollable);
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
+            verticalNormalizedPosition = scrollable > 0 ? 1 - y / scrollable : 1;
         }
     }
 
