@@ -120,9 +120,10 @@ public class Commands
     void Drag(string rest)
     {
         var a = Args(rest);
+        var seconds = a.Length > 2 ? F(a[2]) : 0.5f;
         var ui = ExecuteEvents.GetEventHandler<IDragHandler>(FindPath(a[0]));
-        if (ui != null) DragUI(ui, Point(a[0]), Point(a[1]), a.Length > 2 ? F(a[2]) : 0.5f);
-        else Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, a.Length > 2 ? F(a[2]) : 0.5f);
+        if (ui != null) DragUI(ui, Point(a[0]), Point(a[1]), seconds);
+        else Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, seconds);
     }
 
     /// <summary>A drag on UI (a path under a canvas): the pointer's moves go to the drag handler over simulated frames.</summary>

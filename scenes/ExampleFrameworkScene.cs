@@ -1,6 +1,6 @@
 // "Example Framework": the framework parts no game scene uses, each with a caller that hands in its own data, and only
 // what a caller must write. Left, a collection view (a GMCollectionViewController subclass sized by
-// TBCollectionViewRelativeSize): 28 items in rows of 3 cells, dragged by a finger (screen x 100 to 330, y 80 to 690 at
+// TBCollectionViewRelativeSize): 28 items in rows of 3 cells, dragged by a finger (screen x 100 to 440, y 80 to 690 at
 // 1024x768). Right, on the overlay canvas, a table view (TableViewColumns in a ScrollRect): 20 rows of 2 cells,
 // dragged by path ("drag Canvas/Table 850,700"). Middle, a stock-and-flow model: a flow pours 2 a second from the tank
 // (10) into the bucket, each physics step; each stock's "Level" stands at its value above the gauge.
