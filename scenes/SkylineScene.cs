@@ -145,6 +145,7 @@ namespace Scenes
                 var piece = Engine.NewPrefab(name + " " + index);
                 Scenes.Build.Quad(piece, MiniatureWidth, 0.25f, 0.125f);
                 Scenes.Build.Box(piece, MiniatureWidth, 0.25f, 0.125f);
+                SkyscraperExterior.Themed(piece);
                 return piece;
             }
             facade.bottomPattern = new[] { Piece("Prefab Facade Bottom") };

@@ -68,9 +68,9 @@ public class CycleThroughFacades : MonoBehaviour, IAudioVariable {
 
     void Awake () {
         for (int i = 0; i < facades.Length; i++) {
-            // Every facade must have a TouchTransformBehavior in its children. These subscriptions
-            // are made once here and never removed.
-            TouchTransformBehavior touch = facades[i].GetComponentInChildren<TouchTransformBehavior>();
+            // Every facade must have a TouchTransformBehavior in its children, hidden facades too. These
+            // subscriptions are made once here and never removed.
+            TouchTransformBehavior touch = facades[i].GetComponentInChildren<TouchTransformBehavior>(true);
             touch.TransformMoveTouchEnded += Touch_TransformMoveTouchEnded;
         }
     }

@@ -436,7 +436,10 @@ namespace UnityEngine
             if (!t.IsValueType && (t.IsDefined(typeof(SerializableAttribute), false) || (engineType && t.Assembly == engineAssembly)))
             {
                 object copy;
-                try { copy = Activator.CreateInstance(t, true); } catch { return v; }
+                // Unity's serializer needs no parameterless constructor: without one the copy starts uninitialised.
+                try { copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? Activator.CreateInstance(t, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t); }
+                catch { return v; }
                 CopyFields(v, copy, map, depth + 1);
                 return copy;
             }
