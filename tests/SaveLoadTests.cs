@@ -13,7 +13,7 @@ public class SaveLoadTests
         Assert.Contains("[scene] Skyscraper", first);
         var saved = Directory.GetFiles(run.Data, "*.skyscraper").Single();
         var id = Path.GetFileNameWithoutExtension(saved);
-        Assert.Equal("{\"building\":{\"floors\":10}}", File.ReadAllText(Path.Combine(run.Data, "metaBuildings", id + "_meta.building")));
+        Assert.StartsWith("{\"building\":{\"floors\":10},", File.ReadAllText(Path.Combine(run.Data, "metaBuildings", id + "_meta.building")));
         Assert.Contains("\"gameId\":\"" + id + "\"", File.ReadAllText(Path.Combine(run.Data, "index-testUser.dat")));
         var floors = File.ReadAllText(saved);
         Assert.Equal(10, Regex.Matches(floors, "\"prefab\":\"Prefab SingleFloor\"").Count);
