@@ -146,7 +146,7 @@ namespace Scenes
             Scenes.Build.Gesture<SimplePanGesture>(row);
             Scenes.Build.Gesture<PressGesture>(row);
             Scenes.Build.Gesture<ReleaseGesture>(row);
-            var themes = ThemeColors.Keys.ToArray();
+            var themes = ThemeColors.Keys.OrderBy(t => t).ToArray();
             for (int i = 0; i < themes.Length; i++)
             {
                 var go = Scenes.Build.Child(themes[i] + " Swatch", row.transform, (i - (themes.Length - 1) / 2f) * SwatchSize);
