@@ -47,6 +47,7 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperExterior.Build(cam, nav, building);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
