@@ -172,11 +172,13 @@ public class Commands
         output.WriteLine($"{pad}{t.name} [{(t.gameObject.activeSelf ? "active" : "inactive")}] pos=({p.x:0.##}, {p.y:0.##}, {p.z:0.##})");
         foreach (var c in t.GetComponents<MonoBehaviour>())
         {
-            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp") continue;
+            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp" && !(c is SysFontText)) continue;
             var fields = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                 .Select(f => f.Name + "=" + Show(f.GetValue(c))).ToArray();
             output.WriteLine($"{pad}  <{c.GetType().Name}{(c.enabled ? "" : " disabled")}> {string.Join(", ", fields)}");
         }
+        var text = t.GetComponent<TextMesh>();
+        if (text != null) output.WriteLine($"{pad}  <TextMesh> text={Show(text.text)}, color={text.color}");
         for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1);
     }
 

@@ -50,6 +50,7 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            SettingsTray.Build(GameObject.Find("UI Camera").GetComponent<Camera>());
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

@@ -1,7 +1,8 @@
 /*
- * Answers the app's dashboard queries from static fields held in memory, so every caller shares
- * one set of values. The user's colour index, audio and labels flags and language index are
- * private statics that the setters overwrite and the getters read back. The language calls resolve
+ * Answers the app's dashboard queries from static fields, so every caller shares one set of
+ * values. The user's colour index, audio and labels flags and language index are private statics
+ * that the setters overwrite and keep in PlayerPrefs (a new start reads them back from there), and
+ * the getters read back. The language calls resolve
  * the stored index against the user's language list from CONTENT_LanguageCode. Localized text goes
  * through TranslationManager, and GetIOSType sorts the device by its physical screen diagonal. The
  * other calls return fixed or Unity values, or take their arguments without acting on them.
@@ -95,7 +96,7 @@ public static class External
 	/// cycling, and DashboardSetColor matches entries by exact string, spacing included.
 	/// </summary>
 	private static string[] colors = new string[]{"243, 161, 0", "30, 193, 214", "253, 61, 86", "43, 136, 205", "99, 112, 102", "241, 93, 66", "112, 152, 60", "96, 79, 153", "185, 0, 117", "177, 186, 29", "242, 113, 120", "0, 164, 172", "153, 212, 180", "231, 64, 126", "163, 175, 165", "235, 56, 43", "255, 127, 0", "40, 105, 149", "237, 199, 0", "156, 102, 56", "211, 25, 32"};
-	private static int currentColor = 0;
+	private static int currentColor = PlayerPrefs.GetInt("DashboardColor", 0);
 
 	/// <summary>
 	/// Gets the color for the body
@@ -121,6 +122,7 @@ public static class External
 		currentColor = System.Array.IndexOf(colors, color);
 		if (currentColor < 0)
 			currentColor = 0;
+		PlayerPrefs.SetInt("DashboardColor", currentColor);
 	}
 
 	public static int DashboardGetNumberOfColors()
@@ -139,8 +141,8 @@ public static class External
 	}
 
 
-	private static int _audioOn = 1;
-	private static int _labelsOn = 1;
+	private static int _audioOn = PlayerPrefs.GetInt("DashboardAudioOn", 1);
+	private static int _labelsOn = PlayerPrefs.GetInt("DashboardLabelsOn", 1);
 
 	/// <summary>
 	/// Gets current status of Audio for the active user.
@@ -163,6 +165,7 @@ public static class External
 	public static void DashboardSetAudioOn(int on)
 	{
 		_audioOn = on;
+		PlayerPrefs.SetInt("DashboardAudioOn", on);
 	}
 	/// <summary>
 	/// Sets current status of Labels for the active user.
@@ -170,9 +173,10 @@ public static class External
 	public static void DashboardSetLabelsOn(int on)
 	{
 		_labelsOn = on;
+		PlayerPrefs.SetInt("DashboardLabelsOn", on);
 	}
 
-	private static int currentLanguage = 0;
+	private static int currentLanguage = PlayerPrefs.GetInt("DashboardLanguage", 0);
 
 	/// <summary>
 	/// currentLanguage is an index into the user's language list, so the code it yields depends on
@@ -194,6 +198,7 @@ public static class External
         if (i >= 0 && i < languages.Count)
             currentLanguage = i;
 		else currentLanguage = 0;
+		PlayerPrefs.SetInt("DashboardLanguage", currentLanguage);
 	}
 
 	public static int DashboardAvatarIndex()
