@@ -15,7 +15,8 @@ namespace Scenes
 
         /// <summary>
         /// One call a scene: the tray on the left edge of <paramref name="ui"/> (a camera that draws and hit-tests the
-        /// layer of the tray), and the settings manager, which switches the scene's labels container (Labels.Container).
+        /// layer of the tray), the settings manager, and the scene's labels (Labels.Container: the label manager and the
+        /// container the labels button switches); then Labels.Add for each label and Labels.Header for a title.
         /// In a scene with a NavigationController the manager reapplies the colour once the building is built and the
         /// navigation closes the tray.
         /// </summary>
@@ -44,6 +45,11 @@ namespace Scenes
             slide.offsetOpen = OffsetOpen;
             slide.offsetClosed = OffsetClosed;
             root.AddComponent<TapButtonAction>().tapEvent.AddPersistentListener(gearAnimate, "rotate");
+            var edit = root.AddComponent<TBTrayEdit>();
+            edit.trayMainRelativePositioner = place;
+            edit.traySlideAndToggle = slide;
+            edit.key = gear.transform;
+            edit.trayWidth = Width;
 
             // The buttons come before the manager, so that each one's Start has read its text scale before the
             // manager's Start announces the settings.
@@ -62,6 +68,7 @@ namespace Scenes
             language.onText = Text("On Text", language.transform, "");
             language.offText = Text("Off Text", language.transform, "");
             language.onText.gameObject.AddComponent<TBTrayColorListener>().textMesh = language.onText;
+            LanguageName(language.transform);
 
             var color = Button<TBTrayButtonColor>("Color Button", root, -2, "changeToNextColor");
             var swatch = Scenes.Build.Quad(Scenes.Build.Child("Swatch", color.transform), 0.6f, 0.6f).gameObject;
@@ -101,8 +108,20 @@ namespace Scenes
             }
         }
 
+        /// <summary>Beside the language button: the name of the language the user switched to, faded in for a moment.</summary>
+        static void LanguageName(Transform button)
+        {
+            var go = Scenes.Build.Child("Language Name", button, Width + 0.2f);
+            go.SetActive(false); // wakes once wired
+            var fade = go.AddComponent<TBLabelFadeOnLanguageChange>();
+            fade.background = Scenes.Build.Quad(go, 2, 0.6f).gameObject.AddComponent<VertexColorPaint>();
+            fade.text = Labels.Text(go.transform, "Name", "Language Name");
+            fade.text.gameObject.AddComponent<TBLabelItem>().textMesh = fade.text;
+            go.SetActive(true);
+        }
+
         /// <summary>The first layer the camera draws.</summary>
-        static int LayerOf(Camera cam)
+        public static int LayerOf(Camera cam)
         {
             for (int i = 0; i < 32; i++) if ((cam.cullingMask & (1 << i)) != 0) return i;
             return 0;

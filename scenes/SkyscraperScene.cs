@@ -50,7 +50,9 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
-            SettingsTray.Build(GameObject.Find("UI Camera").GetComponent<Camera>());
+            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
+            SettingsTray.Build(ui);
+            Labels.Skyscraper(ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

@@ -63,7 +63,7 @@ public class TBLabelItem : MonoBehaviour {
 		if (TBSettingsManager.sharedInstance != null) {
 			if (textMesh != null) {
 				textMesh.SetLanguage(TBSettingsManager.sharedInstance.language());
-				textMesh.Text = External.DashboardLocalizeLanguage(_textKey, TBSettingsManager.sharedInstance.language());
+				textMesh.Text = RTLSupport.makeTranslation(_textKey, TBSettingsManager.sharedInstance.language());
 			}
 
 			conformColliderToText();

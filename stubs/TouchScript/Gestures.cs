@@ -29,15 +29,35 @@ namespace TouchScript.Gestures
     {
         [SerializeField] float timeLimit = float.PositiveInfinity;
         [SerializeField] float distanceLimit = 1f;
+        [SerializeField] int numberOfTapsRequired = 1;
+        int tapsDone;
 
         public float TimeLimit { get => timeLimit; set => timeLimit = value; }
         public override float DistanceLimit { get => distanceLimit; set => distanceLimit = value; }
+        /// <summary>Taps in a row, each near the first and all within TimeLimit of the first (a double tap: 2).</summary>
+        public int NumberOfTapsRequired { get => numberOfTapsRequired; set => numberOfTapsRequired = value; }
         public event EventHandler<EventArgs> Tapped;
+
+        internal override void touchesBegan(IList<TouchPoint> touches)
+        {
+            if (tapsDone == 0) base.touchesBegan(touches);
+            else if (activeTouches.Count == touches.Count) touchesMoved(touches);
+        }
 
         internal override void touchesEnded(IList<TouchPoint> touches)
         {
-            if (AllEnding(touches)) setState(Time.time - startTime <= TimeLimit ? GestureState.Recognized : GestureState.Failed);
+            if (!AllEnding(touches)) return;
+            if (Time.time - startTime > TimeLimit) setState(GestureState.Failed);
+            else if (++tapsDone >= NumberOfTapsRequired) setState(GestureState.Recognized);
         }
+
+        // Waiting for the next tap: it fails once the time is up.
+        internal override void frameUpdate()
+        {
+            if (tapsDone > 0 && activeTouches.Count == 0 && Time.time - startTime > TimeLimit) setState(GestureState.Failed);
+        }
+
+        protected override void reset() { tapsDone = 0; }
 
         protected override void onRecognized()
         {

@@ -24,6 +24,7 @@ namespace UnityEngine
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly List<Joint2D> joints = new List<Joint2D>();
         static readonly HashSet<long> ignored = new HashSet<long>();
+        static readonly bool[,] ignoredLayers = new bool[32, 32]; // the project's layer collision matrix
         static readonly Dictionary<long, Vector2[]> beginVelocities = new Dictionary<long, Vector2[]>();
         static Dictionary<long, Pair> touching = new Dictionary<long, Pair>(), overlapping = new Dictionary<long, Pair>();
 
@@ -42,7 +43,7 @@ namespace UnityEngine
                 if (world == null)
                 {
                     world = new World(new AV(gravityValue.x, gravityValue.y));
-                    world.ContactManager.ContactFilter = (a, b) => !a.IsSensor && !b.IsSensor && !ignored.Contains(Key((Collider2D)a.Tag, (Collider2D)b.Tag));
+                    world.ContactManager.ContactFilter = (a, b) => !a.IsSensor && !b.IsSensor && !ignored.Contains(Key((Collider2D)a.Tag, (Collider2D)b.Tag)) && !LayersIgnored((Collider2D)a.Tag, (Collider2D)b.Tag);
                     world.ContactManager.BeginContact = contact =>
                     {
                         Collider2D a = (Collider2D)contact.FixtureA.Tag, b = (Collider2D)contact.FixtureB.Tag;
@@ -131,7 +132,7 @@ namespace UnityEngine
                         var o = (Collider2D)g.Tag;
                         if (o == t || g.Body == f.Body || (f.Body.BodyType == BodyType.Static && g.Body.BodyType == BodyType.Static)) return true;
                         long k = Key(t, o);
-                        if (ignored.Contains(k) || nowOverlapping.ContainsKey(k)) return true;
+                        if (ignored.Contains(k) || LayersIgnored(t, o) || nowOverlapping.ContainsKey(k)) return true;
                         g.Body.GetTransform(out var xb);
                         if (Collision.TestOverlap(f.Shape, 0, g.Shape, 0, ref xa, ref xb))
                             nowOverlapping[k] = t.id < o.id ? new Pair { a = t, b = o } : new Pair { a = o, b = t };
@@ -204,6 +205,15 @@ namespace UnityEngine
             long k = Key(collider1, collider2);
             if (ignore ? ignored.Add(k) : ignored.Remove(k)) collider1.dirty = collider2.dirty = true;
         }
+
+        /// <summary>A cell of the project's layer collision matrix (Physics 2D settings): the scenes set it.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
+            foreach (var c in colliders) c.dirty = true;
+        }
+
+        static bool LayersIgnored(Collider2D a, Collider2D b) => ignoredLayers[a.gameObject.layer, b.gameObject.layer];
 
         // ---- Queries: on the current transforms; triggers are hit too (Unity's default). ----
 
