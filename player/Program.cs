@@ -77,6 +77,8 @@ public class Commands
                 break;
             }
             case "click": Click(rest); break;
+            case "send": Send(rest); break;
+            case "user": External.EditorTestSetCurrentUserId(rest); break;
             case "quit": Application.Quit(); return false;
             default: output.WriteLine("[player] unknown command: " + verb); break;
         }
@@ -141,8 +143,25 @@ public class Commands
     {
         var go = FindPath(path);
         if (go == null) { output.WriteLine("[player] not found: " + path); return; }
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
         Engine.Step();
+    }
+
+    /// <summary>A host's message by name: "PATH METHOD [ARG]", the path being the shortest run of words that names an object.</summary>
+    void Send(string rest)
+    {
+        var words = rest.Split(' ');
+        for (int k = 1; k < words.Length; k++)
+        {
+            var go = FindPath(string.Join(" ", words.Take(k)));
+            if (go == null) continue;
+            go.SendMessage(words[k], string.Join(" ", words.Skip(k + 1)));
+            Engine.Step();
+            return;
+        }
+        output.WriteLine("[player] not found: " + rest);
     }
 
     public static GameObject FindPath(string path)

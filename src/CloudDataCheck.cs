@@ -56,6 +56,7 @@ public class CloudDataCheck : MonoBehaviour
             {
                 if (NavigationState.userHasChanged())
                 {
+                    SkyscraperBuildingIndex.unload();
                     navigateOnUserChange.load();
                     this.enabled = false;
                 }

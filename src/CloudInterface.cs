@@ -79,8 +79,8 @@ public class CloudInterface : MonoBehaviour {
 				string destSkyscraperDocPath = Path.Combine( destSkyscraperDocFolder, gameId + ".skyscraper" );
 
 				// move the files
-				File.Copy( srcSkyscraperDocPath, destSkyscraperDocPath );
-				File.Copy( srcPngDocPath, pngScreenshotDestPath );
+				File.Copy( srcSkyscraperDocPath, destSkyscraperDocPath, true );
+				File.Copy( srcPngDocPath, pngScreenshotDestPath, true );
 
 				SkyscraperBuildingIndex.addOrUpdateGame( name.str, gameId, modDate, true, -1 );
 				_fetchedGameIds.Add( gameId );

@@ -30,6 +30,7 @@ public class DetermineOpeningScene : MonoBehaviour
         if (uuid != null && uuid.Length > 0 && !foundUser)
         {
             NavigationState.userIdentifier = uuid.Replace("/","_");
+            CloudInterface.instance.requestAllRecords(NavigationState.userIdentifier);
             StartCoroutine(LoadScene());
             foundUser = true;
         }
