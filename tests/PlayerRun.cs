@@ -9,6 +9,18 @@ public sealed class PlayerRun : IDisposable
 
     public string Play(string scene, params string[] commands)
     {
+        using var p = Start(scene);
+        var stdout = p.StandardOutput.ReadToEndAsync();
+        var stderr = p.StandardError.ReadToEndAsync();
+        foreach (var c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.Close();
+        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
+        return stdout.Result + stderr.Result;
+    }
+
+    /// <summary>The player started on SCENE, its input, output and error redirected.</summary>
+    public Process Start(string scene)
+    {
         var player = Path.Combine(AppContext.BaseDirectory, "player.dll");
         var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{scene}\" --data \"{Data}\" --seed 1")
         {
@@ -17,13 +29,7 @@ public sealed class PlayerRun : IDisposable
         // The device language comes from the system culture: fixed, so runs read the same everywhere.
         psi.Environment["LANG"] = "en_US.UTF-8";
         psi.Environment.Remove("LC_ALL");
-        using var p = Process.Start(psi);
-        var stdout = p.StandardOutput.ReadToEndAsync();
-        var stderr = p.StandardError.ReadToEndAsync();
-        foreach (var c in commands) p.StandardInput.WriteLine(c);
-        p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
-        return stdout.Result + stderr.Result;
+        return Process.Start(psi);
     }
 
     public void Dispose() { if (Directory.Exists(Data)) Directory.Delete(Data, true); }
