@@ -8,12 +8,12 @@ namespace Scenes
     {
         public static void RegisterAll()
         {
+            HostReceivers.WebPage();
             SceneManager.Register("Scene Preload", PreloadScene.Build);
             DashboardScene.Register();
             SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);
             SceneManager.Register("Skyscraper", SkyscraperScene.Build);
             SceneManager.Register("Skyline", SkylineScene.Build);
-            HostReceivers.WebPage();
             // What the game loads by Resources path: the prefabs SkyscraperSerializer names in a saved building.
             Resources.Register("Prefab SingleFloor", () => SkyscraperScene.FloorPrefab().gameObject);
         }
