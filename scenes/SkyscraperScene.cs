@@ -22,6 +22,7 @@ namespace Scenes
             cam.transform.position = new Vector3(0, 5, -10);
             cam.gameObject.AddComponent<TBCameraLayer2D>();
             TouchControl(cam);
+            cam.gameObject.AddComponent<CameraShake>();
 
             StateManager();
             new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
@@ -47,6 +48,7 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperStructure.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
