@@ -35,7 +35,7 @@ namespace Scenes
 
         static readonly Action<CloseUp> WaterContent = null;
 
-        static readonly Action<CloseUp> StructureContent = null;
+        static readonly Action<CloseUp> StructureContent = CloseUpStructure.Build;
 
         static readonly Action<CloseUp> TransportContent = null;
 

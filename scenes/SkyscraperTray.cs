@@ -30,7 +30,7 @@ namespace Scenes
         }
 
         /// <summary>The camera of the tray and the dumpster, over the main one; its own stretch of world, away from the building.</summary>
-        static Camera UICamera()
+        internal static Camera UICamera()
         {
             var go = new GameObject("UI Camera");
             go.transform.position = new Vector3(500, 0, -10);

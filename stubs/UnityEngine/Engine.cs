@@ -42,6 +42,7 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.destroyed && !IsAsset(g)).ToList();
         internal static bool IsAsset(GameObject g) { for (var t = g.transform; t != null; t = t.parent) if (t.gameObject.isAsset) return true; return false; }
         internal static int RootIndex(Transform t) => objects.Where(g => !g.destroyed && g.transform.parent == null).ToList().IndexOf(t.gameObject);
+        internal static void MoveRootLast(GameObject go) { objects.Remove(go); objects.Add(go); }
         public static IEnumerable<GameObject> Roots() => objects.Where(g => !g.destroyed && !IsAsset(g) && g.transform.parent == null).ToList();
 
         internal static IEnumerable<Object> FindObjects(Type t, bool includeInactive = false)

@@ -132,6 +132,12 @@ namespace UnityEngine
             parentT.children.Remove(this);
             parentT.children.Insert(Mathf.Clamp(i, 0, parentT.children.Count), this);
         }
+        /// <summary>Last among its siblings; a root goes last in the scene, so it wakes after the other roots.</summary>
+        public void SetAsLastSibling()
+        {
+            if (parentT == null) Engine.MoveRootLast(gameObject);
+            else SetSiblingIndex(parentT.children.Count);
+        }
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider2D, BoxCollider2D and EdgeCollider2D, mirrored as Aether.Physics2D fixtures: only what src/ calls.
+// Stand-in for UnityEngine.Collider2D, BoxCollider2D, CircleCollider2D and EdgeCollider2D, mirrored as Aether.Physics2D fixtures: only what src/ calls.
 using System;
 using System.Collections.Generic;
 using nkast.Aether.Physics2D.Collision.Shapes;
@@ -220,6 +220,27 @@ namespace UnityEngine
         {
             for (int i = 0; i + 1 < pts.Length; i++)
                 if ((pts[i + 1] - pts[i]).LengthSquared() > 1e-10f) fixtures.Add(b.CreateFixture(new EdgeShape(pts[i], pts[i + 1])));
+        }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        [SerializeField] float m_Radius = 0.5f;
+        public float radius { get { return m_Radius; } set { m_Radius = value; version++; } }
+
+        // Four points on the rim (so the bounds come out right); the fixture takes back the centre and radius from them.
+        internal override Vector2[] LocalPoints()
+        {
+            Vector2 o = offset;
+            float r = m_Radius;
+            return new[] { new Vector2(o.x + r, o.y), new Vector2(o.x, o.y + r), new Vector2(o.x - r, o.y), new Vector2(o.x, o.y - r) };
+        }
+
+        internal override void CreateFixtures(Body b, AV[] pts)
+        {
+            var radius = (pts[0] - pts[2]).Length() / 2;
+            if (radius < 1e-5f) return;
+            fixtures.Add(b.CreateFixture(new CircleShape(radius, 1f) { Position = (pts[0] + pts[2]) * 0.5f }));
         }
     }
 }
