@@ -13,8 +13,6 @@ namespace Scenes
 {
     public static class CloseUpStructure
     {
-        const float TrayWidth = 2f;
-
         /// <summary>The ball's layer: in the project's collision matrix it meets only its own track.</summary>
         static int BallLayer
         {
@@ -62,11 +60,7 @@ namespace Scenes
 
             var people = People.Manager<StructureCloseUpPeopleManager>();
             people.peopleLayer = 1 << People.PeopleLayer;
-            people.formState = SkyscraperScene.NoneState;
-            people.electricityState = SkyscraperScene.ElectricityState;
-            people.plumbingState = SkyscraperScene.WaterState;
-            people.structureState = SkyscraperScene.StructureState;
-            people.transportState = SkyscraperScene.TransportState;
+            people.structureState = SkyscraperScene.StructureState; // the close-up's state: impatience eases off at rest
             people.structureLayerEmoAddByFloorCurve = new RangeCurve();
             // The building makes its floors when it wakes: last, once the setup and the people manager listen.
             c.Building.transform.SetAsLastSibling();
@@ -100,25 +94,7 @@ namespace Scenes
         static void Tray(Camera main)
         {
             var ui = SkyscraperTray.UICamera();
-            var panel = new GameObject("Weights Panel");
-            var place = panel.AddComponent<TBRelativePositioning>();
-            place.onCamera = ui;
-            place.percent = new Vector2(1, 1);
-            place.offset = new Vector2(-TrayWidth, 0);
-            var trayGo = Scenes.Build.Child("Tray", panel.transform);
-            var content = Scenes.Build.Child("Content", trayGo.transform);
-            trayGo.AddComponent<BoxCollider2D>();
-            Scenes.Build.Gesture<TapGesture>(trayGo);
-            Scenes.Build.Gesture<PressGesture>(trayGo);
-            Scenes.Build.Gesture<ReleaseGesture>(trayGo);
-            Scenes.Build.Gesture<SimplePanGesture>(trayGo);
-            var tray = trayGo.AddComponent<TBTray>();
-            tray.onCamera = ui;
-            tray.content = content.transform;
-            tray.horizontalScroll = false;
-            tray.viewBounds = new Rect(0, -2 * ui.orthographicSize, TrayWidth, 2 * ui.orthographicSize);
-            tray.padding = 0.3f;
-            tray.extraPaddingOnEnds = 0.3f;
+            var tray = SkyscraperTray.TrayPanel("Weights Panel", ui, 0.3f);
             tray.itemPrefabs = new List<TBTrayItem>
             {
                 Item(WeightObjectType.Elephant, 8, false, ui, main),
@@ -128,33 +104,18 @@ namespace Scenes
                 Item(WeightObjectType.Boat, 3, true, ui, main),
                 Item(WeightObjectType.Boulder, 6, false, ui, main),
             };
-            TBLayerUtils.setLayerRecursively(panel, LayerMask.NameToLayer("UI"));
+            TBLayerUtils.setLayerRecursively(tray.transform.parent.gameObject, LayerMask.NameToLayer("UI"));
         }
 
         static TBTrayItem Item(WeightObjectType type, int weight, bool light, Camera ui, Camera main)
         {
-            var root = Engine.NewPrefab(type.ToString());
-            var item = root.AddComponent<TBTrayItem>();
-            item.childItems = new TBTrayItem[0];
-            var icon = Scenes.Build.Child("Icon", root.transform, 0, 0, -0.1f);
-            Scenes.Build.Quad(icon, 1.2f, 0.6f);
-            Scenes.Build.Box(icon, 1.2f, 0.6f);
-            Scenes.Build.Gesture<SimplePanGesture>(icon);
-            var trayItem = icon.AddComponent<TrayItem>();
-            trayItem.originOnLayer = LayerMask.NameToLayer("UI");
-            trayItem.spawnOnLayer = 0;
-            trayItem.OriginCamera = ui;
-            trayItem.SpawnCamera = main;
-
             var dragged = Engine.NewPrefab("Prefab Drag " + type);
             var spawn = dragged.AddComponent<SpawnStructureCloseUpTrayItem>();
             dragged.GetComponent<TouchTransformBehavior>().idealOffsetFromTransform = Vector3.zero;
             Scenes.Build.Quad(dragged, 0.6f, 0.6f);
             spawn.WillSpawnPrefabOnRelease = true;
             spawn.PrefabToSpawn = Weight(type, weight, light);
-            trayItem.Prefab = dragged;
-            TBLayerUtils.setLayerRecursively(root, trayItem.originOnLayer);
-            return item;
+            return SkyscraperTray.TrayItemPrefab(type.ToString(), dragged, 1.2f, ui, main);
         }
 
         /// <summary>A weight: snaps into the room it is dropped in (or sinks into the soil as a skeleton), can be dragged away and tapped.</summary>

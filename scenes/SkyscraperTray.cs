@@ -47,14 +47,26 @@ namespace Scenes
         /// <summary>The panel on the right edge holding the tray of floor types; it slides off screen at the maximum floor count.</summary>
         static void AddFloorPanel(Camera ui, Camera main)
         {
-            var panel = new GameObject("Add Floor Panel");
+            var tray = TrayPanel("Add Floor Panel", ui, 0.5f);
+            var hide = tray.transform.parent.gameObject.AddComponent<OnMaxFloorsHide>();
+            hide.actionPanelPositioning = hide.GetComponent<TBRelativePositioning>();
+            hide.offsetXOffscreen = 1f;
+            tray.itemPrefabs = new List<TBTrayItem>
+            {
+                TrayItemPrefab("Residential", SpawnedFloor("Residential", BuildingEnums.FloorType.Residential), 1.6f, ui, main),
+                TrayItemPrefab("Office", SpawnedFloor("Office", BuildingEnums.FloorType.Office), 1.6f, ui, main),
+            };
+            TBLayerUtils.setLayerRecursively(tray.transform.parent.gameObject, UILayer);
+        }
+
+        /// <summary>A panel on the UI camera's right edge with a vertical tray (the caller sets its items).</summary>
+        internal static TBTray TrayPanel(string name, Camera ui, float padding)
+        {
+            var panel = new GameObject(name);
             var place = panel.AddComponent<TBRelativePositioning>();
             place.onCamera = ui;
             place.percent = new Vector2(1, 1);
             place.offset = new Vector2(-TrayWidth, 0);
-            var hide = panel.AddComponent<OnMaxFloorsHide>();
-            hide.actionPanelPositioning = place;
-            hide.offsetXOffscreen = 1f;
 
             var trayGo = Scenes.Build.Child("Tray", panel.transform);
             var content = Scenes.Build.Child("Content", trayGo.transform);
@@ -68,32 +80,27 @@ namespace Scenes
             tray.content = content.transform;
             tray.horizontalScroll = false;
             tray.viewBounds = new Rect(0, -2 * ui.orthographicSize, TrayWidth, 2 * ui.orthographicSize);
-            tray.padding = 0.5f;
-            tray.extraPaddingOnEnds = 0.5f;
-            tray.itemPrefabs = new List<TBTrayItem>
-            {
-                AddFloorItem("Residential", BuildingEnums.FloorType.Residential, ui, main),
-                AddFloorItem("Office", BuildingEnums.FloorType.Office, ui, main),
-            };
-            TBLayerUtils.setLayerRecursively(panel, UILayer);
+            tray.padding = padding;
+            tray.extraPaddingOnEnds = padding;
+            return tray;
         }
 
-        /// <summary>A tray entry whose icon, dragged, spawns the floor that is dropped onto the building.</summary>
-        static TBTrayItem AddFloorItem(string name, BuildingEnums.FloorType type, Camera ui, Camera main)
+        /// <summary>A tray entry whose icon, dragged, spawns the prefab that is dropped in the main camera's world.</summary>
+        internal static TBTrayItem TrayItemPrefab(string name, GameObject spawned, float width, Camera ui, Camera main)
         {
             var root = Engine.NewPrefab(name);
             var item = root.AddComponent<TBTrayItem>();
             item.childItems = new TBTrayItem[0];
             var icon = Scenes.Build.Child("Icon", root.transform, 0, 0, -0.1f); // in front of the tray's collider
-            Scenes.Build.Quad(icon, 1.6f, 0.8f);
-            Scenes.Build.Box(icon, 1.6f, 0.8f);
+            Scenes.Build.Quad(icon, width, width / 2);
+            Scenes.Build.Box(icon, width, width / 2);
             Scenes.Build.Gesture<SimplePanGesture>(icon);
             var trayItem = icon.AddComponent<TrayItem>();
             trayItem.originOnLayer = UILayer;
             trayItem.spawnOnLayer = 0;
             trayItem.OriginCamera = ui;
             trayItem.SpawnCamera = main;
-            trayItem.Prefab = SpawnedFloor(name, type);
+            trayItem.Prefab = spawned;
             TBLayerUtils.setLayerRecursively(root, UILayer);
             return item;
         }
