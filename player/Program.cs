@@ -34,6 +34,8 @@ public static class Program
         Engine.Boot(data, seed, width, height);
         Scenes.SceneRegistry.RegisterAll();
         SceneManager.Loading += name => Console.WriteLine("[scene] " + name);
+        AudioSource.Started += (source, clip) => Console.WriteLine("[audio] " + clip.name);
+        UnityEngine.Audio.AudioMixerSnapshot.Transitioned += s => Console.WriteLine("[audio] " + s.audioMixer.name + " -> " + s.name);
         SceneManager.LoadNow(scene);
         var commands = new Commands(Console.Out);
         string line;

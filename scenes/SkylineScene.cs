@@ -21,7 +21,7 @@ namespace Scenes
         {
             var cam = Scenes.Build.Camera("Main Camera", 5);
             cam.gameObject.AddComponent<TBCameraLayer2D>();
-            new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
+            Sounds.Build();
 
             var surface = Scenes.Build.Child("Touch Control", cam.transform, 0, 0, 50);
             surface.tag = "TouchControl";

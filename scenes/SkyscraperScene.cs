@@ -29,7 +29,7 @@ namespace Scenes
                 State("None", NoneState), State("Electricity", ElectricityState), State("Water", WaterState),
                 State("Structure", StructureState), State("Transport", TransportState),
             };
-            new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
+            Sounds.Build();
 
             var building = Building();
             var layers = new GameObject("Building Layers").AddComponent<BuildingLayersController>();
@@ -50,6 +50,7 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Sounds.Ambient(cam.GetComponentInChildren<TBPanZoomController>());
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
@@ -120,6 +121,7 @@ namespace Scenes
 
             var creation = floor._floorCreator = go.GetComponent<FloorCreation>();
             creation.roomsParentTo = Scenes.Build.Child("Rooms", go.transform);
+            Sounds.Rooms(creation.roomsParentTo);
             creation.halfRoomPrefab = Prefab("Prefab HalfRoom", 0.5f, false).gameObject;
             creation.halfRoomPrefab.AddComponent<HalfRoom>();
             creation.wallPrefab = Prefab("Prefab Wall", creation.wallWidth, false).gameObject;

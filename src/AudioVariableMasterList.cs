@@ -22,10 +22,11 @@ public class AudioVariableMasterList : MonoBehaviour
         _instance = this;
     }
 
-    // Registers every IAudioVariable in the scene, including those that never register themselves.
+    // Registers every IAudioVariable in the scene, including those that never register themselves and those on
+    // objects still inactive (a layer's parts, the tops waiting their turn).
     void Start()
     {
-        foreach (var behaviour in FindObjectsOfType<MonoBehaviour>())
+        foreach (var behaviour in FindObjectsOfType<MonoBehaviour>(true))
         {
             var audioVariable = behaviour as IAudioVariable;
             if (audioVariable != null) audioVariable.registerAudioVariables(this);

@@ -29,12 +29,16 @@ namespace UnityEngine
 
         // A source plays from Play until its clip's length (at its pitch) has passed, unless it loops.
         float Duration(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
-        public void Play() { touched = true; playStart = clip != null ? Time.time : float.NaN; }
+        /// <summary>Stand-in: raised with the clip when a sound starts (Play with a clip, PlayOneShot), for the player to print.</summary>
+        public static event System.Action<AudioSource, AudioClip> Started;
+        public void Play() { touched = true; playStart = clip != null ? Time.time : float.NaN; if (clip != null && isActiveAndEnabled) Started?.Invoke(this, clip); }
         public void Stop() { touched = true; playStart = float.NaN; oneShotEnd = 0; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Time.time + Duration(clip));
+            if (clip == null) return;
+            oneShotEnd = Mathf.Max(oneShotEnd, Time.time + Duration(clip));
+            if (isActiveAndEnabled) Started?.Invoke(this, clip);
         }
         // Until a first Play or Stop, a source with playOnAwake and a clip plays from when it was added.
         public bool isPlaying
@@ -75,6 +79,8 @@ namespace UnityEngine.Audio
         // Stand-in: Unity makes snapshots only in the editor; a scene makes one on its mixer with this.
         public AudioMixerSnapshot(AudioMixer mixer, string name) { audioMixer = mixer; this.name = name; mixer.snapshots.Add(this); }
         public AudioMixer audioMixer { get; }
-        public void TransitionTo(float timeToReach) { audioMixer.activeSnapshot = this; }
+        /// <summary>Stand-in: raised when a mixer moves to a snapshot, for the player to print.</summary>
+        public static event System.Action<AudioMixerSnapshot> Transitioned;
+        public void TransitionTo(float timeToReach) { audioMixer.activeSnapshot = this; Transitioned?.Invoke(this); }
     }
 }
