@@ -30,6 +30,7 @@ namespace Scenes
                 State("Structure", StructureState), State("Transport", TransportState),
             };
             Sounds.Build();
+            Sounds.Ambient(cam.GetComponentInChildren<TBPanZoomController>());
 
             var building = Building();
             var layers = new GameObject("Building Layers").AddComponent<BuildingLayersController>();
@@ -50,7 +51,6 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
-            Sounds.Ambient(cam.GetComponentInChildren<TBPanZoomController>());
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

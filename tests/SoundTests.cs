@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J22 (scenes/Sounds.cs): the game's components pulse and set their audio variables, whose sound objects the player
+// reports as "[audio] NAME"; the floor mix follows the office and residential floors on screen ("[audio] MIXER -> SNAPSHOT").
+// "Skyscraper" at 1024x768: the default floors are a storefront, offices on floors 2, 3 and 9, residential on 4 to 8.
+public class SoundTests
+{
+    const string OfficeItem = "Add Floor Panel/Tray/Content/Office(Clone)/Icon";
+    const string ResidentialItem = "Add Floor Panel/Tray/Content/Residential(Clone)/Icon";
+    const string UnderFloor4 = "Building/Prefab SingleFloor(Clone) 4/Elevator Queue";
+
+    static string[] Audio(string output) =>
+        output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("[audio] ")).Select(l => l.Substring(8)).ToArray();
+
+    [Fact]
+    public void FloorsAddedAndRemovedAndTheHeightMarkerPlayTheirSounds()
+    {
+        using var run = new PlayerRun();
+        var output = run.Play("Skyscraper", "wait 1",
+            $"drag {OfficeItem} 900,400", "wait 1", // dropped beside the building: no floor, no sound
+            $"drag {OfficeItem} {UnderFloor4}", "wait 1", $"drag {ResidentialItem} {UnderFloor4}", "wait 1",
+            "tap Height Marker/Counter", "drag Building/Prefab SingleFloor(Clone) 3 100,40", "wait 1");
+        Assert.Equal(new[] { "Add Commercial", "Add Residential", "Tap Height Marker", "Delete Object" }, Audio(output));
+    }
+
+    [Fact]
+    public void TheFloorMixCountsOnlyTheFloorsOnScreen()
+    {
+        using var run = new PlayerRun();
+        var commands = new List<string> { "wait 1", "drag 500,300 500,400" };
+        for (int i = 0; i < 6; i++) commands.AddRange(new[] { $"drag {ResidentialItem} {UnderFloor4}", "wait 0.5" });
+        // Zoomed in on the residential floors 4 to 10, then panned down to the storefront, two offices and three homes.
+        commands.AddRange(new[] { "pinch Building/Prefab SingleFloor(Clone) 9 4", "wait 1", "drag 500,200 500,700 1", "wait 1" });
+        var mix = Audio(run.Play("Skyscraper", commands.ToArray())).Where(a => a.StartsWith("Floor Mix")).ToArray();
+        Assert.Equal(new[] { "Floor Mix -> Mixed", "Floor Mix -> Residential", "Floor Mix -> Mixed" }, mix);
+    }
+}
+
+[Collection("Engine in process")]
+public class SoundRulesTests
+{
+    /// <summary>A scene with the sounds and mixers and a theme button that starts inactive and never registers itself.</summary>
+    [Fact]
+    public void VariablesAreSharedByNamePulsesPlayEachTimeHeldValuesLoopUntilZeroAndTheThemeMovesItsMix()
+    {
+        var data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+        var started = new List<string>();
+        Action<AudioSource, AudioClip> onStart = (source, clip) => started.Add(clip.name);
+        AudioSource.Started += onStart;
+        try
+        {
+            Engine.Boot(data, 1, 1024, 768);
+            ThemeChangeButton button = null;
+            SceneManager.Register("Sound Rules", () =>
+            {
+                Scenes.Sounds.Build();
+                Scenes.Sounds.Ambient(null);
+                button = new GameObject("Blue Button").AddComponent<ThemeChangeButton>();
+                button.changeToTheme = Theme.Blue;
+                button.gameObject.SetActive(false);
+            });
+            SceneManager.LoadNow("Sound Rules");
+            Engine.Step();
+            var master = UnityEngine.Object.FindObjectOfType<AudioVariableMasterList>();
+
+            // The inactive button got its variable at the master list's Start: a tap pulses it and the theme mix moves.
+            button.activate();
+            Assert.Equal(new[] { "Pick Facade Color" }, started);
+            Assert.Equal("Blue", ThemeMix().activeSnapshot.name);
+
+            AudioVariableInfo wind = null, sameWind = null, confetti = null;
+            master.registerAudioVariable("Wind", ref wind);
+            master.registerAudioVariable("Wind", ref sameWind, 1f);
+            Assert.Same(wind, sameWind);
+
+            started.Clear();
+            master.registerAudioVariable("Confetti", ref confetti);
+            confetti.pulseValue();
+            Assert.Equal(1f, confetti.value);
+            Engine.Run(0.5f);
+            Assert.Equal(0f, confetti.value);
+            confetti.pulseValue(1);
+            Assert.Equal(new[] { "Confetti", "Confetti" }, started);
+
+            // A held value starts its sound once, which plays on past its clip until the value is back at 0.
+            started.Clear();
+            var source = master.transform.Find("Wind").GetComponent<AudioSource>();
+            wind.setValue(0.5f);
+            Engine.Run(2);
+            wind.setValue(0.8f);
+            Assert.True(source.isPlaying);
+            wind.setValue(0);
+            Assert.False(source.isPlaying);
+            Assert.Equal(new[] { "Wind" }, started);
+        }
+        finally
+        {
+            AudioSource.Started -= onStart;
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+        }
+    }
+
+    static AudioMixer ThemeMix() => UnityEngine.Object.FindObjectOfType<ThemeAudioSnapshotManager>().themedSnapshots[0].snapshot.audioMixer;
+}
