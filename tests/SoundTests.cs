@@ -9,7 +9,7 @@ using Xunit;
 
 // J22 (scenes/Sounds.cs): the game's components pulse and set their audio variables, whose sound objects the player
 // reports as "[audio] NAME"; the floor mix follows the office and residential floors on screen ("[audio] MIXER -> SNAPSHOT").
-// "Skyscraper" at 1024x768: the default floors are a storefront, offices on floors 2, 3 and 9, residential on 4 to 8.
+// "Skyscraper" at 1024x768; the zoomed-in view shows about seven floors.
 public class SoundTests
 {
     const string OfficeItem = "Add Floor Panel/Tray/Content/Office(Clone)/Icon";
@@ -27,19 +27,24 @@ public class SoundTests
             $"drag {OfficeItem} 900,400", "wait 1", // dropped beside the building: no floor, no sound
             $"drag {OfficeItem} {UnderFloor4}", "wait 1", $"drag {ResidentialItem} {UnderFloor4}", "wait 1",
             "tap Height Marker/Counter", "drag Building/Prefab SingleFloor(Clone) 3 100,40", "wait 1");
-        Assert.Equal(new[] { "Add Commercial", "Add Residential", "Tap Height Marker", "Delete Object" }, Audio(output));
+        var expected = new[] { "Add Commercial", "Add Residential", "Tap Height Marker", "Delete Object" };
+        Assert.Equal(expected, Audio(output).Where(expected.Contains)); // people, sky and the rest may sound between
     }
 
     [Fact]
     public void TheFloorMixCountsOnlyTheFloorsOnScreen()
     {
         using var run = new PlayerRun();
-        var commands = new List<string> { "wait 1", "drag 500,300 500,400" };
-        for (int i = 0; i < 6; i++) commands.AddRange(new[] { $"drag {ResidentialItem} {UnderFloor4}", "wait 0.5" });
-        // Zoomed in on the residential floors 4 to 10, then panned down to the storefront, two offices and three homes.
-        commands.AddRange(new[] { "pinch Building/Prefab SingleFloor(Clone) 9 4", "wait 1", "drag 500,200 500,700 1", "wait 1" });
-        var mix = Audio(run.Play("Skyscraper", commands.ToArray())).Where(a => a.StartsWith("Floor Mix")).ToArray();
-        Assert.Equal(new[] { "Floor Mix -> Mixed", "Floor Mix -> Residential", "Floor Mix -> Mixed" }, mix);
+        var commands = new List<string> { "wait 1" };
+        // Nine office floors, then nine residential ones under them: floors 4 to 12 are homes, 13 to 21 offices.
+        foreach (var item in new[] { OfficeItem, ResidentialItem })
+            for (int i = 0; i < 9; i++) commands.AddRange(new[] { $"drag {item} {UnderFloor4}", "wait 0.5" });
+        // Zoomed in on floors 4 to 10, then panned up to floors 12 to 18.
+        commands.AddRange(new[] { "pinch Building/Prefab SingleFloor(Clone) 8 4", "wait 1", "dump Ambient Sounds" });
+        commands.AddRange(new[] { "drag 500,650 500,200 1", "wait 1", "drag 500,650 500,200 1", "wait 1", "dump Ambient Sounds" });
+        var steps = run.Play("Skyscraper", commands.ToArray()).Split("Ambient Sounds [active]");
+        Assert.Equal("Floor Mix -> Residential", Audio(steps[0]).Last(a => a.StartsWith("Floor Mix")));
+        Assert.Equal("Floor Mix -> Office", Audio(steps[1]).Last(a => a.StartsWith("Floor Mix")));
     }
 }
 
