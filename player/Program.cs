@@ -79,6 +79,8 @@ public class Commands
                 break;
             }
             case "click": Click(rest); break;
+            case "send": Send(rest); break;
+            case "user": External.EditorTestSetCurrentUserId(rest); break;
             case "quit": Application.Quit(); return false;
             default: output.WriteLine("[player] unknown command: " + verb); break;
         }
@@ -159,8 +161,25 @@ public class Commands
     {
         var go = FindPath(path);
         if (go == null) { output.WriteLine("[player] not found: " + path); return; }
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
         Engine.Step();
+    }
+
+    /// <summary>A host's message by name: "PATH METHOD [ARG]", the path being the shortest run of words that names an object.</summary>
+    void Send(string rest)
+    {
+        var words = rest.Split(' ');
+        for (int k = 1; k < words.Length; k++)
+        {
+            var go = FindPath(string.Join(" ", words.Take(k)));
+            if (go == null) continue;
+            go.SendMessage(words[k], string.Join(" ", words.Skip(k + 1)));
+            Engine.Step();
+            return;
+        }
+        output.WriteLine("[player] not found: " + rest);
     }
 
     public static GameObject FindPath(string path)
@@ -190,11 +209,13 @@ public class Commands
         output.WriteLine($"{pad}{t.name} [{(t.gameObject.activeSelf ? "active" : "inactive")}] pos=({p.x:0.##}, {p.y:0.##}, {p.z:0.##})");
         foreach (var c in t.GetComponents<MonoBehaviour>())
         {
-            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp") continue;
+            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp" && !(c is SysFontText)) continue;
             var fields = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                 .Select(f => f.Name + "=" + Show(f.GetValue(c))).ToArray();
             output.WriteLine($"{pad}  <{c.GetType().Name}{(c.enabled ? "" : " disabled")}> {string.Join(", ", fields)}");
         }
+        var text = t.GetComponent<TextMesh>();
+        if (text != null) output.WriteLine($"{pad}  <TextMesh> text={Show(text.text)}, color={text.color}");
         for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1);
     }
 

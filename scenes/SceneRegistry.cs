@@ -8,6 +8,7 @@ namespace Scenes
     {
         public static void RegisterAll()
         {
+            HostReceivers.WebPage();
             SceneManager.Register("Scene Preload", PreloadScene.Build);
             DashboardScene.Register();
             SceneManager.Register("DetermineOpeningScene", OpeningScene.Build);

@@ -48,6 +48,10 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperExterior.Build(cam, nav, building);
+            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
+            SettingsTray.Build(ui);
+            Labels.Skyscraper(ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
