@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // J22 (scenes/Sounds.cs): the game's components pulse and set their audio variables, whose sound objects the player
 // reports as "[audio] NAME"; the floor mix follows the office and residential floors on screen ("[audio] MIXER -> SNAPSHOT").
-// "Skyscraper" at 1024x768; the zoomed-in view shows about seven floors.
+// "Skyscraper" at 1024x768; the zoomed-in view shows about seven floors; the Yellow swatch is at 402,46 (J4).
 public class SoundTests
 {
     const string OfficeItem = "Add Floor Panel/Tray/Content/Office(Clone)/Icon";
@@ -20,15 +19,16 @@ public class SoundTests
         output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("[audio] ")).Select(l => l.Substring(8)).ToArray();
 
     [Fact]
-    public void FloorsAddedAndRemovedAndTheHeightMarkerPlayTheirSounds()
+    public void FloorsTheHeightMarkerAndTheSwatchesPlayTheirSoundsAndTheThemeMovesItsMix()
     {
         using var run = new PlayerRun();
         var output = run.Play("Skyscraper", "wait 1",
             $"drag {OfficeItem} 900,400", "wait 1", // dropped beside the building: no floor, no sound
             $"drag {OfficeItem} {UnderFloor4}", "wait 1", $"drag {ResidentialItem} {UnderFloor4}", "wait 1",
-            "tap Height Marker/Counter", "drag Building/Prefab SingleFloor(Clone) 3 100,40", "wait 1");
-        var expected = new[] { "Add Commercial", "Add Residential", "Tap Height Marker", "Delete Object" };
+            "tap Height Marker/Counter", "drag Building/Prefab SingleFloor(Clone) 3 100,40", "wait 1", "tap 402,46", "wait 0.5");
+        var expected = new[] { "Add Commercial", "Add Residential", "Tap Height Marker", "Delete Object", "Pick Facade Color" };
         Assert.Equal(expected, Audio(output).Where(expected.Contains)); // people, sky and the rest may sound between
+        Assert.Equal("Theme Mix -> Yellow", Audio(output).Last(a => a.StartsWith("Theme Mix")));
     }
 
     [Fact]
@@ -51,9 +51,9 @@ public class SoundTests
 [Collection("Engine in process")]
 public class SoundRulesTests
 {
-    /// <summary>A scene with the sounds and mixers and a theme button that starts inactive and never registers itself.</summary>
+    /// <summary>A scene with the sounds and a theme button that starts inactive and never registers itself.</summary>
     [Fact]
-    public void VariablesAreSharedByNamePulsesPlayEachTimeHeldValuesLoopUntilZeroAndTheThemeMovesItsMix()
+    public void InactiveComponentsGetTheirVariablesWhichAreSharedByNamePulsesPlayEachTimeHeldValuesLoopUntilZero()
     {
         var data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
         var started = new List<string>();
@@ -66,7 +66,6 @@ public class SoundRulesTests
             SceneManager.Register("Sound Rules", () =>
             {
                 Scenes.Sounds.Build();
-                Scenes.Sounds.Ambient(null);
                 button = new GameObject("Blue Button").AddComponent<ThemeChangeButton>();
                 button.changeToTheme = Theme.Blue;
                 button.gameObject.SetActive(false);
@@ -75,10 +74,9 @@ public class SoundRulesTests
             Engine.Step();
             var master = UnityEngine.Object.FindObjectOfType<AudioVariableMasterList>();
 
-            // The inactive button got its variable at the master list's Start: a tap pulses it and the theme mix moves.
+            // The inactive button got its variable at the master list's Start: a tap pulses it.
             button.activate();
             Assert.Equal(new[] { "Pick Facade Color" }, started);
-            Assert.Equal("Blue", ThemeMix().activeSnapshot.name);
 
             AudioVariableInfo wind = null, sameWind = null, confetti = null;
             master.registerAudioVariable("Wind", ref wind);
@@ -111,6 +109,4 @@ public class SoundRulesTests
             if (Directory.Exists(data)) Directory.Delete(data, true);
         }
     }
-
-    static AudioMixer ThemeMix() => UnityEngine.Object.FindObjectOfType<ThemeAudioSnapshotManager>().themedSnapshots[0].snapshot.audioMixer;
 }
