@@ -23,18 +23,17 @@ namespace Scenes
                 Resources.Register("TestPerson", () => new Material(Shader.Find("Unlit/Color")) { name = "TestPerson" });
                 var a = Rig("Person Rig A", Height);
                 var b = Rig("Person Rig B", Height * 0.95f);
-                adult = MakePerson("Prefab Person", a, b);
-                withKids = MakePerson("Prefab Person With Kids", a, b, Rig("Person Rig Kid", Height * 0.6f));
+                adult = MakePerson<Person>(Engine.NewPrefab("Prefab Person"), a, b);
+                withKids = MakePerson<Person>(Engine.NewPrefab("Prefab Person"), a, b, Rig("Person Rig Kid", Height * 0.6f));
             }
             return kids ? withKids : adult;
         }
 
-        static Person MakePerson(string name, params PersonAnimation[] rigs)
+        static T MakePerson<T>(GameObject go, params PersonAnimation[] rigs) where T : Person
         {
-            var go = Engine.NewPrefab(name);
             go.layer = PeopleLayer;
             go.transform.position = new Vector3(0, 0, Z);
-            var person = go.AddComponent<Person>();
+            var person = go.AddComponent<T>();
             person.personAnimationPrefabs = rigs;
             Scenes.Build.Box(go, Width, Height, Height / 2);
             Scenes.Build.Gesture<TapGesture>(go);
@@ -101,8 +100,22 @@ namespace Scenes
             walkIn.TargetStateIndex = SkyscraperScene.TransportState;
             walkIn.personPrefab = PersonPrefab();
 
+            // The special characters, waiting off stage until the floors are built; the mechanic stays on his utility floor.
+            manager.dogInstance = Character<Person>("Dog", 0.3f);
+            manager.robotInstance = Character<Person>("Robot", Height);
+            manager.alienInstance = Character<Person>("Alien", Height * 0.8f);
+            manager.mechanicInstance = Character<Mechanic>("Mechanic", Height);
+            manager.mechanicInstance.tag = "Invincible";
+
             FloorParty(SkyscraperScene.FloorPrefab());
             return manager;
+        }
+
+        static T Character<T>(string name, float height) where T : Person
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            return MakePerson<T>(go, Rig(name + " Rig", height));
         }
 
         /// <summary>The floor's party with its lights (off until a party starts).</summary>
