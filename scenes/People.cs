@@ -94,7 +94,6 @@ namespace Scenes
             manager.plumbingState = SkyscraperScene.WaterState;
             manager.structureState = SkyscraperScene.StructureState;
             manager.transportState = SkyscraperScene.TransportState;
-            manager.structureLayerEmoAddByFloorCurve = new RangeCurve();
 
             var walkIn = manager.gameObject.AddComponent<SpawnRandomPeople>();
             walkIn.TargetStateIndex = SkyscraperScene.TransportState;
