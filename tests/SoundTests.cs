@@ -36,12 +36,12 @@ public class SoundTests
     {
         using var run = new PlayerRun();
         var commands = new List<string> { "wait 1" };
-        // Nine office floors, then nine residential ones under them: floors 4 to 12 are homes, 13 to 21 offices.
+        // Seven office floors, then seven residential ones under them: floors 4 to 10 are homes, 11 to 17 offices.
         foreach (var item in new[] { OfficeItem, ResidentialItem })
-            for (int i = 0; i < 9; i++) commands.AddRange(new[] { $"drag {item} {UnderFloor4}", "wait 0.5" });
-        // Zoomed in on floors 4 to 10, then panned up to floors 12 to 18.
-        commands.AddRange(new[] { "pinch Building/Prefab SingleFloor(Clone) 8 4", "wait 1", "dump Ambient Sounds" });
-        commands.AddRange(new[] { "drag 500,650 500,200 1", "wait 1", "drag 500,650 500,200 1", "wait 1", "dump Ambient Sounds" });
+            commands.AddRange(Enumerable.Repeat($"drag {item} {UnderFloor4}", 7));
+        // Zoomed in on floors 4 to 10, then panned up to floors 11 to 17.
+        commands.AddRange(new[] { "wait 1", "pinch Building/Prefab SingleFloor(Clone) 8 4", "wait 1", "dump Ambient Sounds" });
+        commands.AddRange(new[] { "drag 500,650 500,200 1", "wait 1", "drag 500,650 500,300 1", "wait 1", "dump Ambient Sounds" });
         var steps = run.Play("Skyscraper", commands.ToArray()).Split("Ambient Sounds [active]");
         Assert.Equal("Floor Mix -> Residential", Audio(steps[0]).Last(a => a.StartsWith("Floor Mix")));
         Assert.Equal("Floor Mix -> Office", Audio(steps[1]).Last(a => a.StartsWith("Floor Mix")));
