@@ -1,6 +1,6 @@
 // "Skyscraper", the building layers: one BuildingLayer a layer state (electricity, water, structure, transport) on the
 // layers controller's object, each with its physics layer, its controls and its close-up loupe; the slave camera whose
-// culling mask the layers switch; the label manager the controller refreshes; the layer buttons on the UI camera.
+// culling mask the layers switch (it draws the rooms); the label manager the controller refreshes; the layer buttons on the UI camera.
 using TouchScript.Gestures;
 using UnityEngine;
 
@@ -22,6 +22,8 @@ namespace Scenes
             controller.labelManager = new GameObject("Label Manager").AddComponent<TBLabelManager>();
             var touch = cam.GetComponent<TBCameraLayer2D>();
             var slave = SlaveCamera(cam);
+            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
+            var loop = SkyscraperViews.Build(cam, ui, slave);
             var controls = Scenes.Build.Child("Layer Controls", cam.transform);
             int all = 0;
             for (int i = 0; i < Names.Length; i++)
@@ -32,11 +34,11 @@ namespace Scenes
                 layer.targetLayerControls = Scenes.Build.Child(Names[i], controls.transform);
                 layer.targetLayerControls.SetActive(false);
                 layer.cameraLayer = touch;
+                layer.closeUpLoop = SkyscraperViews.Loupe(loop, States[i], Names[i]);
                 all |= layer.targetLayerMask;
             }
             touch.LayerMask = ~all;
-            slave.cullingMask = ~all;
-            Buttons(GameObject.Find("UI Camera").GetComponent<Camera>());
+            Buttons(ui);
         }
 
         /// <summary>The camera of the building's inside, over the main one: it draws the layers that are on.</summary>
@@ -49,6 +51,7 @@ namespace Scenes
             cam.orthographicSize = main.orthographicSize;
             cam.depth = 0.5f;
             cam.clearFlags = CameraClearFlags.Depth;
+            cam.cullingMask = 1 << SkyscraperScene.RoomLayer;
             return cam;
         }
 

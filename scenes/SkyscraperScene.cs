@@ -156,6 +156,7 @@ namespace Scenes
             floor.elevatorPeopleQueue = queue;
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
+            SkyscraperViews.FloorDetail(go);
             return floor;
         }
 

@@ -27,7 +27,7 @@ namespace UnityEngine
         public int pixelHeight => Mathf.RoundToInt(Screen.height * rect.height);
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
         Matrix4x4? worldToCamera;
-        /// <summary>Unity's view matrix (camera space looks down -z); kept as set until reset.</summary>
+        /// <summary>Unity's view matrix (camera space looks down -z); kept as set until reset, and used by the conversions.</summary>
         public Matrix4x4 worldToCameraMatrix
         {
             get { return worldToCamera ?? Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
@@ -52,8 +52,15 @@ namespace UnityEngine
             if (halfH == 0) halfH = 1e-6f;
             return new Vector3((l.x / (halfH * aspect) + 1) / 2, (l.y / halfH + 1) / 2, l.z);
         }
-        Vector3 ToWorld(Vector3 local) => transform.position + transform.rotation * local;
-        Vector3 ToLocal(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
+        // A view matrix that was set (a shifted view) places the camera; camera space looks down -z in it.
+        Vector3 ToWorld(Vector3 local) => worldToCamera.HasValue ? worldToCamera.Value.inverse.MultiplyPoint(new Vector3(local.x, local.y, -local.z))
+            : transform.position + transform.rotation * local;
+        Vector3 ToLocal(Vector3 world)
+        {
+            if (!worldToCamera.HasValue) return Quaternion.Inverse(transform.rotation) * (world - transform.position);
+            var l = worldToCamera.Value.MultiplyPoint(world);
+            return new Vector3(l.x, l.y, -l.z);
+        }
         public Vector3 ViewportToWorldPoint(Vector3 v) => ToWorld(ViewportToLocal(v));
         public Vector3 WorldToViewportPoint(Vector3 w) => LocalToViewport(ToLocal(w));
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3((s.x - pixelRect.x) / pixelWidth, (s.y - pixelRect.y) / pixelHeight, s.z);

@@ -1,0 +1,161 @@
+// "Skyscraper", the views: pan and pinch held in the building's bounds (TBPanZoomController, SetMinOrthoSize), the
+// level of detail that follows the zoom, the cross-section slider (CrossSectionControl moving the reveal scissor of the
+// slave camera and the camera slice of the facade), the tray it makes room for, and the close-up loupes that show
+// zoomed in to the limit (EnableCloseUps) and open the close-up of the layer that is on. Blank placeholders for art.
+using Daltevio;
+using TouchScript.Gestures.Simple;
+using UnityEngine;
+
+namespace Scenes
+{
+    public static class SkyscraperViews
+    {
+        /// <summary>Wires the views around the main camera; returns the loupes' root (one loupe a layer goes in it).</summary>
+        public static Transform Build(Camera cam, Camera ui, Camera slave)
+        {
+            cam.gameObject.AddComponent<TBCameraChangeNotifier>().onCamera = cam;
+            var panZoom = PanZoom(cam);
+            var lod = new GameObject("Level Of Detail").AddComponent<LevelOfDetailManager>();
+            lod.panZoomController = panZoom;
+            lod.globalLODCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            var slider = CrossSection(cam, ui, slave);
+
+            var loop = Scenes.Build.Child("Close Up Loop", cam.transform, 0, -1, 5);
+            loop.SetActive(false);
+            var enable = panZoom.gameObject.AddComponent<EnableCloseUps>();
+            enable.Controller = panZoom;
+            enable.TargetCamera = cam;
+            enable.CloseUpLoop = loop;
+            enable.WideviewControls = slider;
+            return loop.transform;
+        }
+
+        /// <summary>The pan and pinch of the touch surface, held inside the building (DefineBuildingPanZoomBounds follows its height).</summary>
+        static TBPanZoomController PanZoom(Camera cam)
+        {
+            var panZoom = cam.GetComponentInChildren<TBPanZoomController>();
+            panZoom.respectBounds = true;
+            panZoom.bounds = new Bounds(Vector3.zero, new Vector3(SkyscraperScene.FloorWidth + 12, 0));
+            panZoom.boundsBounceBy = new Vector2(1, 1);
+            panZoom.orthoBounceMinBy = 0.5f;
+            panZoom.orthoBounceMaxBy = 2;
+            panZoom.calculateMinimumOrthoSize = false;
+            panZoom.minimumOrthoSize = 3; // SetMinOrthoSize fits it to the building's width at Start
+            panZoom.gameObject.AddComponent<SetMinOrthoSize>();
+            return panZoom;
+        }
+
+        /// <summary>A floor's fine detail: shown in the closer half of the zoom range.</summary>
+        public static void FloorDetail(GameObject floor)
+        {
+            var detail = Scenes.Build.Child("Detail", floor.transform);
+            Scenes.Build.Quad(detail, SkyscraperScene.FloorWidth - 0.2f, SkyscraperScene.FloorHeight - 0.2f, SkyscraperScene.FloorHeight / 2);
+            floor.AddComponent<LevelOfDetailObserver>().levelOfDetailsObjects = new[]
+            {
+                new LevelOfDetailObserver.LODUnit { LODObject = detail, minZoomLevelToEnable = 0.5f, childRenderers = new MeshRenderer[0] },
+            };
+        }
+
+        /// <summary>
+        /// The slider thumb at the bottom of the view: dragged sideways, it moves the reveal scissor (the slave camera
+        /// draws the rooms right of it) and the camera slice (the facade left of it); the tray on the left edge pads it.
+        /// </summary>
+        static GameObject CrossSection(Camera cam, Camera ui, Camera slave)
+        {
+            var scissor = slave.gameObject.AddComponent<TBRevealScissor>();
+            scissor.masterCamera = cam;
+            scissor.slaveCamera = slave;
+            scissor.scissorLeft = 1; // the facade closed over the whole building: floors can be dragged (SingleFloor)
+
+            var sliceGo = Scenes.Build.Child("Facade Camera", cam.transform);
+            var sliceCam = sliceGo.AddComponent<Camera>();
+            sliceCam.orthographic = true;
+            sliceCam.orthographicSize = cam.orthographicSize;
+            sliceCam.depth = 0.4f;
+            sliceCam.clearFlags = CameraClearFlags.Depth;
+            sliceCam.cullingMask = 1 << SkyscraperScene.FloorLayer;
+            var slice = sliceGo.AddComponent<CONTENT_CameraSlice>();
+            slice.SlaveCamera = sliceCam;
+
+            var go = Scenes.Build.Child("Cross Section Slider", cam.transform, 0, -cam.orthographicSize + 0.8f, 4);
+            Scenes.Build.Box(go, 1, 1);
+            Scenes.Build.Quad(go, 1, 1);
+            var pan = Scenes.Build.Gesture<SimplePanGesture>(go);
+            var move = go.GetComponent<TouchTransformBehavior>() ?? go.AddComponent<TouchTransformBehavior>();
+            move.controllingTransform = go.transform;
+            move.panGesture = pan;
+            move.panMultiplier = new Vector3(1, 0, 0);
+            move.idealOffsetFromTransform = Vector3.zero;
+            move.centerOnTouch = false;
+            var thumb = go.AddComponent<InverseScaleByCamera>();
+            thumb.onCamera = cam;
+            thumb.baseCameraSize = cam.orthographicSize;
+            thumb.posY = true;
+            var control = go.AddComponent<CrossSectionControl>();
+            control.mainCamera = cam;
+            control.UICamera = ui;
+            control.revealScissor = scissor;
+            control.thumb = thumb;
+            control.leftPadding = 0.5f;
+            control.rightPadding = 3.2f; // keeps the thumb left of the add-floor panel
+            control.cameraSlice = slice;
+            control.trayToggle = Tray(ui);
+            slice.crossSectionControl = control;
+            Object.FindObjectOfType<NavigationController>().crossSectionControl = control;
+
+            var sides = go.AddComponent<OnScissorPercentChangeControls>();
+            sides.scissor = scissor;
+            sides.showAtLessThan50Percent = Scenes.Build.Child("Arrow Right", go.transform, 0.3f);
+            Scenes.Build.Quad(sides.showAtLessThan50Percent, 0.3f, 0.3f);
+            sides.showAtMoreThan50Percent = Scenes.Build.Child("Arrow Left", go.transform, -0.3f);
+            Scenes.Build.Quad(sides.showAtMoreThan50Percent, 0.3f, 0.3f);
+            sides.showAtMoreThan50Percent.SetActive(false);
+            return go;
+        }
+
+        /// <summary>The tray on the left edge of the UI camera: a tap opens or closes it (its key spins); the slider makes room for it.</summary>
+        static TBTraySlideAndToggle Tray(Camera ui)
+        {
+            var go = new GameObject("Tray");
+            var place = go.AddComponent<TBRelativePositioning>();
+            place.onCamera = ui;
+            place.percent = new Vector2(0, 0);
+            var tray = go.AddComponent<TBTraySlideAndToggle>();
+            tray.positioning = place;
+            tray.offsetClosed = place.offset.x = -1;
+            tray.offsetOpen = 1;
+            Scenes.Build.Quad(go, 2, 1.2f, 0.6f);
+            var key = Scenes.Build.Child("Key", go.transform, 1.3f, 0.6f);
+            Scenes.Build.Quad(key, 0.6f, 0.6f);
+            tray.key = key.AddComponent<Animator>();
+            Scenes.Build.Box(go, 3, 1.2f, 0.6f);
+            Scenes.Build.Gesture<TouchScript.Gestures.TapGesture>(go);
+            Scenes.Build.Gesture<SimplePanGesture>(go);
+            TBLayerUtils.setLayerRecursively(go, LayerMask.NameToLayer("UI"));
+            Object.FindObjectOfType<NavigationController>().trayPosition = tray;
+            return tray;
+        }
+
+        /// <summary>
+        /// A layer's loupe: its camera draws what lies under it into the loupe's texture; a tap saves the building and
+        /// opens the layer's close-up (NavigationController hears the NavigationEvent).
+        /// </summary>
+        public static GameObject Loupe(Transform loop, int state, string name)
+        {
+            var nav = Scenes.Build.NavigationButton(name, loop, 0, 0, CloseUpScene.SceneOf(state), false);
+            nav.duration = 0.5f;
+            var go = nav.gameObject;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localScale = Vector3.one * 1.5f;
+            var lens = Scenes.Build.Child("Loupe Camera", go.transform, 0, 0, -5).AddComponent<Camera>();
+            lens.orthographic = true;
+            lens.orthographicSize = 1;
+            lens.depth = -1;
+            var loupe = go.AddComponent<InitializeLoupe>();
+            loupe.loupeCamera = lens;
+            loupe.loupeRenderer = go.GetComponentInChildren<MeshRenderer>(true);
+            go.SetActive(false);
+            return go;
+        }
+    }
+}
