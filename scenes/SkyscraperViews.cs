@@ -45,14 +45,14 @@ namespace Scenes
             return panZoom;
         }
 
-        /// <summary>A floor's fine detail: shown in the closer half of the zoom range.</summary>
+        /// <summary>A floor's fine detail: shown only zoomed in near the limit (the closest tenth of the zoom range).</summary>
         public static void FloorDetail(GameObject floor)
         {
             var detail = Scenes.Build.Child("Detail", floor.transform);
             Scenes.Build.Quad(detail, SkyscraperScene.FloorWidth - 0.2f, SkyscraperScene.FloorHeight - 0.2f, SkyscraperScene.FloorHeight / 2);
             floor.AddComponent<LevelOfDetailObserver>().levelOfDetailsObjects = new[]
             {
-                new LevelOfDetailObserver.LODUnit { LODObject = detail, minZoomLevelToEnable = 0.5f, childRenderers = new MeshRenderer[0] },
+                new LevelOfDetailObserver.LODUnit { LODObject = detail, minZoomLevelToEnable = 0.9f, childRenderers = new MeshRenderer[0] },
             };
         }
 

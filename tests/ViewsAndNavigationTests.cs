@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// J9 in "Skyscraper" at 1024x768 (scenes/SkyscraperLayers.cs, SkyscraperViews.cs, CloseUpScene.cs). 300,650 is empty
+// sky; the slider thumb sits at the bottom (y 44); a pinch by 3 at the centre zooms in to the limit.
+public class ViewsAndNavigationTests
+{
+    static string Section(string output, string from) => output.Substring(output.IndexOf(from));
+
+    [Fact]
+    public void LayersSliderZoomAndLoupeOpenTheLayersCloseUpAndBackLeadsToTheSameBuilding()
+    {
+        using var run = new PlayerRun();
+        var output = run.Play("DetermineOpeningScene", "wait 2",
+            "tap Layer Buttons/Water", "dump Main Camera/Layer Controls", "tap Layer Buttons/Water", "dump Main Camera/Layer Controls",
+            "tap Layer Buttons/Transport", "drag Main Camera/Cross Section Slider 300,44", "wait 1", "dump Main Camera/Slave Camera",
+            "pinch 512,384 3", "wait 1", "dump Main Camera", "dump Building/Prefab SingleFloor(Clone) 5",
+            "tap Main Camera/Close Up Loop/Transport", "wait 2", "tap Main Camera/Back Button", "wait 2", "dump Building",
+            "tap Main Camera/Home Button", "wait 3");
+
+        // A tap turns the water layer's controls on, a second tap back off (the none state).
+        var layers = output.Split("Layer Controls [active]");
+        Assert.Contains("  Water [active]", layers[1]);
+        Assert.Contains("  Water [inactive]", layers[2]);
+        // The slider dragged left reveals the inside from a third of the screen.
+        Assert.Contains("<TBRevealScissor> masterCamera=Main Camera, slaveCamera=Slave Camera, scissorLeft=0.331", output);
+        // Zoomed in to the limit: the transport loupe shows, the slider hides, the floors show their detail.
+        var zoomed = Section(output, "Main Camera [active]");
+        Assert.Contains("oldOrthographicSize=2.869", zoomed);
+        Assert.Contains("  Cross Section Slider [inactive]", zoomed);
+        Assert.Contains("  Close Up Loop [active]", zoomed);
+        Assert.Matches(@"    Transport \[active\] pos=\([-\d.]+, [-\d.]+, -4\.9\)", zoomed);
+        Assert.Contains("\n  Detail [active]", zoomed.Replace("\r", ""));
+        // The loupe saved the building and opened the close-up; back reopened that building from its file.
+        Assert.Contains("[scene] CloseUp Transport\n[scene] Skyscraper", output.Replace("\r", ""));
+        Assert.Single(Directory.GetFiles(run.Data, "*.skyscraper"));
+        var back = Section(output, "[scene] CloseUp Transport");
+        Assert.Contains("  Prefab SingleFloor(Clone) 10 [active]", back);
+        Assert.DoesNotContain("isBuiltByDefault=True", back);
+        Assert.EndsWith("[scene] DetermineOpeningScene\n[scene] Skyline", output.Replace("\r", "").TrimEnd());
+    }
+
+    [Fact]
+    public void PanIsHeldInTheBoundsAndTheLoupeNeedsTheZoomAndALayerWhileTheCloseUpHomeButtonLeaves()
+    {
+        using var run = new PlayerRun();
+        // Dragged far past the left edge, the camera comes back to the bounds; the loupe stays hidden
+        // zoomed out with a layer on, and zoomed in with none on.
+        var output = run.Play("Skyscraper", "wait 1", "drag 300,650 900,100 0.3", "wait 3", "dump Main Camera/Touch Control",
+            "tap Layer Buttons/Water", "dump Main Camera/Close Up Loop", "tap Layer Buttons/Water", "pinch 512,384 3", "wait 1",
+            "dump Main Camera/Close Up Loop");
+        Assert.Contains("Touch Control [active] pos=(-0.36, ", output); // the left bound plus half the view
+        var loops = output.Split("Close Up Loop [");
+        Assert.StartsWith("inactive]", loops[1]);
+        Assert.StartsWith("active]", loops[2]);
+        Assert.DoesNotContain("[active]", string.Join("\n", loops[2].Split('\n').Skip(1).Where(l => l.StartsWith("  ") && !l.StartsWith("   "))));
+
+        var closeUp = run.Play("CloseUp Electricity", "wait 1", "tap Main Camera/Home Button", "wait 1");
+        Assert.Contains("[scene] CloseUp Electricity\n[scene] DetermineOpeningScene", closeUp.Replace("\r", ""));
+    }
+}
