@@ -1,9 +1,10 @@
 // The four close-up scenes ("CloseUp Electricity", "CloseUp Water", "CloseUp Structure", "CloseUp Transport") and what
-// they share: the camera placed by CloseUpSetUpMultiRes, the slave camera and the close-up's building layer made visible
-// by CloseUpSetLayer, the state machine in the layer's state, a close-up building (the floor prefab of "Skyscraper",
-// default floors as the close-ups make them; NavigationState keeps the id of the building the user came from), the
-// NavigationCloseupController with its fades, the back button to "Skyscraper" (also the device's back button) and the
-// home button (the dashboard request). Each close-up's own content comes from its hook below.
+// they share: the camera placed by CloseUpSetUpMultiRes, the most detailed level of detail, the slave camera and the
+// close-up's building layer made visible by CloseUpSetLayer, the state machine in the layer's state, a close-up building
+// (the floor prefab of "Skyscraper", default floors as the close-ups make them; NavigationState keeps the id of the
+// building the user came from), the NavigationCloseupController with its fades, the back button to "Skyscraper" (also
+// the device's back button) and the home button (the dashboard request). Each close-up's own content comes from its
+// hook below.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -65,6 +66,7 @@ namespace Scenes
             c.States.setStateOnStart = true;
             c.States.startInState = state;
             new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
+            new GameObject("Level Of Detail").AddComponent<LevelOfDetailManager>().forceUseMostDetailed = true; // no zoom here
 
             c.Building = SkyscraperScene.Building();
             c.Building.isCloseup = true;

@@ -41,17 +41,23 @@ namespace Scenes
             Buttons(ui);
         }
 
-        /// <summary>The camera of the building's inside, over the main one: it draws the layers that are on.</summary>
+        /// <summary>The camera of the building's inside, over the main one: it draws the rooms and the layers that are on.</summary>
         internal static Camera SlaveCamera(Camera main)
         {
-            var go = Scenes.Build.Child("Slave Camera", main.transform);
-            go.tag = "slaveCamera";
-            var cam = go.AddComponent<Camera>();
+            var cam = OverlayCamera("Slave Camera", main, 0.5f, 1 << SkyscraperScene.RoomLayer);
+            cam.tag = "slaveCamera";
+            return cam;
+        }
+
+        /// <summary>A camera over the main one, following it, that draws the given layers.</summary>
+        internal static Camera OverlayCamera(string name, Camera main, float depth, int cullingMask)
+        {
+            var cam = Scenes.Build.Child(name, main.transform).AddComponent<Camera>();
             cam.orthographic = true;
             cam.orthographicSize = main.orthographicSize;
-            cam.depth = 0.5f;
+            cam.depth = depth;
             cam.clearFlags = CameraClearFlags.Depth;
-            cam.cullingMask = 1 << SkyscraperScene.RoomLayer;
+            cam.cullingMask = cullingMask;
             return cam;
         }
 

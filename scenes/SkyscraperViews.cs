@@ -67,14 +67,8 @@ namespace Scenes
             scissor.slaveCamera = slave;
             scissor.scissorLeft = 1; // the facade closed over the whole building: floors can be dragged (SingleFloor)
 
-            var sliceGo = Scenes.Build.Child("Facade Camera", cam.transform);
-            var sliceCam = sliceGo.AddComponent<Camera>();
-            sliceCam.orthographic = true;
-            sliceCam.orthographicSize = cam.orthographicSize;
-            sliceCam.depth = 0.4f;
-            sliceCam.clearFlags = CameraClearFlags.Depth;
-            sliceCam.cullingMask = 1 << SkyscraperScene.FloorLayer;
-            var slice = sliceGo.AddComponent<CONTENT_CameraSlice>();
+            var sliceCam = SkyscraperLayers.OverlayCamera("Facade Camera", cam, 0.4f, 1 << SkyscraperScene.FloorLayer);
+            var slice = sliceCam.gameObject.AddComponent<CONTENT_CameraSlice>();
             slice.SlaveCamera = sliceCam;
 
             var go = Scenes.Build.Child("Cross Section Slider", cam.transform, 0, -cam.orthographicSize + 0.8f, 4);
