@@ -14,6 +14,7 @@ namespace Scenes
             SceneManager.Register("Skyscraper", SkyscraperScene.Build);
             SceneManager.Register("Skyline", SkylineScene.Build);
             CloseUpScene.Register();
+            SceneManager.Register("Example Framework", ExampleFrameworkScene.Build);
             // What the game loads by Resources path: the prefabs SkyscraperSerializer names in a saved building.
             Resources.Register("Prefab SingleFloor", () => SkyscraperScene.FloorPrefab().gameObject);
         }

@@ -43,9 +43,14 @@ namespace Scenes
             nav.deserializer.gameContainerToSerialize = building.gameObject;
             nav.buildingMetaInfos = new SerializeStateAbstract[] { building.gameObject.AddComponent<SerializeStateBuilding>() };
 
+            People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperExterior.Build(cam, nav, building);
+            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
+            SettingsTray.Build(ui);
+            Labels.Skyscraper(ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
