@@ -1,6 +1,6 @@
 // "Skyscraper", the building layers: one BuildingLayer a layer state (electricity, water, structure, transport) on the
-// layers controller's object, each with its physics layer, its controls and its close-up loupe; the slave camera whose
-// culling mask the layers switch (it draws the rooms); the label manager the controller refreshes; the layer buttons on the UI camera.
+// layers controller's object, each with its physics layer, its controls and its close-up loupe; the layer buttons on
+// the UI camera. The slave camera whose culling mask the layers switch is the exterior camera (SkyscraperViews).
 using TouchScript.Gestures;
 using UnityEngine;
 
@@ -19,11 +19,9 @@ namespace Scenes
         public static void Build(Camera cam)
         {
             var controller = Object.FindObjectOfType<BuildingLayersController>();
-            controller.labelManager = new GameObject("Label Manager").AddComponent<TBLabelManager>();
             var touch = cam.GetComponent<TBCameraLayer2D>();
-            var slave = SlaveCamera(cam);
-            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
-            var loop = SkyscraperViews.Build(cam, ui, slave);
+            var loop = Scenes.Build.Child(SkyscraperViews.CloseUpLoop, cam.transform, 0, -1, 5);
+            loop.SetActive(false); // EnableCloseUps shows it zoomed in to the limit
             var controls = Scenes.Build.Child("Layer Controls", cam.transform);
             int all = 0;
             for (int i = 0; i < Names.Length; i++)
@@ -34,14 +32,14 @@ namespace Scenes
                 layer.targetLayerControls = Scenes.Build.Child(Names[i], controls.transform);
                 layer.targetLayerControls.SetActive(false);
                 layer.cameraLayer = touch;
-                layer.closeUpLoop = SkyscraperViews.Loupe(loop, States[i], Names[i]);
+                layer.closeUpLoop = SkyscraperViews.Loupe(loop.transform, States[i], Names[i]);
                 all |= layer.targetLayerMask;
             }
             touch.LayerMask = ~all;
-            Buttons(ui);
+            Buttons(GameObject.Find("UI Camera").GetComponent<Camera>());
         }
 
-        /// <summary>The camera of the building's inside, over the main one: it draws the rooms and the layers that are on.</summary>
+        /// <summary>A close-up's slave camera (BuildingLayer switches the layers it draws; in "Skyscraper" it is the exterior camera).</summary>
         internal static Camera SlaveCamera(Camera main)
         {
             var cam = OverlayCamera("Slave Camera", main, 0.5f, 1 << SkyscraperScene.RoomLayer);
@@ -68,10 +66,10 @@ namespace Scenes
             var place = root.AddComponent<Daltevio.TBRelativePositioning>();
             place.onCamera = ui;
             place.percent = new Vector2(0, 0.5f);
-            place.offset = new Vector2(1, 0);
+            place.offset = new Vector2(1.6f, 0); // right of the settings tray's gear
             for (int i = 0; i < Names.Length; i++)
             {
-                var go = Scenes.Build.Child(Names[i], root.transform, 0, 2.25f - 1.5f * i);
+                var go = Scenes.Build.Child(Names[i], root.transform, 0, 1 - 1.4f * i);
                 Scenes.Build.Box(go, 1.2f, 1.2f);
                 var art = Scenes.Build.Quad(go, 1.2f, 1.2f);
                 var button = go.AddComponent<SelectStateButton>();

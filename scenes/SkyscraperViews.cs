@@ -1,7 +1,7 @@
 // "Skyscraper", the views: pan and pinch held in the building's bounds (TBPanZoomController, SetMinOrthoSize), the
 // level of detail that follows the zoom, the cross-section slider (CrossSectionControl moving the reveal scissor of the
-// slave camera and the camera slice of the facade), the tray it makes room for, and the close-up loupes that show
-// zoomed in to the limit (EnableCloseUps) and open the close-up of the layer that is on. Blank placeholders for art.
+// exterior camera and the camera slice of the inside camera), and the close-up loupes that show zoomed in to the limit
+// (EnableCloseUps) and open the close-up of the layer that is on. Blank placeholders for art.
 using Daltevio;
 using TouchScript.Gestures.Simple;
 using UnityEngine;
@@ -10,24 +10,31 @@ namespace Scenes
 {
     public static class SkyscraperViews
     {
-        /// <summary>Wires the views around the main camera; returns the loupes' root (one loupe a layer goes in it).</summary>
-        public static Transform Build(Camera cam, Camera ui, Camera slave)
+        public const string CloseUpLoop = "Close Up Loop";
+
+        /// <summary>
+        /// Wires the views around the main camera, once the exterior camera (the cross-section's slave camera), the
+        /// settings tray and the labels are built: the slider moves the exterior camera's reveal scissor and makes room for
+        /// the settings tray; the layers controller refreshes the labels.
+        /// </summary>
+        public static void Build(Camera cam, Camera ui)
         {
+            var exterior = cam.transform.Find("Exterior Camera").gameObject;
+            exterior.tag = "slaveCamera";
+            var nav = Object.FindObjectOfType<NavigationController>();
+            nav.buildingLayersController.labelManager = Object.FindObjectOfType<TBLabelManager>();
             cam.gameObject.AddComponent<TBCameraChangeNotifier>().onCamera = cam;
             var panZoom = PanZoom(cam);
             var lod = new GameObject("Level Of Detail").AddComponent<LevelOfDetailManager>();
             lod.panZoomController = panZoom;
             lod.globalLODCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            var slider = CrossSection(cam, ui, slave);
+            var slider = CrossSection(cam, ui, exterior.GetComponent<TBRevealScissor>(), nav);
 
-            var loop = Scenes.Build.Child("Close Up Loop", cam.transform, 0, -1, 5);
-            loop.SetActive(false);
             var enable = panZoom.gameObject.AddComponent<EnableCloseUps>();
             enable.Controller = panZoom;
             enable.TargetCamera = cam;
-            enable.CloseUpLoop = loop;
+            enable.CloseUpLoop = cam.transform.Find(CloseUpLoop).gameObject;
             enable.WideviewControls = slider;
-            return loop.transform;
         }
 
         /// <summary>The pan and pinch of the touch surface, held inside the building (DefineBuildingPanZoomBounds follows its height).</summary>
@@ -57,25 +64,21 @@ namespace Scenes
         }
 
         /// <summary>
-        /// The slider thumb at the bottom of the view: dragged sideways, it moves the reveal scissor (the slave camera
-        /// draws the rooms right of it) and the camera slice (the facade left of it); the tray on the left edge pads it.
+        /// The slider thumb near the bottom of the view: dragged sideways, it moves the reveal scissor (the exterior camera
+        /// draws the facade right of it) and the camera slice (the inside camera draws the rooms left of it); the
+        /// settings tray, open, pads it on the left.
         /// </summary>
-        static GameObject CrossSection(Camera cam, Camera ui, Camera slave)
+        static GameObject CrossSection(Camera cam, Camera ui, TBRevealScissor scissor, NavigationController nav)
         {
-            var scissor = slave.gameObject.AddComponent<TBRevealScissor>();
-            scissor.masterCamera = cam;
-            scissor.slaveCamera = slave;
-            scissor.scissorLeft = 1; // the facade closed over the whole building: floors can be dragged (SingleFloor)
-
-            var sliceCam = SkyscraperLayers.OverlayCamera("Facade Camera", cam, 0.4f, 1 << SkyscraperScene.FloorLayer);
+            var sliceCam = SkyscraperLayers.OverlayCamera("Inside Camera", cam, 0.4f, 1 << SkyscraperScene.RoomLayer);
             var slice = sliceCam.gameObject.AddComponent<CONTENT_CameraSlice>();
             slice.SlaveCamera = sliceCam;
 
-            var go = Scenes.Build.Child("Cross Section Slider", cam.transform, 0, -cam.orthographicSize + 0.8f, 4);
+            var go = Scenes.Build.Child("Cross Section Slider", cam.transform, 0, -cam.orthographicSize + 1.4f, 4); // under the ground, above the swatches
             Scenes.Build.Box(go, 1, 1);
             Scenes.Build.Quad(go, 1, 1);
             var pan = Scenes.Build.Gesture<SimplePanGesture>(go);
-            var move = go.GetComponent<TouchTransformBehavior>() ?? go.AddComponent<TouchTransformBehavior>();
+            var move = go.AddComponent<TouchTransformBehavior>();
             move.controllingTransform = go.transform;
             move.panGesture = pan;
             move.panMultiplier = new Vector3(1, 0, 0);
@@ -85,7 +88,7 @@ namespace Scenes
             thumb.onCamera = cam;
             thumb.baseCameraSize = cam.orthographicSize;
             thumb.posY = true;
-            var control = go.AddComponent<CrossSectionControl>();
+            var control = nav.crossSectionControl = go.AddComponent<CrossSectionControl>();
             control.mainCamera = cam;
             control.UICamera = ui;
             control.revealScissor = scissor;
@@ -93,9 +96,8 @@ namespace Scenes
             control.leftPadding = 0.5f;
             control.rightPadding = 3.2f; // keeps the thumb left of the add-floor panel
             control.cameraSlice = slice;
-            control.trayToggle = Tray(ui);
+            control.trayToggle = nav.trayPosition;
             slice.crossSectionControl = control;
-            Object.FindObjectOfType<NavigationController>().crossSectionControl = control;
 
             var sides = go.AddComponent<OnScissorPercentChangeControls>();
             sides.scissor = scissor;
@@ -105,29 +107,6 @@ namespace Scenes
             Scenes.Build.Quad(sides.showAtMoreThan50Percent, 0.3f, 0.3f);
             sides.showAtMoreThan50Percent.SetActive(false);
             return go;
-        }
-
-        /// <summary>The tray on the left edge of the UI camera: a tap opens or closes it (its key spins); the slider makes room for it.</summary>
-        static TBTraySlideAndToggle Tray(Camera ui)
-        {
-            var go = new GameObject("Tray");
-            var place = go.AddComponent<TBRelativePositioning>();
-            place.onCamera = ui;
-            place.percent = new Vector2(0, 0);
-            var tray = go.AddComponent<TBTraySlideAndToggle>();
-            tray.positioning = place;
-            tray.offsetClosed = place.offset.x = -1;
-            tray.offsetOpen = 1;
-            Scenes.Build.Quad(go, 2, 1.2f, 0.6f);
-            var key = Scenes.Build.Child("Key", go.transform, 1.3f, 0.6f);
-            Scenes.Build.Quad(key, 0.6f, 0.6f);
-            tray.key = key.AddComponent<Animator>();
-            Scenes.Build.Box(go, 3, 1.2f, 0.6f);
-            Scenes.Build.Gesture<TouchScript.Gestures.TapGesture>(go);
-            Scenes.Build.Gesture<SimplePanGesture>(go);
-            TBLayerUtils.setLayerRecursively(go, LayerMask.NameToLayer("UI"));
-            Object.FindObjectOfType<NavigationController>().trayPosition = tray;
-            return tray;
         }
 
         /// <summary>
