@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 // J9 in "Skyscraper" at 1024x768 (scenes/SkyscraperLayers.cs, SkyscraperViews.cs, CloseUpScene.cs). 300,650 is empty
-// sky; the slider thumb sits at the bottom (y 44); a pinch by 3 at the centre zooms in to the limit.
+// sky; the slider thumb sits near the bottom (y 77); a pinch by 3 at the centre zooms in to the limit.
 public class ViewsAndNavigationTests
 {
     static string Section(string output, string from) => output.Substring(output.IndexOf(from));
@@ -14,31 +14,35 @@ public class ViewsAndNavigationTests
         using var run = new PlayerRun();
         var output = run.Play("DetermineOpeningScene", "wait 2",
             "tap Layer Buttons/Water", "dump Main Camera/Layer Controls", "tap Layer Buttons/Water", "dump Main Camera/Layer Controls",
-            "tap Layer Buttons/Transport", "drag Main Camera/Cross Section Slider 300,44", "wait 1", "dump Main Camera/Slave Camera",
+            "tap Layer Buttons/Electricity", "tap Layer Buttons/Water", "dump Main Camera/Layer Controls",
+            "drag Main Camera/Cross Section Slider 800,77", "wait 1", "dump Main Camera/Exterior Camera",
             "pinch 512,384 3", "wait 1", "dump Main Camera", "dump Building/Prefab SingleFloor(Clone) 5",
-            "tap Main Camera/Close Up Loop/Transport", "wait 2", "tap Main Camera/Back Button", "wait 2", "dump Building",
-            "tap Main Camera/Home Button", "wait 3");
+            "tap Main Camera/Close Up Loop/Water", "wait 2", "tap Main Camera/Back Button", "wait 2", "dump Building",
+            "tap Main Camera/Home Button", "wait 3").Replace("\r", "");
 
-        // A tap turns the water layer's controls on, a second tap back off (the none state).
+        // A tap turns the water layer's controls on, a second tap back off (the none state); another layer's tap turns
+        // the one that was on off.
         var layers = output.Split("Layer Controls [active]");
-        Assert.Contains("  Water [active]", layers[1]);
-        Assert.Contains("  Water [inactive]", layers[2]);
-        // The slider dragged left reveals the inside from a third of the screen.
-        Assert.Contains("<TBRevealScissor> masterCamera=Main Camera, slaveCamera=Slave Camera, scissorLeft=0.331", output);
-        // Zoomed in to the limit: the transport loupe shows, the slider hides, the floors show their detail.
+        Assert.Contains("\n  Water [active]", layers[1]);
+        Assert.Contains("\n  Water [inactive]", layers[2]);
+        Assert.Contains("\n  Electricity [inactive]", layers[3]);
+        Assert.Contains("\n  Water [active]", layers[3]);
+        // The slider dragged right reveals the inside up to three quarters of the screen (the facade strip is right of it).
+        Assert.Contains("<TBRevealScissor> masterCamera=Main Camera, slaveCamera=Exterior Camera, scissorLeft=0.748", output);
+        // Zoomed in to the limit: the water loupe shows, the slider hides, the floors show their detail.
         var zoomed = Section(output, "Main Camera [active]");
         Assert.Contains("oldOrthographicSize=2.869", zoomed);
         Assert.Contains("  Cross Section Slider [inactive]", zoomed);
         Assert.Contains("  Close Up Loop [active]", zoomed);
-        Assert.Matches(@"    Transport \[active\] pos=\([-\d.]+, [-\d.]+, -4\.9\)", zoomed);
-        Assert.Contains("\n  Detail [active]", zoomed.Replace("\r", ""));
+        Assert.Matches(@"    Water \[active\] pos=\([-\d.]+, [-\d.]+, -4\.9\)", zoomed);
+        Assert.Contains("\n  Detail [active]", zoomed);
         // The loupe saved the building and opened the close-up; back reopened that building from its file.
-        Assert.Contains("[scene] CloseUp Transport\n[scene] Skyscraper", output.Replace("\r", ""));
+        Assert.Contains("[scene] CloseUp Water\n[scene] Skyscraper", output);
         Assert.Single(Directory.GetFiles(run.Data, "*.skyscraper"));
-        var back = Section(output, "[scene] CloseUp Transport");
+        var back = Section(output, "[scene] CloseUp Water");
         Assert.Contains("  Prefab SingleFloor(Clone) 10 [active]", back);
         Assert.DoesNotContain("isBuiltByDefault=True", back);
-        Assert.EndsWith("[scene] DetermineOpeningScene\n[scene] Skyline", output.Replace("\r", "").TrimEnd());
+        Assert.EndsWith("[scene] DetermineOpeningScene\n[scene] Skyline", output.TrimEnd());
     }
 
     [Fact]
