@@ -39,11 +39,13 @@ namespace Scenes
             Buttons(GameObject.Find("UI Camera").GetComponent<Camera>());
         }
 
-        /// <summary>A close-up's slave camera (BuildingLayer switches the layers it draws; in "Skyscraper" it is the exterior camera).</summary>
+        /// <summary>A close-up's slave camera, at the main camera's size: it draws the layer that is on (BuildingLayer switches
+        /// it; in "Skyscraper" the slave camera is the exterior camera).</summary>
         internal static Camera SlaveCamera(Camera main)
         {
-            var cam = OverlayCamera("Slave Camera", main, 0.5f, 1 << SkyscraperScene.RoomLayer);
+            var cam = OverlayCamera("Slave Camera", main, 0.5f, 0);
             cam.tag = "slaveCamera";
+            cam.gameObject.AddComponent<CONTENT_CopyOrthographicSize>().SlaveCamera = cam;
             return cam;
         }
 
