@@ -35,6 +35,20 @@ namespace Scenes
             enable.TargetCamera = cam;
             enable.CloseUpLoop = cam.transform.Find(CloseUpLoop).gameObject;
             enable.WideviewControls = slider;
+            ControlsCamera(cam, slider, enable.CloseUpLoop);
+        }
+
+        /// <summary>
+        /// The slider and the loupes lie in the main camera's world but over the building and its facade strip: a camera
+        /// of the main camera's size draws them and takes their touches before the exterior camera.
+        /// </summary>
+        static void ControlsCamera(Camera cam, params GameObject[] controls)
+        {
+            int layer = LayerMask.NameToLayer("View Controls");
+            var overlay = SkyscraperLayers.OverlayCamera("Controls Camera", cam, 0.9f, 1 << layer);
+            overlay.gameObject.AddComponent<TBCameraLayer2D>().LayerMask = 1 << layer;
+            overlay.gameObject.AddComponent<CONTENT_CopyOrthographicSize>().SlaveCamera = overlay;
+            foreach (var go in controls) TBLayerUtils.setLayerRecursively(go, layer);
         }
 
         /// <summary>The pan and pinch of the touch surface, held inside the building (DefineBuildingPanZoomBounds follows its height).</summary>
