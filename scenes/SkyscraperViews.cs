@@ -61,7 +61,7 @@ namespace Scenes
             panZoom.orthoBounceMinBy = 0.5f;
             panZoom.orthoBounceMaxBy = 2;
             panZoom.calculateMinimumOrthoSize = false;
-            panZoom.minimumOrthoSize = 3; // SetMinOrthoSize fits it to the building's width at Start
+            panZoom.minimumOrthoSize = 3; // EnableCloseUps reads it at Awake (loupe from 6); SetMinOrthoSize refits it
             panZoom.gameObject.AddComponent<SetMinOrthoSize>();
             return panZoom;
         }
