@@ -177,6 +177,14 @@ public class Commands
                 .Select(f => f.Name + "=" + Show(f.GetValue(c))).ToArray();
             output.WriteLine($"{pad}  <{c.GetType().Name}{(c.enabled ? "" : " disabled")}> {string.Join(", ", fields)}");
         }
+        // What the engine shows of the sky and its life: a camera's background, a mesh's own colours, particles.
+        foreach (var c in t.GetComponents<Component>())
+        {
+            var shown = c is Camera cam ? "background=" + cam.backgroundColor
+                : c is MeshFilter mf && mf.sharedMesh != null && mf.sharedMesh.colors.Length > 0 ? "colors=" + string.Join(" ", mf.sharedMesh.colors.Distinct())
+                : c is ParticleSystem ps ? (ps.isPlaying ? "playing" : "stopped") : null;
+            if (shown != null) output.WriteLine($"{pad}  <{c.GetType().Name}> {shown}");
+        }
         for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1);
     }
 

@@ -57,6 +57,7 @@ namespace Scenes
             skyline.zoomOnLoad.duration = 0.8f;
 
             skyline.trash = Trash();
+            Sky.Skyline(skyline);
         }
 
         /// <summary>On the UI camera (its own stretch of world, over the main one), hidden right of its view; slides in to

@@ -50,6 +50,7 @@ namespace Scenes
 
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Sky.Skyscraper();
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

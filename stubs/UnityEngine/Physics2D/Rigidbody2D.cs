@@ -139,6 +139,7 @@ namespace UnityEngine
         public float mass { get { return m_Mass; } set { m_Mass = value; ApplyMass(); } }
         public float drag { get { return m_LinearDrag; } set { m_LinearDrag = value; ApplySettings(); } }
         public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; ApplySettings(); } }
+        public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; ApplySettings(); } }
         public RigidbodyConstraints2D constraints { get { return m_Constraints; } set { m_Constraints = value; ApplySettings(); } }
         public float inertia
         {
