@@ -16,8 +16,9 @@ namespace Scenes
 
         public static void Skyline(MinatureBuildingDeserializer skyline)
         {
+            var sunset = SunsetSky();
             var colors = new GameObject("Sky Colours").AddComponent<ChangeMeshColors>();
-            colors.sunsetInformation = SunsetSky();
+            colors.sunsetInformation = sunset;
             colors.backgroundPrefabMeshes = System.Array.ConvertAll(skyline.backgroundPrefabs, b => OwnMesh("Background Building", b.buildingPrefab));
             colors.floorMeshes = new[] { OwnMesh("Ground", skyline.originalGround, skyline.spawnGround) };
             FlyingObjects();
@@ -88,6 +89,8 @@ namespace Scenes
         {
             var go = new GameObject("Flying Objects");
             var manager = go.AddComponent<FlyingObjectsManager>();
+            manager.firstObjStartDelayRange = new Vector2(5, 10);
+            manager.intervalBetweenDiffStartsRange = new Vector2(8, 15);
             manager.enableChildrenScript = go.AddComponent<EnableChildrenWithProbability>();
             manager.enableChildrenScript.executeInAwake = false;
             manager.enableChildrenScript.probabilityEnabled = 0.8f;
@@ -127,7 +130,7 @@ namespace Scenes
         /// flyers pass each other; tap and drag; the visual turns round with it.</summary>
         static T Flyer<T>(GameObject parent, string name, float width, float height, Vector2 push, Vector2 heights) where T : FlyingObject
         {
-            var go = Build.Child(name, parent.transform, push.x < 0 ? 30 : -30, heights.y, -1);
+            var go = Build.Child(name, parent.transform, push.x < 0 ? 30 : -30, (heights.x + heights.y) / 2, -1);
             var body = go.AddComponent<Rigidbody2D>();
             body.gravityScale = 0;
             body.drag = 1;

@@ -1,11 +1,14 @@
 // Runs the player as a child process (game statics don't leak between tests) on a data folder, feeding it commands.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
 public sealed class PlayerRun : IDisposable
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+    /// <summary>Set in the player's environment besides the fixed ones (e.g. TZ, for the local time of day).</summary>
+    public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
     public string Play(string scene, params string[] commands)
     {
@@ -17,6 +20,7 @@ public sealed class PlayerRun : IDisposable
         // The device language comes from the system culture: fixed, so runs read the same everywhere.
         psi.Environment["LANG"] = "en_US.UTF-8";
         psi.Environment.Remove("LC_ALL");
+        foreach (var e in Environment) psi.Environment[e.Key] = e.Value;
         using var p = Process.Start(psi);
         var stdout = p.StandardOutput.ReadToEndAsync();
         var stderr = p.StandardError.ReadToEndAsync();
