@@ -1,9 +1,10 @@
 // The sky and its life, for "Skyscraper" and "Skyline". Both get the sky behind the main camera: a background camera
 // looking at a sky mesh that PrintSunsetInformation colours (MeshGradient, the camera's background colour) by the
-// time of day against the sunrise and sunset the dashboard bridge gives. The skyline also gets what takes its extent
-// from the skyline's MiniBuildingsDeserialized: ChangeMeshColors tinting its background buildings and ground, the
-// flying objects that FlyingObjectsManager sends across (balloon, blimp, clouds, jet plane) and a flock of birds that a
-// tap scatters. Blank placeholders stand for the art; the meshes the colours are written into are the sky's own.
+// time of day against the sunrise and sunset the dashboard bridge gives. The skyline also gets ChangeMeshColors, which
+// tints its background buildings and ground to match, and what takes its extent from the skyline's
+// MiniBuildingsDeserialized (the skyscraper has nothing that gives it one): the flying objects that FlyingObjectsManager
+// sends across (balloon, blimp, clouds, jet plane) and a flock of birds that a tap scatters. Blank placeholders stand
+// for the art; the meshes the colours are written into are their own, not the shared blank quad.
 using TouchScript.Gestures;
 using TouchScript.Gestures.Simple;
 using UnityEngine;
@@ -16,7 +17,7 @@ namespace Scenes
 
         public static void Skyline(MinatureBuildingDeserializer skyline)
         {
-            var sunset = SunsetSky();
+            var sunset = SunsetSky(); // made first, so that it starts before the painter reads its colours
             var colors = new GameObject("Sky Colours").AddComponent<ChangeMeshColors>();
             colors.sunsetInformation = sunset;
             colors.backgroundPrefabMeshes = System.Array.ConvertAll(skyline.backgroundPrefabs, b => OwnMesh("Background Building", b.buildingPrefab));
@@ -55,7 +56,8 @@ namespace Scenes
             info.backgroundCamera = cam;
             info.sunGradients = new[]
             {
-                // From sunrise over the day to sunset, then over the night; sunrise and sunset straddle their moment.
+                // From sunrise over the day to sunset, then over the night, in 24ths of the day or night; sunrise and
+                // sunset straddle their moment.
                 Slice(2, new Color(1f, 0.6f, 0.4f), new Color(0.45f, 0.55f, 0.8f), new Color(0.55f, 0.45f, 0.55f), new Color(0.35f, 0.28f, 0.28f)),
                 Slice(4, new Color(0.85f, 0.85f, 0.8f), new Color(0.4f, 0.65f, 0.9f), new Color(0.45f, 0.55f, 0.7f), new Color(0.3f, 0.3f, 0.28f)),
                 Slice(5, new Color(0.75f, 0.88f, 0.95f), new Color(0.3f, 0.6f, 0.95f), new Color(0.4f, 0.55f, 0.72f), new Color(0.28f, 0.3f, 0.28f)),
@@ -120,6 +122,7 @@ namespace Scenes
                 cloud.trailOnDrag.playOnAwake = false;
             }
 
+            // FlyingObject.Awake switches every Plane off, so the jet plane never flies (left as the code has it).
             var plane = Flyer<JetPlane_FlyingObject>(go, "Jet Plane", 1.5f, 0.5f, new Vector2(-250, 0), new Vector2(3.5f, 4.5f));
             plane.flyingObjType = FlyingObject.FlyingObjectType.Plane;
             plane.loopStyle = FlyingObject.LoopStyle.ResetToSpawnPos;
