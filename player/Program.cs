@@ -77,6 +77,8 @@ public class Commands
                 break;
             }
             case "click": Click(rest); break;
+            case "send": Send(rest); break;
+            case "user": External.EditorTestSetCurrentUserId(rest); break;
             case "quit": Application.Quit(); return false;
             default: output.WriteLine("[player] unknown command: " + verb); break;
         }
@@ -109,6 +111,7 @@ public class Commands
     {
         if (target.Contains(",") && !target.Contains("/") && FindPath(target) == null) return Vec(target);
         var go = FindPath(target) ?? throw new ArgumentException("not found: " + target);
+        if (go.transform is RectTransform) return go.transform.position; // UI on an overlay canvas stands in screen pixels
         var col = go.GetComponent<Collider2D>();
         var ren = go.GetComponent<Renderer>();
         var world = col != null && col.enabled ? col.bounds.center : ren != null ? ren.bounds.center : go.transform.position;
@@ -119,7 +122,22 @@ public class Commands
     void Drag(string rest)
     {
         var a = Args(rest);
-        Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, a.Length > 2 ? F(a[2]) : 0.5f);
+        var seconds = a.Length > 2 ? F(a[2]) : 0.5f;
+        var ui = ExecuteEvents.GetEventHandler<IDragHandler>(FindPath(a[0]));
+        if (ui != null) DragUI(ui, Point(a[0]), Point(a[1]), seconds);
+        else Move(new[] { Point(a[0]) }, new[] { Point(a[1]) }, seconds);
+    }
+
+    /// <summary>A drag on UI (a path under a canvas): the pointer's moves go to the drag handler over simulated frames.</summary>
+    static void DragUI(GameObject handler, Vector2 from, Vector2 to, float seconds)
+    {
+        var frames = Math.Max(2, (int)Math.Round(seconds * 60));
+        for (int f = 1; f <= frames; f++)
+        {
+            ExecuteEvents.Execute(handler, new PointerEventData(EventSystem.current) { delta = (to - from) / frames }, ExecuteEvents.dragHandler);
+            Engine.Step();
+        }
+        Engine.Run(0.1f);
     }
 
     /// <summary>Fingers down at the starts, moved over simulated frames to the ends, then lifted.</summary>
@@ -141,8 +159,25 @@ public class Commands
     {
         var go = FindPath(path);
         if (go == null) { output.WriteLine("[player] not found: " + path); return; }
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
         Engine.Step();
+    }
+
+    /// <summary>A host's message by name: "PATH METHOD [ARG]", the path being the shortest run of words that names an object.</summary>
+    void Send(string rest)
+    {
+        var words = rest.Split(' ');
+        for (int k = 1; k < words.Length; k++)
+        {
+            var go = FindPath(string.Join(" ", words.Take(k)));
+            if (go == null) continue;
+            go.SendMessage(words[k], string.Join(" ", words.Skip(k + 1)));
+            Engine.Step();
+            return;
+        }
+        output.WriteLine("[player] not found: " + rest);
     }
 
     public static GameObject FindPath(string path)
@@ -172,11 +207,13 @@ public class Commands
         output.WriteLine($"{pad}{t.name} [{(t.gameObject.activeSelf ? "active" : "inactive")}] pos=({p.x:0.##}, {p.y:0.##}, {p.z:0.##})");
         foreach (var c in t.GetComponents<MonoBehaviour>())
         {
-            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp") continue;
+            if (c.GetType().Assembly.GetName().Name != "Assembly-CSharp" && !(c is SysFontText)) continue;
             var fields = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                 .Select(f => f.Name + "=" + Show(f.GetValue(c))).ToArray();
             output.WriteLine($"{pad}  <{c.GetType().Name}{(c.enabled ? "" : " disabled")}> {string.Join(", ", fields)}");
         }
+        var text = t.GetComponent<TextMesh>();
+        if (text != null) output.WriteLine($"{pad}  <TextMesh> text={Show(text.text)}, color={text.color}");
         // What the engine shows of the sky and its life: a camera's background, a mesh's own colours, particles.
         foreach (var c in t.GetComponents<Component>())
         {

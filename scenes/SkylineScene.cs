@@ -57,6 +57,7 @@ namespace Scenes
             skyline.zoomOnLoad.duration = 0.8f;
 
             skyline.trash = Trash();
+            HostReceivers.NativeShell("Skyline");
             Sky.Skyline(skyline);
         }
 
@@ -146,6 +147,7 @@ namespace Scenes
                 var piece = Engine.NewPrefab(name + " " + index);
                 Scenes.Build.Quad(piece, MiniatureWidth, 0.25f, 0.125f);
                 Scenes.Build.Box(piece, MiniatureWidth, 0.25f, 0.125f);
+                SkyscraperExterior.Themed(piece);
                 return piece;
             }
             facade.bottomPattern = new[] { Piece("Prefab Facade Bottom") };
