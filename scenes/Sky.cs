@@ -85,7 +85,7 @@ namespace Scenes
                 slicesOutOf48 = slices,
             };
 
-        /// <summary>The manager enables some of its children at random and staggers their starts; each waits beyond the
+        /// <summary>The manager enables its children by chance, shuffles them and staggers their starts; each waits beyond the
         /// side it starts from (left-going ones right of the row, right-going ones left of it) for the skyline's extent.</summary>
         static void FlyingObjects()
         {
@@ -95,7 +95,7 @@ namespace Scenes
             manager.intervalBetweenDiffStartsRange = new Vector2(8, 15);
             manager.enableChildrenScript = go.AddComponent<EnableChildrenWithProbability>();
             manager.enableChildrenScript.executeInAwake = false;
-            manager.enableChildrenScript.probabilityEnabled = 0.8f;
+            manager.enableChildrenScript.probabilityEnabled = 1; // all of them: the manager still shuffles and staggers them
 
             var balloon = Flyer<AirBalloon_FlyingObject>(go, "Balloon", 1f, 1.4f, new Vector2(50, 0), new Vector2(1.5f, 4f));
             balloon.hasYVelocity = true;
