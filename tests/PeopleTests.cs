@@ -43,6 +43,7 @@ public class PeopleTests
         var output = run.Play("Skyscraper", "wait 1", "dump Building",
             $"drag Add Floor Panel/Tray/Content/Office(Clone)/Icon {Floor}4/Elevator Queue", "wait 1", "dump Building",
             $"drag {Floor}3 100,40", "wait 1", "dump Building",
+            "drag Main Camera/Cross Section Slider 800,77", // the inside shown across the facade strip
             $"tap {Floor}3/Prefab Person(Clone)", $"tap {Floor}5/Prefab Person(Clone)",
             $"drag {Floor}8/Prefab Person(Clone) {Floor}9", "wait 10", "dump Building");
         var dumps = People(output);

@@ -7,6 +7,7 @@ using Xunit;
 public class ViewsAndNavigationTests
 {
     static string Section(string output, string from) => output.Substring(output.IndexOf(from));
+    static string Silent(string output) => string.Join("\n", output.Replace("\r", "").Split('\n').Where(l => !l.StartsWith("[audio]")));
 
     [Fact]
     public void LayersSliderZoomAndLoupeOpenTheLayersCloseUpAndBackLeadsToTheSameBuilding()
@@ -18,7 +19,8 @@ public class ViewsAndNavigationTests
             "drag Main Camera/Cross Section Slider 800,77", "wait 1", "dump Main Camera/Exterior Camera",
             "pinch 512,384 3", "wait 1", "dump Main Camera", "dump Building/Prefab SingleFloor(Clone) 5",
             "tap Main Camera/Close Up Loop/Water", "wait 2", "tap Main Camera/Back Button", "wait 2", "dump Building",
-            "tap Main Camera/Home Button", "wait 3").Replace("\r", "");
+            "tap Main Camera/Home Button", "wait 3");
+        output = Silent(output);
 
         // A tap turns the water layer's controls on, a second tap back off (the none state); another layer's tap turns
         // the one that was on off.
@@ -61,6 +63,6 @@ public class ViewsAndNavigationTests
         Assert.DoesNotContain("[active]", string.Join("\n", loops[2].Split('\n').Skip(1).Where(l => l.StartsWith("  ") && !l.StartsWith("   "))));
 
         var closeUp = run.Play("CloseUp Electricity", "wait 1", "tap Main Camera/Home Button", "wait 1");
-        Assert.Contains("[scene] CloseUp Electricity\n[scene] DetermineOpeningScene", closeUp.Replace("\r", ""));
+        Assert.Contains("[scene] CloseUp Electricity\n[scene] DetermineOpeningScene", Silent(closeUp));
     }
 }
