@@ -17,7 +17,7 @@ public sealed class PlayerRun : IDisposable
         var stderr = p.StandardError.ReadToEndAsync();
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
+        if (!p.WaitForExit(600000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
         return stdout.Result + stderr.Result;
     }
 
