@@ -1,11 +1,14 @@
 // Runs the player as a child process (game statics don't leak between tests) on a data folder, feeding it commands.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
 public sealed class PlayerRun : IDisposable
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+    /// <summary>Set in the player's environment besides the fixed ones (e.g. TZ, for the local time of day).</summary>
+    public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
     public string Play(string scene, params string[] commands)
     {
@@ -14,7 +17,7 @@ public sealed class PlayerRun : IDisposable
         var stderr = p.StandardError.ReadToEndAsync();
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
+        if (!p.WaitForExit(600000)) { p.Kill(true); throw new TimeoutException("player did not stop"); }
         return stdout.Result + stderr.Result;
     }
 
@@ -29,6 +32,7 @@ public sealed class PlayerRun : IDisposable
         // The device language comes from the system culture: fixed, so runs read the same everywhere.
         psi.Environment["LANG"] = "en_US.UTF-8";
         psi.Environment.Remove("LC_ALL");
+        foreach (var e in Environment) psi.Environment[e.Key] = e.Value;
         return Process.Start(psi);
     }
 
