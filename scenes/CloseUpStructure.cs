@@ -43,7 +43,6 @@ namespace Scenes
             interaction.panZoomController = panZoom;
             interaction.targetCamera = c.Camera;
             touch.AddComponent<PanStartSimpleAction>().panStartEvent.AddPersistentListener(interaction, "userInteract");
-            c.SlaveCamera.gameObject.AddComponent<CONTENT_CopyOrthographicSize>().SlaveCamera = c.SlaveCamera; // follows the zoom
 
             var tilt = new GameObject("Tilt Controller").AddComponent<BuildingTiltController>();
             tilt.gameObject.AddComponent<CameraShake>();
