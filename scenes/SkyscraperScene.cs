@@ -22,7 +22,7 @@ namespace Scenes
             cam.transform.position = new Vector3(0, 5, -10);
             cam.gameObject.AddComponent<TBCameraLayer2D>();
             TouchControl(cam);
-            cam.gameObject.AddComponent<CameraShake>();
+            cam.gameObject.AddComponent<CameraShake>().Intensity = 0.1f; // as strong as the strongest earthquake (AddWind)
 
             StateManager();
             Sounds.Build();

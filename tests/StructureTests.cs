@@ -45,7 +45,11 @@ public class StructureTests
         Assert.NotEqual("9", HelicopterX(d[2]));
         Assert.Matches(@"\n    Search Light \[active\]", d[2]);
         Assert.Matches(@"\n    Mass Damper \[active\]", d[2]);
-        // Tapped, it drops the damper in its chamber and flies back; the sway is gone.
+        // Every fifth gust the people react (their crowd sound); the earthquake and the wind have their sounds.
+        Assert.Contains("[audio] Earthquake", output);
+        Assert.Contains("[audio] Crowd Wind", output);
+        // Tapped, it drops the damper in its chamber (it snaps) and flies back; the sway is gone.
+        Assert.Contains("[audio] Mass Damper Snaps", output);
         Assert.Matches(@"\n      Damper Place \[active\] pos=\(0, 19.15, 0\)\n        Mass Damper \[active\] pos=\(0, 19.15, 0\)", d[3]);
         Assert.Equal(0, Sway(d[3]));
         // With the damper in, the same swipes sway the building only a tenth as much.
