@@ -47,6 +47,7 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperWater.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
@@ -161,6 +162,7 @@ namespace Scenes
             floor.elevatorPeopleQueue = queue;
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
+            SkyscraperWater.FloorParts(floor);
             return floor;
         }
 

@@ -555,6 +555,8 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		}
 		GameObject hazard = Instantiate(hazardPrefab, new Vector3(levelXOfTank, levelOfTank, 0), Quaternion.identity) as GameObject;
 		hazard.transform.parent = this.transform;
+		hazard.GetComponent<PlumbingHazardSign>().globalWaterPump = this;
+		hazard.GetComponent<PlumbingHazardSign>().utilitySectionIndex = indexOfUtilsSection;
 	}
 
 	public void repairAllAboveUtilitySections(int startUtilityIndex)
