@@ -33,7 +33,7 @@ namespace Scenes
 
         static readonly Action<CloseUp> ElectricityContent = null;
 
-        static readonly Action<CloseUp> WaterContent = null;
+        static readonly Action<CloseUp> WaterContent = CloseUpWater.Build;
 
         static readonly Action<CloseUp> StructureContent = null;
 

@@ -163,6 +163,7 @@ namespace Scenes
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
             SkyscraperWater.FloorParts(floor);
+            CloseUpWater.RoomParts(creation);
             return floor;
         }
 
