@@ -624,8 +624,10 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		}
 
 		triggerFill(savedWaterLevel, newWaterLevel);
+		waterPumpHazardManager.setUtilitySectionAndAboveFunctional(repairIndex);
 		for(int i = repairIndex; i <= tillIndex; i++)
 		{
+			tanks[i].setSectionHealthState(true);
 		}
 	}
 

@@ -58,7 +58,7 @@ public class WaterRulesTests
     static SingleFloor Floor(int n) => BuildingGenerator.sharedInstance.GetComponentsInChildren<SingleFloor>().First(f => f.floorNumber == n);
 
     [Fact]
-    public void WaterFillsToTheTopDrainsAtAPumpBreakAndFillsAgainAfterTheRepair()
+    public void WaterFillsToTheTopDrainsAtAPumpBreakFillsAgainAfterTheRepairAndDrainsAtTheNextBreak()
     {
         InSkyscraper(c =>
         {
@@ -78,6 +78,11 @@ public class WaterRulesTests
             c.Run("wait 8");
             Assert.Equal(BuildingGenerator.sharedInstance.TopFloorWorldPositionY, pump.waterLevel);
             Assert.Equal(BuildingEnums.FillState.Filled, tank.WaterState);
+
+            // The repaired pump works again: the next break drains again.
+            c.Run("drag Water Tray/Break Pipe Building/Prefab SingleFloor(Clone) 10/Water Main");
+            c.Run("wait 7");
+            Assert.Equal(tank.BottomFloorWorldY, pump.waterLevel);
         });
     }
 
