@@ -1,7 +1,7 @@
 // "CloseUp Water", its own content: the bathrooms' fixtures (toilet, basin, queue, bathtub in the residential ones,
-// the waste pipe along the bathroom wall) as room parts seen only in this scene, a floor under each room for what is
-// dropped, the waste and clog prefabs, the setup that adds the floors, the people who use the toilets, and the tray
-// with a toy (it clogs the toilet it falls in) and the plunger (it unclogs it). Blank placeholders for art.
+// the waste pipe along the bathroom wall, the floor for what is dropped) as room parts seen only in this scene, the
+// waste and clog prefabs, the setup that adds the floors, the people who use the toilets, and the tray with a toy (it
+// clogs the toilet it falls in) and the plunger (it unclogs it). Blank placeholders for art.
 using System.Collections.Generic;
 using TouchScript.Gestures;
 using TouchScript.Gestures.Simple;
@@ -38,25 +38,20 @@ namespace Scenes
             Tray(c.Camera);
         }
 
-        /// <summary>The room prefabs' close-up parts: a bathroom's fixtures, and a floor in every room.</summary>
+        /// <summary>The bathroom prefabs' close-up parts (a bathroom is the first room of a floor).</summary>
         public static void RoomParts(FloorCreation creation)
         {
-            var rooms = new List<GameObject>();
-            rooms.AddRange(creation.officeRoomPrefabs); rooms.AddRange(creation.officeDoubleRoomPrefabs);
-            rooms.AddRange(creation.residentialRoomPrefabs); rooms.AddRange(creation.residentialDoubleRoomPrefabs);
-            foreach (var room in rooms) CloseUpPart(room.GetComponent<SingleRoom>(), 0, room.GetComponent<SingleRoom>().roomWidth);
             foreach (var room in creation.officeBathroomPrefabs) Bathroom(room.GetComponent<SingleRoom>(), false);
             foreach (var room in creation.residentialBathroomPrefabs) Bathroom(room.GetComponent<SingleRoom>(), true);
         }
 
-        /// <summary>A part of the room seen only in this close-up, with a floor for what falls (from x0 for width).</summary>
-        static Transform CloseUpPart(SingleRoom room, float x0, float width)
+        /// <summary>A part of the room seen only in this close-up.</summary>
+        static Transform CloseUpPart(SingleRoom room)
         {
             var part = Scenes.Build.Child("Water Close-Up", room.transform);
             part.AddComponent<RoomPartsVisibility>().scenesIsVisible = new[] { CloseUpScene.Water };
             var list = new List<RoomPartsVisibility>(room.roomPartsVisibilityComponents ?? new RoomPartsVisibility[0]) { part.GetComponent<RoomPartsVisibility>() };
             room.roomPartsVisibilityComponents = list.ToArray();
-            Solid("Floor", part.transform, x0 + (width - room.roomWidth) / 2, -0.5f, width, 0.04f);
             return part.transform;
         }
 
@@ -72,8 +67,12 @@ namespace Scenes
         /// <summary>The bathroom: the Bathroom on the room, and its fixtures as close-up parts.</summary>
         static void Bathroom(SingleRoom room, bool bathtub)
         {
-            var part = CloseUpPart(room, 0, PipeX - 0.05f + room.roomWidth / 2);
+            var part = CloseUpPart(room);
             var bathroom = room.gameObject.AddComponent<Bathroom>();
+            // The floor for what falls or is dropped, on both sides of the waste pipe: the bathroom's, and the rest of the floor's.
+            float left = -room.roomWidth / 2, right = SkyscraperScene.FloorWidth - 0.5f - room.roomWidth / 2;
+            Solid("Floor", part, (left + PipeX - 0.05f) / 2, -0.5f, PipeX - 0.05f - left, 0.04f);
+            Solid("Floor Right", part, (PipeX + 0.07f + right) / 2, -0.5f, right - PipeX - 0.07f, 0.04f);
 
             var seatGo = Scenes.Build.Child("Toilet", part, 0.2f, -0.3f);
             seatGo.layer = ToiletLayer;

@@ -1,10 +1,8 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // J13 in "CloseUp Water" (scenes/CloseUpWater.cs) at 1024x768, seed 1: floors 2 and 3 have residential bathrooms (with
@@ -12,10 +10,10 @@ using Xunit;
 // pipe runs down at x -2.11. The tray (toy, plunger) is on the camera's right edge, where a release fades the item away.
 public class WaterCloseUpTests
 {
-    const string Person = "Building/Prefab SingleFloor(Clone) 2/Prefab Person With Kids(Clone)";
+    const string Person = "Building/Prefab SingleFloor(Clone) 2/Prefab Person(Clone)";
     const string Bathroom = "Building/Prefab SingleFloor(Clone) 2/Rooms/Prefab Residential Bathroom(Clone)/Water Close-Up";
 
-    static float X(string output, int nth) => float.Parse(Regex.Matches(output, @"^Prefab Person With Kids\(Clone\) \[active\] pos=\(([-\d.]+),", RegexOptions.Multiline)[nth].Groups[1].Value, CultureInfo.InvariantCulture);
+    static float X(string output, int nth) => float.Parse(Regex.Matches(output, @"^Prefab Person\(Clone\) \[active\] pos=\(([-\d.]+),", RegexOptions.Multiline)[nth].Groups[1].Value, CultureInfo.InvariantCulture);
 
     [Fact]
     public void APersonUsesTheToiletWashesAndLeavesAToyClogsItThePlungerUnclogsItTheBathtubSplashes()
@@ -43,26 +41,7 @@ public class WaterCloseUpTests
 [Collection("Engine in process")]
 public class WaterCloseUpRulesTests
 {
-    static void InCloseUp(Action<Commands> body)
-    {
-        var data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
-        var log = UnityEngine.Debug.Output;
-        try
-        {
-            UnityEngine.Debug.Output = new StringWriter();
-            Engine.Boot(data, 1, 1024, 768);
-            Scenes.SceneRegistry.RegisterAll();
-            SceneManager.LoadNow("CloseUp Water");
-            var commands = new Commands(UnityEngine.Debug.Output);
-            commands.Run("wait 3");
-            body(commands);
-        }
-        finally
-        {
-            UnityEngine.Debug.Output = log;
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-        }
-    }
+    static void InCloseUp(Action<Commands> body) => InProcess.Run("CloseUp Water", body, "wait 3");
 
     static SingleFloor Floor(int n) => BuildingGenerator.sharedInstance.GetComponentsInChildren<SingleFloor>().First(f => f.floorNumber == n);
     static Person[] People(int floor) => Floor(floor).GetComponentsInChildren<Person>().OrderBy(p => p.transform.position.x).ToArray();

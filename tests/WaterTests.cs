@@ -32,28 +32,7 @@ public class WaterTests
 [Collection("Engine in process")]
 public class WaterRulesTests
 {
-    static void InSkyscraper(Action<Commands> body)
-    {
-        var data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
-        var log = UnityEngine.Debug.Output;
-        try
-        {
-            UnityEngine.Debug.Output = new StringWriter();
-            Engine.Boot(data, 1, 1024, 768);
-            Scenes.SceneRegistry.RegisterAll();
-            SceneManager.LoadNow("Skyscraper");
-            var commands = new Commands(UnityEngine.Debug.Output);
-            commands.Run("wait 2");
-            commands.Run("tap Layer Buttons/Water");
-            commands.Run("wait 8");
-            body(commands);
-        }
-        finally
-        {
-            UnityEngine.Debug.Output = log;
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-        }
-    }
+    static void InSkyscraper(Action<Commands> body) => InProcess.Run("Skyscraper", body, "wait 2", "tap Layer Buttons/Water", "wait 8");
 
     static SingleFloor Floor(int n) => BuildingGenerator.sharedInstance.GetComponentsInChildren<SingleFloor>().First(f => f.floorNumber == n);
 
@@ -108,5 +87,31 @@ public class WaterRulesTests
             c.Run("wait 12");
             Assert.False(Spraying(Floor(6)));
         });
+    }
+}
+
+/// <summary>Runs a scene inside the test process (the "Engine in process" collection) on a fresh data folder: the
+/// commands first, then the body with the commands' interpreter.</summary>
+static class InProcess
+{
+    public static void Run(string scene, Action<Commands> body, params string[] first)
+    {
+        var data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+        var log = UnityEngine.Debug.Output;
+        try
+        {
+            UnityEngine.Debug.Output = new StringWriter();
+            Engine.Boot(data, 1, 1024, 768);
+            Scenes.SceneRegistry.RegisterAll();
+            SceneManager.LoadNow(scene);
+            var commands = new Commands(UnityEngine.Debug.Output);
+            foreach (var line in first) commands.Run(line);
+            body(commands);
+        }
+        finally
+        {
+            UnityEngine.Debug.Output = log;
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+        }
     }
 }
