@@ -34,6 +34,8 @@ public static class Program
         Engine.Boot(data, seed, width, height);
         Scenes.SceneRegistry.RegisterAll();
         SceneManager.Loading += name => Console.WriteLine("[scene] " + name);
+        AudioSource.Started += (source, clip) => Console.WriteLine("[audio] " + clip.name);
+        UnityEngine.Audio.AudioMixerSnapshot.Transitioned += s => Console.WriteLine("[audio] " + s.audioMixer.name + " -> " + s.name);
         SceneManager.LoadNow(scene);
         var commands = new Commands(Console.Out);
         string line;
@@ -214,6 +216,14 @@ public class Commands
         }
         var text = t.GetComponent<TextMesh>();
         if (text != null) output.WriteLine($"{pad}  <TextMesh> text={Show(text.text)}, color={text.color}");
+        // What the engine shows of the sky and its life: a camera's background, a mesh's own colours, particles.
+        foreach (var c in t.GetComponents<Component>())
+        {
+            var shown = c is Camera cam ? "background=" + cam.backgroundColor
+                : c is MeshFilter mf && mf.sharedMesh != null && mf.sharedMesh.colors.Length > 0 ? "colors=" + string.Join(" ", mf.sharedMesh.colors.Distinct())
+                : c is ParticleSystem ps ? (ps.isPlaying ? "playing" : "stopped") : null;
+            if (shown != null) output.WriteLine($"{pad}  <{c.GetType().Name}> {shown}");
+        }
         for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1);
     }
 
