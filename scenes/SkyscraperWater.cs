@@ -136,14 +136,15 @@ namespace Scenes
             return fade;
         }
 
-        /// <summary>The water layer's tray along the bottom of the UI camera: a pipe break, the wrench, a fire.</summary>
+        /// <summary>The water layer's tray, a column on the UI camera between the building and the add-floor panel: a pipe
+        /// break, the wrench, a fire.</summary>
         static void Tray(Camera ui, Camera main)
         {
             var root = new GameObject("Water Tray");
             var place = root.AddComponent<TBRelativePositioning>();
             place.onCamera = ui;
-            place.percent = new Vector2(0.5f, 0);
-            place.offset = new Vector2(0, 1);
+            place.percent = new Vector2(1, 0.5f);
+            place.offset = new Vector2(-3.3f, 0);
 
             var breakPipe = Spawned<BreakPipe_SpawnedTrayItem>("Prefab Break Pipe");
             breakPipe.WillSpawnPrefabOnRelease = true;
@@ -161,9 +162,9 @@ namespace Scenes
             var fire = Spawned<DragSpawnObject>("Prefab Fire Starter");
             fire.Prefab = FirePrefab();
 
-            Icon("Break Pipe", root.transform, -1.5f, ui, main, breakPipe.gameObject);
+            Icon("Break Pipe", root.transform, 1.2f, ui, main, breakPipe.gameObject);
             Icon("Wrench", root.transform, 0, ui, main, wrench.gameObject);
-            Icon("Fire", root.transform, 1.5f, ui, main, fire.gameObject);
+            Icon("Fire", root.transform, -1.2f, ui, main, fire.gameObject);
             TBLayerUtils.setLayerRecursively(root, LayerMask.NameToLayer("UI"));
 
             var layer = System.Array.Find(Object.FindObjectsOfType<BuildingLayer>(), l => l.stateUUID == SkyscraperScene.WaterState);
@@ -180,11 +181,11 @@ namespace Scenes
             return item;
         }
 
-        static void Icon(string name, Transform parent, float x, Camera ui, Camera main, GameObject prefab)
+        static void Icon(string name, Transform parent, float y, Camera ui, Camera main, GameObject prefab)
         {
-            var icon = Scenes.Build.Child(name, parent, x, 0, -0.1f);
-            Scenes.Build.Quad(icon, 1, 1);
-            Scenes.Build.Box(icon, 1, 1);
+            var icon = Scenes.Build.Child(name, parent, 0, y, -0.1f);
+            Scenes.Build.Quad(icon, 0.9f, 0.9f);
+            Scenes.Build.Box(icon, 0.9f, 0.9f);
             Scenes.Build.Gesture<SimplePanGesture>(icon);
             var item = icon.AddComponent<TrayItem>();
             item.originOnLayer = LayerMask.NameToLayer("UI");
