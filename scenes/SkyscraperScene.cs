@@ -48,6 +48,7 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperWater.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
@@ -166,6 +167,8 @@ namespace Scenes
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
             SkyscraperViews.FloorDetail(go);
+            SkyscraperWater.FloorParts(floor);
+            CloseUpWater.RoomParts(creation);
             return floor;
         }
 
