@@ -52,6 +52,7 @@ namespace Scenes
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
+            SkyscraperViews.Build(cam, ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
@@ -163,6 +164,7 @@ namespace Scenes
             floor.elevatorPeopleQueue = queue;
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
+            SkyscraperViews.FloorDetail(go);
             return floor;
         }
 
