@@ -11,6 +11,7 @@ namespace Scenes
             var d = new GameObject("DetermineOpeningScene").AddComponent<DetermineOpeningScene>();
             d.noBuildingsSceneToLoad = "Skyscraper";
             d.hasBuildingsSceneToLoad = "Skyline";
+            Onboarding.Opening();
         }
     }
 }

@@ -53,6 +53,7 @@ namespace Scenes
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
+            Onboarding.Skyscraper(cam, ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

@@ -31,7 +31,6 @@ public class NewFloorOnboarding : MonoBehaviour
 	{
         if (PlayerPrefVariables.notFirstTime == 0)
         {
-            PlayerPrefVariables.notFirstTime = 1;
             var position = (Vector2)Camera.main.ViewportToWorldPoint(spawnPositionViewport);
 
             SingleFloor spawnedFloor = Instantiate(spawnFloorOnboarding, position, Quaternion.identity)
