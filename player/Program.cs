@@ -18,11 +18,13 @@ public static class Program
     {
         string scene = "Scene Preload", data = "data";
         int seed = 0, width = 1024, height = 768;
+        bool hintsSeen = false;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
             {
                 case "--data": data = args[++i]; break;
+                case "--hints-seen": hintsSeen = true; break;
                 case "--seed": seed = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
                 case "--size":
                     var wh = args[++i].Split('x');
@@ -32,6 +34,11 @@ public static class Program
             }
         }
         Engine.Boot(data, seed, width, height);
+        if (hintsSeen) // a returning user: the first-run flag as the opening scene reads it, and as it stands in this run
+        {
+            PlayerPrefs.SetInt(External.DashboardCurrentUserId() + "notFirstTime", 1);
+            PlayerPrefVariables.notFirstTime = 1;
+        }
         Scenes.SceneRegistry.RegisterAll();
         SceneManager.Loading += name => Console.WriteLine("[scene] " + name);
         AudioSource.Started += (source, clip) => Console.WriteLine("[audio] " + clip.name);

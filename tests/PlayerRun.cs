@@ -6,6 +6,10 @@ using System.IO;
 public sealed class PlayerRun : IDisposable
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "skyscraper-test-" + Guid.NewGuid().ToString("N"));
+    readonly bool firstRun;
+
+    /// <summary>A returning user (the first-run hints seen: --hints-seen), unless <paramref name="firstRun"/>.</summary>
+    public PlayerRun(bool firstRun = false) => this.firstRun = firstRun;
 
     public string Play(string scene, params string[] commands)
     {
@@ -22,7 +26,7 @@ public sealed class PlayerRun : IDisposable
     public Process Start(string scene)
     {
         var player = Path.Combine(AppContext.BaseDirectory, "player.dll");
-        var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{scene}\" --data \"{Data}\" --seed 1")
+        var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{scene}\" --data \"{Data}\" --seed 1" + (firstRun ? "" : " --hints-seen"))
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
