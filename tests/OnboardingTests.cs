@@ -5,12 +5,7 @@ using Xunit;
 // starts after 5 s left alone and moves for 1.5 s.
 public class OnboardingTests
 {
-    static string Section(string output, string from, int nth = 1)
-    {
-        int at = -1;
-        for (int i = 0; i < nth; i++) at = output.IndexOf(from, at + 1);
-        return output.Substring(at);
-    }
+    static string Section(string output, string from) => output.Substring(output.IndexOf(from));
 
     [Fact]
     public void TheFirstRunShowsTheDemoFloorAndThePanHintsALaterRunNone()
