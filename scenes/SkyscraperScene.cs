@@ -55,6 +55,7 @@ namespace Scenes
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
             Sky.Skyscraper();
+            Onboarding.Skyscraper(cam, ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
