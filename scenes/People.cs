@@ -106,7 +106,7 @@ namespace Scenes
         }
 
         /// <summary>The floor's party with its lights (off until a party starts).</summary>
-        static void FloorParty(SingleFloor floor)
+        internal static void FloorParty(SingleFloor floor)
         {
             if (floor.party) return;
             floor.party = floor.gameObject.AddComponent<Party>();

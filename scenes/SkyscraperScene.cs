@@ -46,6 +46,7 @@ namespace Scenes
             People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Elevators.Skyscraper(cam, nav, building);
             SkyscraperLayers.Build(cam);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();

@@ -79,7 +79,11 @@ namespace Scenes
         }
 
         /// <summary>A tray entry whose icon, dragged, spawns the floor that is dropped onto the building.</summary>
-        static TBTrayItem AddFloorItem(string name, BuildingEnums.FloorType type, Camera ui, Camera main)
+        static TBTrayItem AddFloorItem(string name, BuildingEnums.FloorType type, Camera ui, Camera main) =>
+            Item(name, SpawnedFloor(name, type), ui, main);
+
+        /// <summary>A tray entry whose icon, dragged out onto the building, becomes the spawned prefab.</summary>
+        internal static TBTrayItem Item(string name, GameObject spawned, Camera ui, Camera main)
         {
             var root = Engine.NewPrefab(name);
             var item = root.AddComponent<TBTrayItem>();
@@ -93,7 +97,7 @@ namespace Scenes
             trayItem.spawnOnLayer = 0;
             trayItem.OriginCamera = ui;
             trayItem.SpawnCamera = main;
-            trayItem.Prefab = SpawnedFloor(name, type);
+            trayItem.Prefab = spawned;
             TBLayerUtils.setLayerRecursively(root, UILayer);
             return item;
         }

@@ -48,7 +48,8 @@ public class MainViewElevatorSetup : MonoBehaviour {
 				elevatorManager.elevatorBankMovedToFloor(eb,firstFloor,floorCount);
 				
 				ElevatorPatternChange elevatorPatternChange = eb.gameObject.GetComponent<ElevatorPatternChange>();
-				elevatorPatternChange.usePatternWithIndex(eb.spawnedElevator.elevatorNumber);
+				// a new building numbers its banks' patterns; a loaded one keeps the pattern its file restored
+				elevatorPatternChange.usePatternWithIndex(string.IsNullOrEmpty(NavigationState.gameIdentifier) ? eb.spawnedElevator.elevatorNumber : (int)elevatorPatternChange.patternType);
 			}
 		}
 	}
