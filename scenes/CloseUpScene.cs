@@ -37,7 +37,7 @@ namespace Scenes
 
         static readonly Action<CloseUp> StructureContent = null;
 
-        static readonly Action<CloseUp> TransportContent = null;
+        static readonly Action<CloseUp> TransportContent = CloseUpTransport.Build;
 
         public static void Register()
         {

@@ -82,7 +82,7 @@ namespace Scenes
             manual.tapGesture = Scenes.Build.Gesture<TapGesture>(go);
             manual.flickGesture = Scenes.Build.Gesture<FlickGesture>(go);
             manual.tapGesture.RequireGestureToFail = manual.flickGesture;
-            Scenes.Build.Gesture<SimplePanGesture>(go);
+            manual.flickGesture.AddFriendlyGesture(Scenes.Build.Gesture<SimplePanGesture>(go)); // a drag may end in a flick
 
             // The floors the bank serves, by pattern, each marked by a badge in the pattern's colour; the button at the
             // top of the shaft switches to the next pattern.
@@ -112,6 +112,10 @@ namespace Scenes
             var go = Engine.NewPrefab("Prefab Elevator");
             var car = go.AddComponent<Elevator>();
             car.animator = go.AddComponent<Animator>();
+            // A flick's speed (screen heights a second, times speedMult) dies away at damp a second: a quick flick
+            // of a third of the screen carries the car about three floors.
+            car.speedMult = 20;
+            car.damp = 10;
             car.boxCollider = Scenes.Build.Box(go, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
             Scenes.Build.Quad(go, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
             Daltevio.TBLayerUtils.setLayerRecursively(go, TransportLayer);

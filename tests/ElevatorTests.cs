@@ -14,7 +14,7 @@ public class ElevatorTests
         Regex.Split(output.Replace("\r", ""), "\n(?=\\S)").Where(s => s.StartsWith(root + " [")).ElementAt(nth).Split('\n');
 
     internal static float Y(string[] dump) => float.Parse(Regex.Match(dump[0], @"pos=\([-\d.]+, ([-\d.]+),").Groups[1].Value);
-    internal static int Riders(string[] dump) => dump.Count(l => Regex.IsMatch(l, @"^  \S.*Person.* \[active\]"));
+    internal static int Riders(string[] dump) => dump.Count(l => Regex.IsMatch(l, @"^  (\S+ )?Person\S* .*\[active\]"));
     static string[] Badges(string[] dump) => dump.Select(l => Regex.Match(l, @"^  Prefab Elevator Badge (\w+)\(Clone\) \[active\] pos=\([-\d.]+, ([-\d.]+),")).Where(m => m.Success)
         .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value).ToArray();
 
