@@ -21,7 +21,7 @@ namespace Scenes
             people.transform.SetParent(early, false);
             people.elevatorManager = manager;
 
-            var setup = Scenes.Build.Child("Elevators", early, 0, 0, Elevators.Z).AddComponent<TransportCloseupSetup>();
+            var setup = Scenes.Build.Child("Elevators", early).AddComponent<TransportCloseupSetup>();
             setup.elevatorManager = manager;
             setup.peopleManager = people;
             setup.elevatorBanks = new ElevatorBank[BanksX.Length];

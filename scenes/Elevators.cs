@@ -11,6 +11,7 @@ namespace Scenes
 {
     public static class Elevators
     {
+        /// <summary>Z: the touch areas of a bank and its car stand this far in front of the floor they are on (behind its people).</summary>
         public const float ShaftWidth = 0.6f, CarHeight = 0.85f, Z = -0.2f;
         /// <summary>The default banks of "Skyscraper": between the lobby queue (left) and where riders walk off (right).</summary>
         static readonly float[] MainBanksX = { -0.25f, 0.75f, 1.75f };
@@ -22,7 +23,7 @@ namespace Scenes
             var manager = Manager();
             Object.FindObjectOfType<PeopleManager>().elevatorManager = manager;
 
-            var setup = Scenes.Build.Child("Elevators", null, 0, 0, Z).AddComponent<MainViewElevatorSetup>();
+            var setup = Scenes.Build.Child("Elevators", null).AddComponent<MainViewElevatorSetup>();
             setup.navigationController = nav;
             setup.elevatorManager = manager;
             var patterns = building.gameObject.AddComponent<SerializeStateElevatorPattern>();
@@ -73,7 +74,7 @@ namespace Scenes
             bank.partyLightsPrefab = Piece("Prefab Elevator Party Lights", ShaftWidth * 0.8f);
 
             // The touch area: one floor high, stretched over the bank's floors (resizeElevatorBank scales it).
-            var area = Scenes.Build.Child("Area", go.transform);
+            var area = Scenes.Build.Child("Area", go.transform, 0, 0, Z);
             bank.areaCollider = Scenes.Build.Box(area, ShaftWidth, 1, 0.5f);
 
             // Tap a floor (or the door), drag or flick the car: manual control, fully on in the close-ups.
@@ -93,7 +94,7 @@ namespace Scenes
             pattern.availableFloorIndicatorGreen = Badge("Green");
             pattern.availableFloorIndicatorBlue = Badge("Blue");
             pattern.availableFloorIndicatorBlack = Badge("Black");
-            var top = Scenes.Build.Child("Top Of Shaft", go.transform);
+            var top = Scenes.Build.Child("Top Of Shaft", go.transform, 0, 0, Z);
             Scenes.Build.Quad(top, ShaftWidth, 0.2f, 0.1f);
             bank.elevatorTopOfShaft = top;
             var button = Scenes.Build.Child("Pattern Button", top.transform, 0, 0.3f);
@@ -116,8 +117,9 @@ namespace Scenes
             // of a third of the screen carries the car about three floors.
             car.speedMult = 20;
             car.damp = 10;
-            car.boxCollider = Scenes.Build.Box(go, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
-            Scenes.Build.Quad(go, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
+            var cabin = Scenes.Build.Child("Cabin", go.transform, 0, 0, Z);
+            car.boxCollider = Scenes.Build.Box(cabin, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
+            Scenes.Build.Quad(cabin, ShaftWidth * 0.9f, CarHeight, CarHeight / 2);
             Daltevio.TBLayerUtils.setLayerRecursively(go, TransportLayer);
             return car;
         }

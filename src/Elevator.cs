@@ -233,13 +233,13 @@ public class Elevator : MonoBehaviour, IAudioVariable {
     SingleFloor floor = BuildingGenerator.sharedInstance.getFloor(currentFloorIndex);
 
     if(destinationsList.Count == 0) {//actually there are no destinations...
-      //if we're not in the ground floor yet, go down to it
+      //if we're not in the ground floor of the bank yet, go down to it
       //start thinking about going down, but donly play the doors if there's someone still lined up to ride down...
-      if(currentFloorIndex != 0) {
+      if(currentFloorIndex != elevatorBank.bottomMostFloor().indexOfFloor) {
         if(floor.elevatorPeopleQueue.count() > 0) {
           elevatorDirection = BuildingEnums.ElevatorDirection.Stationary;
         } else {
-          moveElevatorToFloor(0, false, true);
+          moveElevatorToFloor(elevatorBank.bottomMostFloor().indexOfFloor, false, true);
           elevatorDirection = BuildingEnums.ElevatorDirection.Down;          
         }
       }

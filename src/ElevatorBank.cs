@@ -299,7 +299,7 @@ public class ElevatorBank : MonoBehaviour
 	{
 		if ( useShaftLights )
 		{
-			_shaftLights[ destinationFloor ].SetActive( enabled );
+			_shaftLights[ destinationFloor - _totalFloors[ 0 ].indexOfFloor ].SetActive( enabled );
 		}
 	}
 

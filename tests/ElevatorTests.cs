@@ -52,14 +52,19 @@ public class ElevatorTests
     }
 
     [Fact]
-    public void ABankSendsItsCarOnlyToTheFloorsOfItsPattern()
+    public void ABankSendsItsCarOnlyToTheFloorsOfItsPatternAndBackToItsOwnBottomFloor()
     {
         using var run = new PlayerRun();
         // The first bank serves the bottom half (floors 1 to 5): a tap on it at floor 8 sends its car to floor 5, the
         // closest it serves; at floor 3 to floor 3.
+        // A bank from the tray on floor 4, switched to its top half, sends its car to floor 7, which then goes back
+        // down to floor 4, the bank's own bottom, not to the lobby below its shaft.
         var output = run.Play("Skyscraper", "wait 2", "tap Layer Buttons/Transport", "wait 1", "tap 498,521", "wait 6", $"dump {Car1}",
-            "tap 498,247", "wait 3.5", $"dump {Car1}");
-        Assert.Equal(4f, Y(Dump(output, "Prefab Elevator(Clone)", 0)));
-        Assert.Equal(2f, Y(Dump(output, "Prefab Elevator(Clone)", 1)));
+            "tap 498,247", "wait 3.5", $"dump {Car1}",
+            $"drag {ElevatorItem} 375,302", "wait 2", "tap Prefab Elevator Bank(Clone)/Top Of Shaft/Pattern Button", "wait 1",
+            "tap 384,466", "wait 3", "dump Prefab Elevator Bank(Clone)/Prefab Elevator(Clone)", "wait 11",
+            "dump Prefab Elevator Bank(Clone)/Prefab Elevator(Clone)");
+        Assert.Equal(new[] { 4f, 2f, 6f, 3f }, Enumerable.Range(0, 4).Select(i => Y(Dump(output, "Prefab Elevator(Clone)", i))));
+        Assert.DoesNotContain("[warning]", output);
     }
 }
