@@ -59,12 +59,12 @@ public class ElevatorTests
         // closest it serves; at floor 3 to floor 3.
         // A bank from the tray on floor 4, switched to its top half, sends its car to floor 7, which then goes back
         // down to floor 4, the bank's own bottom, not to the lobby below its shaft.
-        var output = run.Play("Skyscraper", "wait 2", "tap Layer Buttons/Transport", "wait 1", "tap 498,521", "wait 6", $"dump {Car1}",
-            "tap 498,247", "wait 3.5", $"dump {Car1}",
+        var output = run.Play("Skyscraper", "wait 2", "tap Layer Buttons/Transport", "wait 1",
             $"drag {ElevatorItem} 375,302", "wait 2", "tap Prefab Elevator Bank(Clone)/Top Of Shaft/Pattern Button", "wait 1",
             "tap 384,466", "wait 3", "dump Prefab Elevator Bank(Clone)/Prefab Elevator(Clone)", "wait 11",
-            "dump Prefab Elevator Bank(Clone)/Prefab Elevator(Clone)");
-        Assert.Equal(new[] { 4f, 2f, 6f, 3f }, Enumerable.Range(0, 4).Select(i => Y(Dump(output, "Prefab Elevator(Clone)", i))));
+            "dump Prefab Elevator Bank(Clone)/Prefab Elevator(Clone)",
+            "tap 498,521", "wait 6", $"dump {Car1}", "tap 498,247", "wait 3.5", $"dump {Car1}");
+        Assert.Equal(new[] { 6f, 3f, 4f, 2f }, Enumerable.Range(0, 4).Select(i => Y(Dump(output, "Prefab Elevator(Clone)", i))));
         Assert.DoesNotContain("[warning]", output);
     }
 }

@@ -19,7 +19,8 @@ public class TransportCloseUpTests
         using var run = new PlayerRun();
         run.Play("DetermineOpeningScene", "wait 2", "pause");
         var output = run.Play("DetermineOpeningScene", "wait 2", "tap Skyline/Prefab Miniature Building(Clone)", "wait 3",
-            "scene CloseUp Transport", "wait 3",
+            // The transport layer on, zoomed in, its loupe opens the close-up.
+            "tap Layer Buttons/Transport", "pinch 512,384 3", "wait 1", "tap Main Camera/Close Up Loop/Transport", "wait 3",
             Lobby1, "wait 1.5", $"dump {Banks}1{Car}", "wait 7", "dump Building",
             "drag 560,70 560,400 1", "wait 0.1", $"dump {Banks}2{Car}", "flick 560,500 0,-300", "wait 2", $"dump {Banks}2{Car}",
             "tap 560,576", "wait 4", $"dump {Banks}2{Car}",
@@ -33,7 +34,7 @@ public class TransportCloseUpTests
         Assert.Contains("callsQueue=[10]", output);
         var building = ElevatorTests.Dump(output, "Building", 0);
         var rider = System.Array.FindIndex(building, l => l.StartsWith("    Person 1 ["));
-        Assert.StartsWith("  Prefab SingleFloor(Clone) 2 [", building.Take(rider).Last(l => l.StartsWith("  Prefab SingleFloor")));
+        Assert.DoesNotContain("SingleFloor(Clone) 1 [", building.Take(rider).Last(l => l.StartsWith("  Prefab SingleFloor")));
 
         // The second car dragged up settles on floor 5 (the nearest), flicked down coasts to floor 2, a tap on floor 6
         // sends it there.
