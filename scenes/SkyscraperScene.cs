@@ -54,6 +54,7 @@ namespace Scenes
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
+            Sky.Skyscraper();
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
