@@ -47,6 +47,7 @@ namespace Scenes
             People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Elevators.Skyscraper(cam, nav, building);
             SkyscraperLayers.Build(cam);
             SkyscraperWater.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
