@@ -34,11 +34,11 @@ namespace Scenes
 
         static readonly Action<CloseUp> ElectricityContent = null;
 
-        static readonly Action<CloseUp> WaterContent = null;
+        static readonly Action<CloseUp> WaterContent = CloseUpWater.Build;
 
         static readonly Action<CloseUp> StructureContent = CloseUpStructure.Build;
 
-        static readonly Action<CloseUp> TransportContent = null;
+        static readonly Action<CloseUp> TransportContent = CloseUpTransport.Build;
 
         public static void Register()
         {
@@ -87,6 +87,7 @@ namespace Scenes
             Scenes.Build.NavigationButton("Back Button", cam.transform, -4.6f, 3.3f, "Skyscraper", true);
             Scenes.Build.NavigationButton("Home Button", cam.transform, 4.6f, 3.3f, SceneStringAttribute.kDashboardScene, false);
 
+            Onboarding.CloseUp(c);
             content?.Invoke(c);
         }
     }

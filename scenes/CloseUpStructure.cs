@@ -114,7 +114,7 @@ namespace Scenes
             Scenes.Build.Quad(dragged, 0.6f, 0.6f);
             spawn.WillSpawnPrefabOnRelease = true;
             spawn.PrefabToSpawn = Weight(type, weight, light);
-            return SkyscraperTray.TrayItemPrefab(type.ToString(), dragged, 1.2f, ui, main);
+            return SkyscraperTray.Item(type.ToString(), dragged, ui, main);
         }
 
         /// <summary>A weight: snaps into the room it is dropped in (or sinks into the soil as a skeleton), can be dragged away and tapped.</summary>

@@ -48,7 +48,9 @@ namespace Scenes
             People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Elevators.Skyscraper(cam, nav, building);
             SkyscraperLayers.Build(cam);
+            SkyscraperWater.Build(cam, nav, building);
             SkyscraperStructure.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
@@ -56,6 +58,7 @@ namespace Scenes
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
             Sky.Skyscraper();
+            Onboarding.Skyscraper(cam, ui);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
@@ -168,6 +171,8 @@ namespace Scenes
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
             SkyscraperViews.FloorDetail(go);
+            SkyscraperWater.FloorParts(floor);
+            CloseUpWater.RoomParts(creation);
             return floor;
         }
 

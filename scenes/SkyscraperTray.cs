@@ -48,15 +48,16 @@ namespace Scenes
         static void AddFloorPanel(Camera ui, Camera main)
         {
             var tray = TrayPanel("Add Floor Panel", ui, 0.5f);
-            var hide = tray.transform.parent.gameObject.AddComponent<OnMaxFloorsHide>();
-            hide.actionPanelPositioning = hide.GetComponent<TBRelativePositioning>();
+            var panel = tray.transform.parent.gameObject;
+            var hide = panel.AddComponent<OnMaxFloorsHide>();
+            hide.actionPanelPositioning = panel.GetComponent<TBRelativePositioning>();
             hide.offsetXOffscreen = 1f;
             tray.itemPrefabs = new List<TBTrayItem>
             {
-                TrayItemPrefab("Residential", SpawnedFloor("Residential", BuildingEnums.FloorType.Residential), 1.6f, ui, main),
-                TrayItemPrefab("Office", SpawnedFloor("Office", BuildingEnums.FloorType.Office), 1.6f, ui, main),
+                AddFloorItem("Residential", BuildingEnums.FloorType.Residential, ui, main),
+                AddFloorItem("Office", BuildingEnums.FloorType.Office, ui, main),
             };
-            TBLayerUtils.setLayerRecursively(tray.transform.parent.gameObject, UILayer);
+            TBLayerUtils.setLayerRecursively(panel, UILayer);
         }
 
         /// <summary>A panel on the UI camera's right edge with a vertical tray (the caller sets its items).</summary>
@@ -85,15 +86,19 @@ namespace Scenes
             return tray;
         }
 
-        /// <summary>A tray entry whose icon, dragged, spawns the prefab that is dropped in the main camera's world.</summary>
-        internal static TBTrayItem TrayItemPrefab(string name, GameObject spawned, float width, Camera ui, Camera main)
+        /// <summary>A tray entry whose icon, dragged, spawns the floor that is dropped onto the building.</summary>
+        static TBTrayItem AddFloorItem(string name, BuildingEnums.FloorType type, Camera ui, Camera main) =>
+            Item(name, SpawnedFloor(name, type), ui, main);
+
+        /// <summary>A tray entry whose icon, dragged out onto the building, becomes the spawned prefab.</summary>
+        internal static TBTrayItem Item(string name, GameObject spawned, Camera ui, Camera main)
         {
             var root = Engine.NewPrefab(name);
             var item = root.AddComponent<TBTrayItem>();
             item.childItems = new TBTrayItem[0];
             var icon = Scenes.Build.Child("Icon", root.transform, 0, 0, -0.1f); // in front of the tray's collider
-            Scenes.Build.Quad(icon, width, width / 2);
-            Scenes.Build.Box(icon, width, width / 2);
+            Scenes.Build.Quad(icon, 1.6f, 0.8f);
+            Scenes.Build.Box(icon, 1.6f, 0.8f);
             Scenes.Build.Gesture<SimplePanGesture>(icon);
             var trayItem = icon.AddComponent<TrayItem>();
             trayItem.originOnLayer = UILayer;

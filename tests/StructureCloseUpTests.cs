@@ -39,7 +39,7 @@ public class StructureCloseUpTests
         // Upright at first; an elephant in a room on the right tilts it to the right, rolls the ball right, makes people impatient.
         Assert.Equal(0, tilts[0], 1);
         Assert.True(tilts[1] > 0.5f, "tilt " + tilts[1]);
-        Assert.Matches(@"Room\(Clone\) \[active\].*\n.*<SingleRoom>.*\n.*Room Art \[.*\n\s*Prefab Weight Elephant\(Clone\) \[active\]", output);
+        Assert.Matches(@"\n      Prefab \w+ Room\(Clone\) \[active\].*\n(        .*\n)*        Prefab Weight Elephant\(Clone\) \[active\]", output);
         Assert.InRange(BallX(d[0]).Single(), -0.1f, 0.1f);
         Assert.True(BallX(d[1]).Single() > 1, "ball " + BallX(d[1]).Single());
         Assert.NotEmpty(Impatience(d[0]));
