@@ -48,6 +48,7 @@ namespace Scenes
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
             SkyscraperExterior.Build(cam, nav, building);
+            SkyscraperElectricity.Build(cam, building);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

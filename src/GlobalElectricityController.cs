@@ -78,12 +78,6 @@ public class GlobalElectricityController : MonoBehaviour
 	public void Update()
 	{
         if (!canInteractWithElectricity) { return; }
-		if(mainElectricAlwaysOn)
-		{
-			
-		}
-		else
-		{
             for (int i = 0; i < tanks.Count; i++)
             {
                 if (GlobalElectricityLevelY >= tanks[i].LevelToTriggerFill)
@@ -95,7 +89,6 @@ public class GlobalElectricityController : MonoBehaviour
                     tanks[i].TriggerElectricityEmpty();
                 }
             }
-		}
 	}
 
     private void SetUpGoingWireElectricityLevel(float level)
