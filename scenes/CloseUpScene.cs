@@ -31,7 +31,7 @@ namespace Scenes
         // here in its hook (one line, e.g. `= CloseUpElectricity.Build;`). It runs after the shared part, before the
         // scene wakes, so it may still change what the shared part set (building, camera set-up, layer).
 
-        static readonly Action<CloseUp> ElectricityContent = null;
+        static readonly Action<CloseUp> ElectricityContent = CloseUpElectricity.Build;
 
         static readonly Action<CloseUp> WaterContent = null;
 

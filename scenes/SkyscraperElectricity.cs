@@ -16,7 +16,7 @@ namespace Scenes
 
         public static void Build(Camera cam, BuildingGenerator building)
         {
-            Wires(SkyscraperScene.FloorPrefab());
+            FloorPrefab(SkyscraperScene.FloorPrefab());
             var controls = cam.transform.Find("Layer Controls/Electricity");
 
             var electricity = new GameObject("Electricity").AddComponent<GlobalElectricityController>();
@@ -51,9 +51,10 @@ namespace Scenes
             return spark;
         }
 
-        /// <summary>The floor prefab's electricity: each room's light and sparks and its wire branch (to the left of the
-        /// riser, the floor's down wire), and the floor's horizontal flow that fills them from the riser.</summary>
-        public static void Wires(SingleFloor floor)
+        /// <summary>The floor prefab's electricity: each room's light and sparks, its wire branch (to the left of the
+        /// riser, the floor's down wire) and the places of its appliances (the close-up swaps them for real ones), and
+        /// the floor's horizontal flow that fills the branches from the riser.</summary>
+        public static void FloorPrefab(SingleFloor floor)
         {
             var creation = floor.floorCreator;
             if (creation.horizontalElecFlow) return;
@@ -70,6 +71,8 @@ namespace Scenes
                 .Concat(creation.residentialRoomPrefabs).Concat(creation.residentialDoubleRoomPrefabs).Concat(creation.residentialBathroomPrefabs)
                 .Concat(creation.storeFrontGroups.SelectMany(g => g.prefabs))
                 .Concat(new[] { creation.utilityRoomPrefab, creation.structureCloseUpPrefab });
+            var lamp = Appliance("Lamp", 1);
+            var television = Appliance("Television", 3);
             foreach (var go in rooms)
             {
                 var room = go.GetComponent<SingleRoom>();
@@ -88,7 +91,47 @@ namespace Scenes
                 branch.hasOutlet = true;
                 branch.vertPipe0 = Scenes.Build.Quad(Scenes.Build.Child("Drop", wire.transform, 0, -0.05f), 0.03f, 0.1f);
                 TBLayer(wire);
+
+                if (room.roomType == BuildingEnums.RoomType.Utility || go == creation.structureCloseUpPrefab) continue;
+                room.appliances = new[]
+                {
+                    AppliancePlace(go, lamp, -room.roomWidth / 4, 0.2f, 0.35f),
+                    AppliancePlace(go, television, room.roomWidth / 4, 0.35f, 0.25f),
+                };
             }
+        }
+
+        /// <summary>Where an appliance stands in a room: its blank art, the size the appliance takes when it is spawned there.</summary>
+        static ElectricalApplianceSpawner AppliancePlace(GameObject room, ElectricalAppliance appliance, float x, float width, float height)
+        {
+            var go = Scenes.Build.Child(appliance.name.Replace("Prefab ", "") + " Place", room.transform, x, -0.5f + height / 2, -0.1f);
+            go.transform.localScale = new Vector3(width, height, 1);
+            go.AddComponent<MeshFilter>().sharedMesh = appliance.visualOn.GetComponent<MeshFilter>().sharedMesh;
+            go.AddComponent<MeshRenderer>();
+            var place = go.AddComponent<ElectricalApplianceSpawner>();
+            place.closeUpPrefab = appliance;
+            return place;
+        }
+
+        /// <summary>A close-up appliance (unit size, scaled by its place): a tap switches it; its on and off looks.</summary>
+        static ElectricalAppliance Appliance(string name, int energy)
+        {
+            var go = Engine.NewPrefab("Prefab " + name);
+            var appliance = go.AddComponent<ElectricalAppliance>();
+            appliance.energyConsumption = energy;
+            appliance.collider = Scenes.Build.Box(go, 1, 1);
+            Scenes.Build.Gesture<TapGesture>(go);
+            var mesh = Scenes.Build.Quad(go, 1, 1).GetComponent<MeshFilter>().sharedMesh;
+            GameObject Look(string look)
+            {
+                var v = Scenes.Build.Child(look, go.transform, 0, 0, -0.01f);
+                v.AddComponent<MeshFilter>().sharedMesh = mesh;
+                v.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Color")) { name = name + " " + look };
+                return v;
+            }
+            appliance.visualOn = Look("On");
+            appliance.visualOff = Look("Off");
+            return appliance;
         }
 
         static void TBLayer(GameObject go) => Daltevio.TBLayerUtils.setLayerRecursively(go, Layer);
