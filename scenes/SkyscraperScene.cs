@@ -48,6 +48,9 @@ namespace Scenes
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
             SkyscraperExterior.Build(cam, nav, building);
+            var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
+            SettingsTray.Build(ui);
+            Labels.Skyscraper(ui);
             SkyscraperElectricity.Build(cam, building);
         }
 
