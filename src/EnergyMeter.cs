@@ -83,6 +83,7 @@ public class EnergyMeter : MonoBehaviour, IAudioVariable {
       if (!smoke.isPlaying){
         smoke.Play();
         sparks.Play();
+        EnergyMaxed();
 
         if (_meterDialRedzone != null){
           _meterDialRedzone.setValue(1);
