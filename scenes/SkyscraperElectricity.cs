@@ -51,7 +51,7 @@ namespace Scenes
             return spark;
         }
 
-        /// <summary>The floor prefab's electricity: each room's light and sparks, its wire branch (to the left of the
+        /// <summary>The floor prefab's electricity: each room's light (its art) and sparks, its wire branch (to the left of the
         /// riser, the floor's down wire) and the places of its appliances (the close-up swaps them for real ones), and
         /// the floor's horizontal flow that fills the branches from the riser.</summary>
         public static void FloorPrefab(SingleFloor floor)
@@ -79,17 +79,13 @@ namespace Scenes
                 room.lightOnMaterial = on;
                 room.lightOffMaterial = off;
                 room.sparkParticlesPrefab = Spark();
-                var light = Scenes.Build.Quad(Scenes.Build.Child("Light", go.transform, 0, 0.3f, -0.05f), 0.3f, 0.15f);
-                light.sharedMaterial = on;
-                room.litObjects = new[] { light };
+                room.litObjects = new[] { go.transform.Find(go.name + " Art").GetComponent<MeshRenderer>() };
 
                 var wire = Scenes.Build.Child("Wire", go.transform, 0, 0.45f, -0.05f);
                 var branch = wire.AddComponent<ElectricityFlowPerRoom_ToLeft>();
                 branch.utilityType = BuildingEnums.UtilityType.Electricity;
                 branch.pipeContainer = wire;
                 branch.horzPipe = Scenes.Build.Quad(wire, room.roomWidth, 0.03f);
-                branch.hasOutlet = true;
-                branch.vertPipe0 = Scenes.Build.Quad(Scenes.Build.Child("Drop", wire.transform, 0, -0.05f), 0.03f, 0.1f);
                 TBLayer(wire);
 
                 if (room.roomType == BuildingEnums.RoomType.Utility || go == creation.structureCloseUpPrefab) continue;

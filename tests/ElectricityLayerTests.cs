@@ -1,21 +1,30 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // J10 in "Skyscraper" at 1024x768 (scenes/SkyscraperElectricity.cs): the camera at (0,5) size 7 shows 54.86 px a unit;
-// floors 1-9 hold six room places each, 1.05 apart from x = -2.625. A room whose light a tap turns on sparks at once.
+// floors 1-9 hold six room places each, 1.05 apart from x = -2.625. A room whose light a tap turns on sparks at once
+// (its sparks are its children for a second).
 public class ElectricityLayerTests
 {
     const string Open = "tap Layer Buttons/Electricity";
 
-    static IEnumerable<(int floor, string tap)> Rooms() =>
+    static IEnumerable<(int floor, double x, string tap)> Rooms() =>
         from f in Enumerable.Range(1, 9)
         from i in Enumerable.Range(0, 6)
-        select (f, $"tap {512 + (-2.625 + 1.05 * i) * 768 / 14:0},{384 + (f - 0.5 - 5) * 768 / 14:0}");
+        let x = -2.625 + 1.05 * i
+        select (f, x, $"tap {512 + x * 768 / 14:0},{384 + (f - 0.5 - 5) * 768 / 14:0}");
 
-    /// <summary>Every room tapped once, each followed by a look at its floor's rooms (a spark: its light went on).</summary>
+    /// <summary>Every room tapped once, each followed by a look at its floor's rooms.</summary>
     static string[] FirstPass() => new[] { "wait 3", Open, "wait 1.5", "dump Prefab Spark(Clone)" }
-        .Concat(Rooms().SelectMany(r => new[] { r.tap, $"dump Building/Prefab SingleFloor(Clone) {r.floor}/Rooms", "wait 1.1" })).ToArray();
+        .Concat(Rooms().SelectMany(r => new[] { r.tap, $"dump Building/Prefab SingleFloor(Clone) {r.floor}/Rooms" })).ToArray();
+
+    /// <summary>Whether the room nearest x sparks in a dump of a floor's rooms (its light just went on).</summary>
+    static bool Sparks(string rooms, double x) => Regex.Split(rooms, @"\n  (?=\S)").Skip(1)
+        .OrderBy(r => System.Math.Abs(double.Parse(Regex.Match(r, @"pos=\(([-\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture) - x))
+        .First().Contains("Prefab Spark(Clone)");
 
     /// <summary>Which taps of the first pass turned a light on (seen once, shared by the tests).</summary>
     static readonly System.Lazy<bool[]> WentOn = new System.Lazy<bool[]>(() =>
@@ -23,7 +32,8 @@ public class ElectricityLayerTests
         using var run = new PlayerRun();
         var first = run.Play("Skyscraper", FirstPass());
         Assert.Contains("\nPrefab Spark(Clone) [active] pos=(3.55,", first); // a spark up the riser as the layer opens
-        return first.Split("\nRooms [active]").Skip(1).Select(b => b.Contains("Prefab Spark(Clone)")).ToArray();
+        var dumps = first.Split("\nRooms [active]").Skip(1).ToArray();
+        return Rooms().Select((r, k) => Sparks(dumps[k].Split("\n[")[0], r.x)).ToArray();
     });
 
     /// <summary>The first pass again, then the rooms that went dark switched back on: the share of lights passes 70 %.</summary>
