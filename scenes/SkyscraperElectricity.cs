@@ -27,7 +27,7 @@ namespace Scenes
             // A tap anywhere on the building while the layer is on (its physics layer takes touches only then; always
             // active, so it hears the layer open): the room under the finger switches its light.
             var taps = Scenes.Build.Child("Room Taps", null, 0, 0, -1);
-            Scenes.Build.Box(taps, 1000, 1000);
+            Scenes.Build.Box(taps, 1000, 1000).isTrigger = true; // touched, never collided with
             Scenes.Build.Gesture<TapGesture>(taps);
             var onTap = taps.AddComponent<ParticleAndRoomInteractionOnTap>();
             onTap.electricIndex = SkyscraperScene.ElectricityState;
@@ -193,7 +193,7 @@ namespace Scenes
 
             var rod = Scenes.Build.Child("Grounding Rod", null, SkyscraperScene.FloorWidth / 2 + 0.6f, -0.4f, -1.5f);
             Scenes.Build.Quad(rod, 0.15f, 1.6f);
-            Scenes.Build.Box(rod, 0.6f, 1.8f);
+            Scenes.Build.Box(rod, 0.6f, 1.8f).isTrigger = true;
             Scenes.Build.Gesture<TapGesture>(rod);
             var sparks = Scenes.Build.Child("Rod Sparks", rod.transform, 0, -0.8f).AddComponent<ParticleSystem>();
             sparks.playOnAwake = sparks.loop = false;
@@ -235,16 +235,15 @@ namespace Scenes
             if (targets)
             {
                 bolt.TargetsObject = Scenes.Build.Child("Lightning Targets", go.transform);
-                var loose = Scenes.Build.Child("Loose Roof Tiles", bolt.TargetsObject.transform, 0, -1.2f);
+                var loose = Scenes.Build.Child("Loose Roof Tiles", bolt.TargetsObject.transform, 0, 0.1f);
                 var target = loose.AddComponent<CONTENT_LightningTarget>();
                 target.Radius = 1.5f;
-                target.ExplodeForce = target.ExplodeTorque = 5;
                 for (int i = 0; i < 2; i++)
                 {
                     var tile = Scenes.Build.Child("Tile " + i, loose.transform, i - 0.5f, 0);
                     Scenes.Build.Quad(tile, 0.4f, 0.15f);
-                    Scenes.Build.Box(tile, 0.4f, 0.15f);
-                    tile.AddComponent<Rigidbody2D>();
+                    Scenes.Build.Box(tile, 0.4f, 0.15f).isTrigger = true; // flies off through whatever is there
+                    tile.AddComponent<Rigidbody2D>().mass = 1;
                 }
                 TBLayer(bolt.TargetsObject);
             }
