@@ -21,7 +21,7 @@ namespace Scenes
         {
             var cam = Scenes.Build.Camera("Main Camera", 5);
             cam.gameObject.AddComponent<TBCameraLayer2D>();
-            new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
+            Sounds.Build();
 
             var surface = Scenes.Build.Child("Touch Control", cam.transform, 0, 0, 50);
             surface.tag = "TouchControl";
@@ -58,6 +58,7 @@ namespace Scenes
 
             skyline.trash = Trash();
             HostReceivers.NativeShell("Skyline");
+            Sky.Skyline(skyline);
         }
 
         /// <summary>On the UI camera (its own stretch of world, over the main one), hidden right of its view; slides in to
