@@ -22,7 +22,7 @@ public class ElectricityLayerTests
         .Concat(Rooms().SelectMany(r => new[] { r.tap, $"dump Building/Prefab SingleFloor(Clone) {r.floor}/Rooms" })).ToArray();
 
     /// <summary>Whether the room nearest x sparks in a dump of a floor's rooms (its light just went on).</summary>
-    static bool Sparks(string rooms, double x) => Regex.Split(rooms, @"\n  (?=\S)").Skip(1)
+    static bool Sparks(string rooms, double x) => Regex.Split(rooms, @"\n  (?=[^\s<])").Skip(1)
         .OrderBy(r => System.Math.Abs(double.Parse(Regex.Match(r, @"pos=\(([-\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture) - x))
         .First().Contains("Prefab Spark(Clone)");
 
