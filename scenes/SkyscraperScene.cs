@@ -59,6 +59,7 @@ namespace Scenes
             SkyscraperViews.Build(cam, ui);
             Sky.Skyscraper();
             Onboarding.Skyscraper(cam, ui);
+            SkyscraperElectricity.Build(cam, building);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>
