@@ -85,6 +85,7 @@ namespace Scenes
             Scenes.Build.NavigationButton("Back Button", cam.transform, -4.6f, 3.3f, "Skyscraper", true);
             Scenes.Build.NavigationButton("Home Button", cam.transform, 4.6f, 3.3f, SceneStringAttribute.kDashboardScene, false);
 
+            Analytics.CloseUp(c);
             content?.Invoke(c);
         }
     }

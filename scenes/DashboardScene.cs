@@ -35,6 +35,7 @@ namespace Scenes
             var managerObject = new GameObject("Dashboard Manager");
             var manager = managerObject.AddComponent<CONTENT_DashboardManager>();
             managerObject.AddComponent<TRIGGER_ExternalB>();
+            Analytics.Dashboard(managerObject);
 
             var video = Group("Video", null);
             var videoMesh = Child("Video Mesh", video.transform);

@@ -58,6 +58,7 @@ namespace Scenes
 
             skyline.trash = Trash();
             HostReceivers.NativeShell("Skyline");
+            Analytics.Scene("Skyline");
         }
 
         /// <summary>On the UI camera (its own stretch of world, over the main one), hidden right of its view; slides in to

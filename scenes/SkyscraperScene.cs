@@ -51,6 +51,7 @@ namespace Scenes
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
+            Analytics.Skyscraper(nav);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

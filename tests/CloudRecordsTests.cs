@@ -40,7 +40,7 @@ public class CloudRecordsTests
         Assert.Contains("[analytics] Select Building {}\n[scene] Skyscraper", output);
         Assert.Contains("  Prefab SingleFloor(Clone) 10 [active] pos=(0, 9, 0)", output);
         Assert.Contains("Set Current Scene to Skyline\n[scene] Skyline\n[scene] DetermineOpeningScene\n[scene] Skyline\n" +
-                        "[scene] DetermineOpeningScene\n[scene] Skyscraper", output);
+                        "[scene] DetermineOpeningScene\n[scene] Skyscraper", Regex.Replace(output, @"\[analytics\] (Enter|Exit) .*\n", ""));
         Assert.DoesNotContain("[exception]", output);
         // The other user's index never held kid2's building: it stays on the device.
         Assert.True(File.Exists(Path.Combine(device2.Data, id + ".skyscraper")));

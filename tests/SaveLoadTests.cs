@@ -22,7 +22,7 @@ public class SaveLoadTests
         // Reopened from the skyline: the floors come back from the file, in place, and leaving writes them out unchanged.
         var second = run.Play("DetermineOpeningScene", "wait 2", "tap Skyline/Prefab Miniature Building(Clone)", "wait 3",
             "dump Building", "tap Main Camera/Home Button", "wait 3");
-        Assert.Contains("[scene] Skyline\n[analytics] Select Building {}\n[scene] Skyscraper", second.Replace("\r", ""));
+        Assert.Contains("[scene] Skyline\n[analytics] Enter Skyline {}\n[analytics] Select Building {}\n[scene] Skyscraper", second.Replace("\r", ""));
         for (int i = 1; i <= 10; i++)
             Assert.Contains($"  Prefab SingleFloor(Clone) {i} [active] pos=(0, {i - 1}, 0)", second);
         Assert.DoesNotContain("isBuiltByDefault=True", second);
