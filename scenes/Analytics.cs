@@ -20,12 +20,11 @@ namespace Scenes
             return go;
         }
 
-        /// <summary>After the rest of "Skyscraper" is built: the parts AnalyticsMainScene listens to come from the scene.</summary>
+        /// <summary>Last in "Skyscraper": AnalyticsMainScene listens to the tray, tops, facades and cross-section slider built before it.</summary>
         public static void Skyscraper(NavigationController nav)
         {
             var go = Scene("Skyscraper");
             go.AddComponent<AnalyticsEnterAndExitLayers>().navigationController = nav;
-            if (nav.crossSectionControl == null) return; // the cross-section slider (J9) is not in this build yet
             var main = go.AddComponent<AnalyticsMainScene>();
             main.trayLogic = nav.trayPosition;
             main.crossSectionSlider = nav.crossSectionControl;

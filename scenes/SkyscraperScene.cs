@@ -24,7 +24,8 @@ namespace Scenes
             TouchControl(cam);
 
             StateManager();
-            new GameObject("Audio Variables").AddComponent<AudioVariableMasterList>();
+            Sounds.Build();
+            Sounds.Ambient(cam.GetComponentInChildren<TBPanZoomController>());
 
             var building = Building();
             var layers = new GameObject("Building Layers").AddComponent<BuildingLayersController>();
@@ -51,6 +52,7 @@ namespace Scenes
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
+            SkyscraperViews.Build(cam, ui);
             Analytics.Skyscraper(nav);
         }
 
@@ -124,6 +126,7 @@ namespace Scenes
 
             var creation = floor._floorCreator = go.GetComponent<FloorCreation>();
             creation.roomsParentTo = Scenes.Build.Child("Rooms", go.transform);
+            Sounds.Rooms(creation.roomsParentTo);
             creation.halfRoomPrefab = Prefab("Prefab HalfRoom", 0.5f, false).gameObject;
             creation.halfRoomPrefab.AddComponent<HalfRoom>();
             creation.wallPrefab = Prefab("Prefab Wall", creation.wallWidth, false).gameObject;
@@ -162,6 +165,7 @@ namespace Scenes
             floor.elevatorPeopleQueue = queue;
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
+            SkyscraperViews.FloorDetail(go);
             return floor;
         }
 
