@@ -3,8 +3,9 @@
 // "Skyscraper" also AnalyticsEnterAndExitLayers ("Enter <state> Wide View", "Exit <state>" for the state machine's states)
 // and AnalyticsMainScene (the building's first-time discoveries, tray openings, the gear settings) on the scene's
 // tray, tops, facades and cross-section slider; in the close-ups the layer's discoveries (AnalyticsElectricScene,
-// AnalyticsWaterScene, AnalyticsStructureScene). On the home screen the Play button's trigger (TRIGGER_ExternalB on
-// the dashboard manager) runs the actions below it: ACTION_AnalyticsEvent and ACTION_AnalyticsEventLevel.
+// AnalyticsWaterScene, AnalyticsStructureScene); in both, an AnalyticsGenericEvent on the home button. On the home
+// screen the Play button's trigger (TRIGGER_ExternalB on the dashboard manager) runs the actions below it:
+// ACTION_AnalyticsEvent and ACTION_AnalyticsEventLevel.
 using UnityEngine;
 
 namespace Scenes
@@ -30,6 +31,7 @@ namespace Scenes
             main.crossSectionSlider = nav.crossSectionControl;
             main.cycleBuildingTops = Object.FindObjectOfType<SpawnBuildingTopOnPan>();
             main.cycleFacades = Object.FindObjectOfType<CycleThroughFacades>();
+            HomeButton("Skyscraper");
         }
 
         public static void CloseUp(CloseUp c)
@@ -38,6 +40,17 @@ namespace Scenes
             if (c.State == SkyscraperScene.ElectricityState) go.AddComponent<AnalyticsElectricScene>();
             else if (c.State == SkyscraperScene.WaterState) go.AddComponent<AnalyticsWaterScene>();
             else if (c.State == SkyscraperScene.StructureState) go.AddComponent<AnalyticsStructureScene>();
+            HomeButton(c.Scene);
+        }
+
+        /// <summary>The home button's tap also sends "Tap Home Button" with the scene it was tapped in.</summary>
+        static void HomeButton(string scene)
+        {
+            var tap = GameObject.Find("Main Camera/Home Button").GetComponent<TapButtonAction>();
+            var generic = tap.gameObject.AddComponent<AnalyticsGenericEvent>();
+            generic.eventName = "Tap Home Button";
+            generic.properties = new[] { new AnalyticsGenericEvent.GenericProperties { key = "Scene", value = scene } };
+            tap.tapEvent.AddPersistentListener(generic, "raiseEvent");
         }
 
         /// <summary>The actions below the Play button's trigger on the dashboard manager: the tap, and the time on the home screen.</summary>

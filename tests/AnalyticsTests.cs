@@ -45,8 +45,8 @@ public class AnalyticsTests
         Assert.Equal(1, Count(first, "[analytics] Discovery - Change Facade {}"));
         Assert.Equal(1, Count(first, "[analytics] Discovery - Change Color {}"));
         Assert.Equal(1, Count(first, "[analytics] Open Tray {}"));
-        // The settings as they are when the building is left, after the gear was turned.
-        Assert.Contains("[scene] DetermineOpeningScene\n[analytics] Exit Skyscraper {Duration (Min): .1, Duration (Sec): 9}\n" +
+        // The home button's own event; the settings as they are when the building is left, after the gear was turned.
+        Assert.Contains("[analytics] Tap Home Button {Scene: Skyscraper}\n[scene] DetermineOpeningScene\n[analytics] Exit Skyscraper {Duration (Min): .1, Duration (Sec): 9}\n" +
                         "[analytics] Gear Settings {Sound Setting: True, Language Setting: en, Label Setting: True, Color Setting: RGBA(0.953, 0.631, 0.000, 1.000)}", first);
 
         // The same user on a later start: the same discoveries send nothing, the tray's opening is sent again; the
