@@ -58,6 +58,7 @@ namespace Scenes
 
             skyline.trash = Trash();
             HostReceivers.NativeShell("Skyline");
+            Sky.Skyline(skyline);
             Analytics.Scene("Skyline");
         }
 

@@ -48,11 +48,13 @@ namespace Scenes
             HomeButton(cam);
             SkyscraperTray.Build(cam);
             SkyscraperLayers.Build(cam);
+            SkyscraperWater.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
             var ui = GameObject.Find("UI Camera").GetComponent<Camera>();
             SettingsTray.Build(ui);
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
+            Sky.Skyscraper();
             Analytics.Skyscraper(nav);
         }
 
@@ -166,6 +168,8 @@ namespace Scenes
             go.AddComponent<SerializeStateFloor>();
             go.AddComponent<SerializeStateTransform>(); // its place in the building: a loaded floor is put back there
             SkyscraperViews.FloorDetail(go);
+            SkyscraperWater.FloorParts(floor);
+            CloseUpWater.RoomParts(creation);
             return floor;
         }
 
