@@ -60,6 +60,12 @@ public class AnalyticsTests
         // Another user on this device discovers for themselves.
         var other = Events(run.Play("DetermineOpeningScene", "user kid2", "wait 2", "tap Color Buttons/Yellow Swatch", "wait 0.5"));
         Assert.Contains("[analytics] Discovery - Change Color {}", other);
+
+        // The water close-up's own discoveries: a toy clogs a toilet, the plunger repairs it.
+        const string toilet = "Building/Prefab SingleFloor(Clone) 2/Rooms/Prefab Residential Bathroom(Clone)/Water Close-Up/Toilet";
+        var water = Events(run.Play("CloseUp Water", "wait 3", $"drag Main Camera/Water Tray/Toy {toilet} 1", "wait 1",
+            $"drag Main Camera/Water Tray/Plunger {toilet} 1", "wait 3"));
+        Assert.Contains("[analytics] Enter CloseUp Water {}\n[analytics] Discovery - Toilet clog {}\n[analytics] Discovery - Toilet repair {}", water);
     }
 
     [Fact]
