@@ -32,13 +32,13 @@ namespace Scenes
         // here in its hook (one line, e.g. `= CloseUpElectricity.Build;`). It runs after the shared part, before the
         // scene wakes, so it may still change what the shared part set (building, camera set-up, layer).
 
-        static readonly Action<CloseUp> ElectricityContent = null;
+        static readonly Action<CloseUp> ElectricityContent = CloseUpElectricity.Build;
 
         static readonly Action<CloseUp> WaterContent = CloseUpWater.Build;
 
         static readonly Action<CloseUp> StructureContent = null;
 
-        static readonly Action<CloseUp> TransportContent = null;
+        static readonly Action<CloseUp> TransportContent = CloseUpTransport.Build;
 
         public static void Register()
         {
@@ -87,6 +87,7 @@ namespace Scenes
             Scenes.Build.NavigationButton("Back Button", cam.transform, -4.6f, 3.3f, "Skyscraper", true);
             Scenes.Build.NavigationButton("Home Button", cam.transform, 4.6f, 3.3f, SceneStringAttribute.kDashboardScene, false);
 
+            Onboarding.CloseUp(c);
             Analytics.CloseUp(c);
             content?.Invoke(c);
         }

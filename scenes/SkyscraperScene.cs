@@ -47,6 +47,7 @@ namespace Scenes
             People.MainScene(nav);
             HomeButton(cam);
             SkyscraperTray.Build(cam);
+            Elevators.Skyscraper(cam, nav, building);
             SkyscraperLayers.Build(cam);
             SkyscraperWater.Build(cam, nav, building);
             SkyscraperExterior.Build(cam, nav, building);
@@ -55,6 +56,8 @@ namespace Scenes
             Labels.Skyscraper(ui);
             SkyscraperViews.Build(cam, ui);
             Sky.Skyscraper();
+            Onboarding.Skyscraper(cam, ui);
+            SkyscraperElectricity.Build(cam, building);
             Analytics.Skyscraper(nav);
         }
 
