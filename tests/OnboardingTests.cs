@@ -58,7 +58,7 @@ public class OnboardingTests
         Assert.Contains("Pan Onboarding [inactive]", used);
         var sliders = used.Split("Cross Section Slider [active] pos=(");
         Assert.StartsWith("-8.66,", sliders[1]);
-        var tops = used.Split("Top [active]");
+        var tops = used.Split("\nTop [active]");
         Assert.Contains("  Clock Top(Clone) [active] pos=(0, 11, 0)", tops[1]);
         Assert.Contains("  Grid Top(Clone) [active] pos=(0, 12, 0)", tops[2]);
     }
