@@ -88,6 +88,7 @@ namespace Scenes
             Scenes.Build.NavigationButton("Home Button", cam.transform, 4.6f, 3.3f, SceneStringAttribute.kDashboardScene, false);
 
             Onboarding.CloseUp(c);
+            Analytics.CloseUp(c);
             content?.Invoke(c);
         }
     }

@@ -60,6 +60,7 @@ namespace Scenes
             Sky.Skyscraper();
             Onboarding.Skyscraper(cam, ui);
             SkyscraperElectricity.Build(cam, building);
+            Analytics.Skyscraper(nav);
         }
 
         /// <summary>The home button: saves the building and goes back to the opening scene (the dashboard request).</summary>

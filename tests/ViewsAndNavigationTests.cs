@@ -7,7 +7,7 @@ using Xunit;
 public class ViewsAndNavigationTests
 {
     static string Section(string output, string from) => output.Substring(output.IndexOf(from));
-    static string Silent(string output) => string.Join("\n", output.Replace("\r", "").Split('\n').Where(l => !l.StartsWith("[audio]")));
+    static string Silent(string output) => string.Join("\n", output.Replace("\r", "").Split('\n').Where(l => !l.StartsWith("[audio]") && !l.StartsWith("[analytics]")));
 
     [Fact]
     public void LayersSliderZoomAndLoupeOpenTheLayersCloseUpAndBackLeadsToTheSameBuilding()
