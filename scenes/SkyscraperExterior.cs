@@ -21,7 +21,6 @@ namespace Scenes
         const float SwatchSize = 0.48f;
 
         static int FacadeLayer => LayerMask.NameToLayer("Facade");
-        static int UILayer => LayerMask.NameToLayer("UI");
 
         public static void Build(Camera cam, NavigationController nav, BuildingGenerator building)
         {
@@ -142,7 +141,7 @@ namespace Scenes
             var row = Scenes.Build.Child("Color Buttons", null, ui.transform.position.x, -ui.orthographicSize + 0.6f);
             var picker = row.AddComponent<PositionColorButtons>();
             picker.onCamera = ui;
-            picker.buttonLayers = 1 << UILayer;
+            picker.buttonLayers = 1 << SkyscraperTray.UILayer;
             Scenes.Build.Gesture<SimplePanGesture>(row);
             Scenes.Build.Gesture<PressGesture>(row);
             Scenes.Build.Gesture<ReleaseGesture>(row);
@@ -159,7 +158,7 @@ namespace Scenes
                 Scenes.Build.Quad(button.selectedState, SwatchSize, SwatchSize);
                 button.selectedState.SetActive(false);
             }
-            TBLayerUtils.setLayerRecursively(row, UILayer);
+            TBLayerUtils.setLayerRecursively(row, SkyscraperTray.UILayer);
         }
 
         /// <summary>Dragged by its pan gesture from where it is, no offset; its owner decides at the touch's end.</summary>

@@ -14,7 +14,7 @@ namespace Scenes
         const float TrayWidth = 2f;
         const float MetersPerFloor = 3.5f;
 
-        static int UILayer => LayerMask.NameToLayer("UI");
+        internal static int UILayer => LayerMask.NameToLayer("UI");
 
         public static void Build(Camera camera)
         {
