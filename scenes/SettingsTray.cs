@@ -1,4 +1,4 @@
-// The settings tray, shared by "Skyscraper" and the close-ups: a drawer on the left edge of a UI camera that the gear
+// The settings tray of "Skyscraper" (the one scene that builds it): a drawer on the left edge of a UI camera that the gear
 // (a tap, or a drag) slides open and shut, holding the audio, labels, language and colour buttons, and the settings
 // manager that applies and keeps what they switch. Blank placeholders for art.
 using Daltevio;

@@ -202,8 +202,9 @@ namespace Scenes
         static VertexColorPaint Light(Transform parent, string name, float x, float y)
         {
             var go = Scenes.Build.Child(name, parent, x, y, -0.1f);
-            Scenes.Build.Quad(go, 0.3f, 0.3f);
-            return go.transform.GetChild(0).gameObject.AddComponent<VertexColorPaint>();
+            var art = Scenes.Build.Quad(go, 0.3f, 0.3f).gameObject;
+            art.GetComponent<MeshFilter>().mesh.colors = new[] { Color.white, Color.white, Color.white, Color.white }; // the tint multiplies these
+            return art.AddComponent<VertexColorPaint>();
         }
 
         static GridColorPattern.MeshGroup Group(params VertexColorPaint[] meshes) => new GridColorPattern.MeshGroup { meshesInGroup = meshes };

@@ -63,10 +63,11 @@ public class FacadeThemeTopTests
         var output = run.Play("DetermineOpeningScene", "wait 2", "tap Skyline/Prefab Miniature Building(Clone)", "wait 3",
             Tap("Clock Top"), "wait 0.3", "dump Building/Top/Clock Top(Clone)", Tap("Clock Top"), "wait 2", "dump Building/Top/Clock Top(Clone)",
             Tap("Clock Top"), "wait 2", Tap("Clock Top"), "wait 0.3", "dump", Tap("Clock Top"), "wait 0.3", "dump", "wait 4", "dump",
-            "flick Building/Top/Clock Top(Clone) 300,100", "wait 2", Tap("Grid Top"), "wait 0.5", "dump Building/Top/Grid Top(Clone)/Robber Chase",
+            "flick Building/Top/Clock Top(Clone) 300,100", "wait 2", Tap("Grid Top"), "wait 0.7", "dump Building/Top/Grid Top(Clone)/Robber Chase", "dump Building/Top/Grid Top(Clone)/Light Grid",
             Tap("Grid Top"), "wait 0.5", "dump Building/Top/Grid Top(Clone)/Robber Chase",
             "flick Building/Top/Grid Top(Clone) 300,100", "wait 2", Tap("Flag Top"), "wait 0.3", "dump Building/Top/Flag Top(Clone)",
-            "wait 1", "dump Building/Top/Flag Top(Clone)");
+            "wait 1", "dump Building/Top/Flag Top(Clone)", "flick Building/Top/Flag Top(Clone) 300,100", "wait 3",
+            Tap("Beacon Top"), "wait 0.3", "dump Building/Top/Beacon Top(Clone)/Beacon Lights");
         var clock = Dumps(output, "Clock Top(Clone)");
         Assert.Contains("<ClockHands disabled>", clock[0]);
         Assert.Contains("Cuckoo Bird [inactive]", clock[0]);
@@ -77,6 +78,18 @@ public class FacadeThemeTopTests
         var chase = Dumps(output, "Robber Chase");
         Assert.Contains("  Robber [inactive]", chase[0]);
         Assert.Contains("  Robber [active]", chase[1]);
+        // The lights' colours: the Grid top's cells in one of its patterns (black stays off), then the Beacon top's lights
+        // in its on colour.
+        string[] Colors(string dump) => dump.Split('\n').Skip(1).TakeWhile(line => line.StartsWith(' '))
+            .Select(line => Regex.Match(line, @"<MeshFilter> colors=(RGBA\(.*\))$")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToArray();
+        var cells = Colors(Dumps(output, "Light Grid").Single());
+        string off = new UnityEngine.Color(1, 1, 1, 0).ToString();
+        Assert.Equal(9, cells.Length);
+        Assert.Contains(new[] { new[] { UnityEngine.Color.red, UnityEngine.Color.white, UnityEngine.Color.blue },
+            new[] { UnityEngine.Color.green, UnityEngine.Color.yellow },
+            new[] { UnityEngine.Color.magenta, UnityEngine.Color.cyan, UnityEngine.Color.yellow } },
+            pattern => cells.Any(c => c != off) && cells.All(c => c == off || pattern.Select(p => p.ToString()).Contains(c)));
+        Assert.Equal(Enumerable.Repeat(UnityEngine.Color.red.ToString(), 3), Colors(Dumps(output, "Beacon Lights").Single()));
         var flag = Dumps(output, "Flag Top(Clone)");
         Assert.Contains("  Sparkle [active]", flag[0]);
         Assert.Contains("  Sparkle [inactive]", flag[1]);
