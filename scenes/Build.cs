@@ -52,6 +52,14 @@ namespace Scenes
             return box;
         }
 
+        /// <summary>The named physics layer, set (as in the project's collision matrix) to meet only itself.</summary>
+        public static int SelfCollidingLayer(string name)
+        {
+            int layer = LayerMask.NameToLayer(name);
+            for (int i = 0; i < 32; i++) Physics2D.IgnoreLayerCollision(layer, i, i != layer);
+            return layer;
+        }
+
         /// <summary>A fade over the camera's view: its overlay tweens to the colour when the object is enabled.</summary>
         public static FadeInOutOnEnable Fade(string name, Camera cam, Color to, bool active)
         {

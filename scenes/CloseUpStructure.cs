@@ -14,15 +14,7 @@ namespace Scenes
     public static class CloseUpStructure
     {
         /// <summary>The ball's layer: in the project's collision matrix it meets only its own track.</summary>
-        static int BallLayer
-        {
-            get
-            {
-                int layer = LayerMask.NameToLayer("Rolling Ball");
-                for (int i = 0; i < 32; i++) Physics2D.IgnoreLayerCollision(layer, i, i != layer);
-                return layer;
-            }
-        }
+        static int BallLayer => Scenes.Build.SelfCollidingLayer("Rolling Ball");
 
         public static void Build(CloseUp c)
         {

@@ -14,15 +14,7 @@ namespace Scenes
         const float PipeX = 0.493f; // the waste pipe, along the bathroom's right wall (world x -2.107 for the first room)
 
         /// <summary>The physics layer of waste, pipes, fixtures and dropped things: in the collision matrix they meet only each other.</summary>
-        static int ToiletLayer
-        {
-            get
-            {
-                int layer = LayerMask.NameToLayer("Poop");
-                for (int i = 0; i < 32; i++) Physics2D.IgnoreLayerCollision(layer, i, i != layer);
-                return layer;
-            }
-        }
+        static int ToiletLayer => Scenes.Build.SelfCollidingLayer("Poop");
 
         public static void Build(CloseUp c)
         {

@@ -15,15 +15,7 @@ namespace Scenes
         static GameObject container;
 
         /// <summary>The labels' layer: in the project's collision matrix a dropped label meets only labels and the reset zone.</summary>
-        static int LabelLayer
-        {
-            get
-            {
-                int layer = LayerMask.NameToLayer("Label");
-                for (int i = 0; i < 32; i++) Physics2D.IgnoreLayerCollision(layer, i, i != layer);
-                return layer;
-            }
-        }
+        static int LabelLayer => Scenes.Build.SelfCollidingLayer("Label");
 
         /// <summary>
         /// The scene's "Labels" container with the label manager, made on first use (SettingsTray.Build makes it);

@@ -203,7 +203,8 @@ namespace Scenes
         {
             var go = Scenes.Build.Child(name, parent, x, y, -0.1f);
             var art = Scenes.Build.Quad(go, 0.3f, 0.3f).gameObject;
-            art.GetComponent<MeshFilter>().mesh.colors = new[] { Color.white, Color.white, Color.white, Color.white }; // the tint multiplies these
+            var mesh = art.GetComponent<MeshFilter>().mesh;
+            mesh.colors = Enumerable.Repeat(Color.white, mesh.vertexCount).ToArray(); // the tint multiplies these
             return art.AddComponent<VertexColorPaint>();
         }
 
