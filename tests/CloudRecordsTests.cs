@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -67,14 +66,7 @@ public class CloudRecordsTests
         CloudRecord(run, "testUser", "c1", "{}");
 
         using var player = run.Start("DetermineOpeningScene");
-        string Feed(params string[] commands)
-        {
-            foreach (var c in commands.Append("dump Load Dashboard")) player.StandardInput.WriteLine(c);
-            var read = new StringBuilder();
-            for (string line; (line = player.StandardOutput.ReadLine()) != null && !line.StartsWith("Load Dashboard [active]");)
-                read.AppendLine(line);
-            return read.ToString();
-        }
+        string Feed(params string[] commands) => PlayerRun.Feed(player, "Load Dashboard", commands);
         Assert.Equal(2, Miniatures(Feed("wait 2", "dump Skyline")));
 
         // The record leaves the container: the next request (back through the dashboard) drops it and its file.

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
 
 public sealed class PlayerRun : IDisposable
 {
@@ -38,6 +40,16 @@ public sealed class PlayerRun : IDisposable
         psi.Environment.Remove("LC_ALL");
         foreach (var e in Environment) psi.Environment[e.Key] = e.Value;
         return Process.Start(psi);
+    }
+
+    /// <summary>Feeds a started player the commands and a dump of <paramref name="root"/>; returns what it printed before that dump.</summary>
+    public static string Feed(Process player, string root, params string[] commands)
+    {
+        foreach (var c in commands.Append("dump " + root)) player.StandardInput.WriteLine(c);
+        var read = new StringBuilder();
+        for (string line; (line = player.StandardOutput.ReadLine()) != null && !line.StartsWith(root + " [active]");)
+            read.AppendLine(line);
+        return read.ToString();
     }
 
     public void Dispose() { if (Directory.Exists(Data)) Directory.Delete(Data, true); }

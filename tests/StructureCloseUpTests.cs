@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -58,14 +57,7 @@ public class StructureCloseUpTests
     {
         using var run = new PlayerRun();
         using var player = run.Start("CloseUp Structure");
-        string Feed(params string[] commands)
-        {
-            foreach (var c in commands.Append("dump Tilt Controller")) player.StandardInput.WriteLine(c);
-            var read = new StringBuilder();
-            for (string line; (line = player.StandardOutput.ReadLine()) != null && !line.StartsWith("Tilt Controller [active]");)
-                read.AppendLine(line);
-            return read.ToString();
-        }
+        string Feed(params string[] commands) => PlayerRun.Feed(player, "Tilt Controller", commands);
         var first = Feed("wait 6", "drag Weights Panel/Tray/Content/Boulder(Clone)/Icon 600,200", "wait 3", "dump Soil", "dump Bedrock",
             "dump Gravel", "dump Clay", "dump Building/Top", $"{Elephant} 766,528", "wait 3", "dump Building");
         Assert.Matches(@"\n  Prefab Weight Boulder\(Clone\) \[active\]", first); // in the soil it lies in
