@@ -59,6 +59,8 @@ public abstract class AbstractPersonAction
 
     public virtual void destroy()
     {
+        if (_thresholdToCancel != null)
+            _thresholdToCancel.OnActivated -= thresholdToCancelOnActivated;
         _person = null;
     }
 }
