@@ -42,9 +42,10 @@ public class AddFloor_SpawnedTrayItem : SpawnedTrayItem
 
             _touchTransformer.enabled = false;
 
+            bool moveCompleted = false;
             transform.DOMove(underThisFloor.transform.position + (Vector3.down * underThisFloor.floorBounds.height / 2), 0.15f)
-                .OnComplete(() => ShrinkThenDestroy(0.2f))
-                .OnKill(() => FadeThenDestroy());
+                .OnComplete(() => { moveCompleted = true; ShrinkThenDestroy(0.2f); })
+                .OnKill(() => { if (!moveCompleted) FadeThenDestroy(); });
         }
         else
         {
