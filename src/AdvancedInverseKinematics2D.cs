@@ -113,8 +113,8 @@ public class AdvancedInverseKinematics2D : MonoBehaviour
 						// local position, giving the offset from the bone's pivot in the frame
 						// where localRotation is measured.
 						targetPos = info.bone.parent.InverseTransformPoint(targetPos);
-						targetPos -= info.bone.localPosition;
 					}
+					targetPos -= info.bone.localPosition;
 
 					wantedAngle = TBMath.angleOfVector(targetPos) - info.maximumLengthBoneAngle;
 					// Damping starts from the regular result, so this blends both moves at
@@ -172,13 +172,14 @@ public class AdvancedInverseKinematics2D : MonoBehaviour
 				Vector3 center = bone.bone.position;
 				float theta = bone.angleSpanCenter;
 				
-				// The lines use the parent's space, so each assigned bone needs a parent; magenta
+				// The lines use the parent's space, or world space for a bone without a parent; magenta
 				// marks the span's center and yellow its two bounds.
-				var point1 = bone.bone.parent.TransformVector((Vector3)TBMath.vectorForAngle(theta)) * drawingSize;
+				Matrix4x4 toWorld = bone.bone.parent != null ? bone.bone.parent.localToWorldMatrix : Matrix4x4.identity;
+				var point1 = toWorld.MultiplyVector((Vector3)TBMath.vectorForAngle(theta)) * drawingSize;
 				
-				var point2 = bone.bone.parent.TransformVector((Vector3)TBMath.vectorForAngle(theta + bone.angleSpanLimit)) * drawingSize;
+				var point2 = toWorld.MultiplyVector((Vector3)TBMath.vectorForAngle(theta + bone.angleSpanLimit)) * drawingSize;
 				
-				var point3 = bone.bone.parent.TransformVector((Vector3)TBMath.vectorForAngle(theta - bone.angleSpanLimit)) * drawingSize;
+				var point3 = toWorld.MultiplyVector((Vector3)TBMath.vectorForAngle(theta - bone.angleSpanLimit)) * drawingSize;
 				
 				Gizmos.color = Color.magenta;
 				Gizmos.DrawLine(center, center + point1);
