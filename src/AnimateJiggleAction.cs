@@ -32,7 +32,7 @@ public class AnimateJiggleAction : AbstractTapAction
 
 	public override void actionOnTap ()
 	{
-		transform.DOKill(false);
+		visual.transform.DOKill(false);
 		float maxMoveToSelect = Random.Range(minMovement, maxMovement);
 		float movement = Random.Range(-1f*maxMoveToSelect, maxMoveToSelect);
 		float speed = Random.Range(minSpeedScalar, maxSpeedScalar);
