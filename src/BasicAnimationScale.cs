@@ -14,7 +14,7 @@ public class BasicAnimationScale : BasicAnimationAbstract {
 	public override float performAnimation (float duration) {
 		foreach (Transform thisTransform in transforms) {
 			// Animate.
-			string id = "scale" + thisTransform.GetHashCode();
+			string id = "scale" + GetInstanceID() + "_" + thisTransform.GetHashCode();
 			addTweener( thisTransform.DOScale(scale, duration).SetId(id) ); 
 		}
 
@@ -25,7 +25,7 @@ public class BasicAnimationScale : BasicAnimationAbstract {
 	{
 		// NOTE: Don't touch tweens this does not control.
 		foreach (Transform thisTransform in transforms) {
-			DOTween.Kill("scale" + thisTransform.GetHashCode(), true);
+			DOTween.Kill("scale" + GetInstanceID() + "_" + thisTransform.GetHashCode(), true);
 		}
 
 		base.killAnimations ();
