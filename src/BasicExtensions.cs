@@ -83,7 +83,7 @@ public static class BasicExtensions
     }
     public static float Cross(this Vector2 a, Vector2 b)
     {
-        return a.x * b.x + a.y * b.y;
+        return a.x * b.y - a.y * b.x;
     }
     /// <summary>
     /// WorldToScreenPoint puts the distance from the first camera into z, and the second camera
