@@ -265,7 +265,13 @@ public class Bathroom : MonoBehaviour, IAudioVariable
 		person.killMovementTween();
 	
 		if (_spawnWasteParticleCoroutine != null)
+		{
 			StopCoroutine(_spawnWasteParticleCoroutine);
+			if (_peeSound != null)
+				_peeSound.setValue(0f);
+			if (_poopSound != null)
+				_poopSound.setValue(0f);
+		}
 		
 	}
 	
