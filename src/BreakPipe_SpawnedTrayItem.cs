@@ -53,6 +53,7 @@ public class BreakPipe_SpawnedTrayItem : SpawnedTrayItem
                         GameObject spawned_obj = Instantiate(PrefabToSpawn, Vector3.zero, Quaternion.identity) as GameObject;
                         spawned_obj.transform.parent = basementFloor.transform;
                         spawned_obj.transform.localPosition = localPosForSpawn2;
+                        break;
                     }
                 }
             }
