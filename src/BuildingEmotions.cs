@@ -169,7 +169,7 @@ public class BuildingEmotions : MonoBehaviour
 	void DecreaseFireOrBrokenPipe ()
 	{
 		if (_lastEnabledStateIndex == plumbingState) {
-			_activeHazardsCount--;
+			_activeHazardsCount = Mathf.Max(0, _activeHazardsCount - 1);
 
 			UpdateEmotionsInPlumbingLayer();
 		}
