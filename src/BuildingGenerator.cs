@@ -255,7 +255,7 @@ public class BuildingGenerator : MonoBehaviour, IAudioVariable {
 
 	public bool addFloor(SingleFloor floor, int atIndex = -1) {
 		if (!_singleFloors.Contains(floor)) {
-			if (atIndex > 0 && atIndex < _singleFloors.Count) {
+			if (atIndex >= 0 && atIndex < _singleFloors.Count) {
 				_singleFloors.Insert(atIndex, floor);
 			} else {
 				_singleFloors.Add(floor);

@@ -95,6 +95,16 @@ public class BuildSkyscraperTests
     }
 
     [Fact]
+    public void AFloorDroppedUnderTheGroundFloorGoesInAsFloor1()
+    {
+        using var run = new PlayerRun();
+        var output = run.Play(Scene, "wait 1", "dump Building", $"drag {OfficeItem} Building/Prefab SingleFloor(Clone) 1/Elevator Queue", "wait 1", "dump Building");
+        var buildings = Buildings(output);
+        Assert.Equal(new[] { 1 }, NumberedInPlace(buildings[1], 11));
+        Assert.Equal(Rooms(buildings[0], 1, 8), Rooms(buildings[1], 2, 8));
+    }
+
+    [Fact]
     public void AtTheMinimumAFloorDraggedToTheDumpsterGoesBackToItsPlace()
     {
         using var run = new PlayerRun();
