@@ -22,15 +22,28 @@ public class CONTENT_GuiFade : MonoBehaviour {
         {
             if (onFinish != null)
             {
-                onFinish();
+                System.Action callback = onFinish;
+                onFinish = null;
+                callback();
             }
 
             Destroy(this);
         }
 
-        time += Time.unscaledDeltaTime / duration;
+        if (Event.current.type == EventType.Repaint)
+        {
+            time += Time.unscaledDeltaTime / duration;
+        }
 
 		GUI.color = new Color(0.8980392f, 0.92156863f, 0.8901961f,Mathf.Clamp01(time));
 		GUI.Label(new Rect(-10, -10, Screen.width + 10, Screen.height + 10), texture, backgroundStyle);
 	}
+
+    void OnDestroy()
+    {
+        if (texture != null)
+        {
+            Destroy(texture);
+        }
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's GUI, GUIStyle, GUIText, Gizmos and QualitySettings: nothing is drawn headless; settings are kept.
+// Stand-in for UnityEngine's GUI, GUIStyle, GUIText, Event, Gizmos and QualitySettings: nothing is drawn headless; settings are kept.
 namespace UnityEngine
 {
     public class GUIStyleState
@@ -20,6 +20,15 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, Texture image, GUIStyle style) { }
+    }
+
+    public enum EventType { Repaint }
+
+    /// <summary>The engine calls OnGUI once a frame, as the repaint; no input events reach it headless.</summary>
+    public sealed class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type => EventType.Repaint;
     }
 
     public sealed class GUIText : Behaviour
