@@ -28,7 +28,7 @@ public class CONTENT_MirrorTransforms : MonoBehaviour {
 	{
 		for (int i = 0; i < OwnControlPoints.Length; i++)
 		{
-			TargetControlPoints[i].transform.localPosition = new Vector3(-1 * OwnControlPoints[i].transform.localPosition.x, OwnControlPoints[i].transform.localPosition.y, 0);
+			OwnControlPoints[i].transform.localPosition = new Vector3(-1 * TargetControlPoints[i].transform.localPosition.x, TargetControlPoints[i].transform.localPosition.y, 0);
 		}
 	}
 }
