@@ -81,6 +81,7 @@ public class CONTENT_PropogateExtrude : MonoBehaviour {
 			else if (originIndex >= midIndex && originIndex < upperMidIndex)
 			{
 				falloffFactor = 1 - (distanceFromIndex * FallOffFactorPerIndex * 2);
+				falloffFactor = Mathf.Clamp(falloffFactor, 0, 1);
 			}
 			else if (originIndex > upperMidIndex)
 			{
