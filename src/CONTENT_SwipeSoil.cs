@@ -47,7 +47,7 @@ public class CONTENT_SwipeSoil : PerformActionOnSwipe, IAudioVariable
   {
     typesCount = SoilTypes.Length;
 
-    currentIndex = UnityEngine.Random.Range(0, 3);
+    currentIndex = UnityEngine.Random.Range(0, typesCount);
 
     SoilTypes[currentIndex].Container.transform.position = MiddleShowPosition.position;
     
@@ -55,7 +55,7 @@ public class CONTENT_SwipeSoil : PerformActionOnSwipe, IAudioVariable
     SoilTypes[nextIndex].Container.transform.position = RightHidePosition.position;
     
     if(currentIndex == 0)
-      prevIndex = 2;
+      prevIndex = typesCount - 1;
     else
       prevIndex = currentIndex - 1;
 
@@ -136,7 +136,7 @@ public class CONTENT_SwipeSoil : PerformActionOnSwipe, IAudioVariable
     nextIndex = (currentIndex + 1) % typesCount;
     
     if(currentIndex == 0)
-      prevIndex = 2;
+      prevIndex = typesCount - 1;
     else
       prevIndex = currentIndex - 1;
 
