@@ -7,12 +7,18 @@ public class CameraShake : MonoBehaviour {
     public float Intensity = 1f;
     public float ShakeTime = 1f;
     internal  float current;
+    private Coroutine shakeRoutine;
+    private Camera shakeCam;
+    private Vector3 shakeOrigin;
 
     IEnumerator ShakeCamera()
     {
         float elapsed = 0.0f;
 
-        Vector3 originalCamPos = Camera.main.transform.position;
+        Camera cam = TargetCamera != null ? TargetCamera : Camera.main;
+        shakeCam = cam;
+        Vector3 originalCamPos = cam.transform.position;
+        shakeOrigin = originalCamPos;
 
         while (elapsed < ShakeTime)
         {
@@ -26,16 +32,23 @@ public class CameraShake : MonoBehaviour {
             x *= Intensity * damper;
             y *= Intensity * damper;
 
-            Camera.main.transform.position += new Vector3(x, y, 0f);
+            cam.transform.position += new Vector3(x, y, 0f);
 
             yield return null;
         }
 
-        Camera.main.transform.position = originalCamPos;
+        cam.transform.position = originalCamPos;
+        shakeRoutine = null;
     }
 
     public void OnShake()
     {
-        StartCoroutine(ShakeCamera());
+        if (shakeRoutine != null)
+        {
+            StopCoroutine(shakeRoutine);
+            if (shakeCam != null)
+                shakeCam.transform.position = shakeOrigin;
+        }
+        shakeRoutine = StartCoroutine(ShakeCamera());
     }
 }
