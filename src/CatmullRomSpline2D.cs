@@ -232,10 +232,10 @@ public class CatmullRomSpline2D {
 		float result = 0;
 		for(int i = 1; i < Points.Length - 2; i++)
 		{
-			result += ((Points[i] - Points[i+1]).sqrMagnitude);
+			result += ((Points[i] - Points[i+1]).magnitude);
 		}
 		
-		return Mathf.Sqrt(result);
+		return result;
 	}
 }
 
