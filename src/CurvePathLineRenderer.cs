@@ -9,6 +9,7 @@
 using UnityEngine;
 using TouchScript.Gestures;
 using TouchScript.Gestures.Simple;
+using System.Collections.Generic;
  
  [RequireComponent(typeof (LineRenderer),typeof (CurvePath))]
  public class CurvePathLineRenderer : MonoBehaviour
@@ -24,6 +25,7 @@ using TouchScript.Gestures.Simple;
      /// full rebuild.
      /// </summary>
      Vector2[] _cachedPoints;
+     List<TouchMoveHandle> _handles = new List<TouchMoveHandle>();
      [Header("Precision * Points = Line Segments")]
      public float precision = 15f;
    	
@@ -43,6 +45,7 @@ using TouchScript.Gestures.Simple;
          // Create handles here to represent points in the curve
          for (int i = 0; i < _curve.spline.count(); ++i) {
              TouchMoveHandle handle = Instantiate(handlePrefab);
+             _handles.Add(handle);
              handle.HandleMoved += HandleHandleMoved;
              // The identifier is the spline index this handle drives, read back in
              // HandleHandleMoved. Handles share the line's parent, so their localPosition uses the
@@ -61,6 +64,13 @@ using TouchScript.Gestures.Simple;
      void OnDisable ()
      {
          _curve.CurvePathPointChanged -= HandleCurvePathPointChanged;
+         foreach (TouchMoveHandle handle in _handles) {
+             if (handle != null) {
+                 handle.HandleMoved -= HandleHandleMoved;
+                 Destroy(handle.gameObject);
+             }
+         }
+         _handles.Clear();
      }
  	
      void HandleHandleMoved (TouchMoveHandle handle)
@@ -72,6 +82,14 @@ using TouchScript.Gestures.Simple;
      void HandleCurvePathPointChanged (CurvePath path, int index)
      {
          updatePointsForIndex(index);
+     }
+     
+     private Vector2 sampleToLocal (float percent) {
+         Vector3 p = _curve.spline.Interp(percent);
+         if (transform.parent != null) {
+             p = transform.parent.TransformPoint(p);
+         }
+         return transform.InverseTransformPoint(p);
      }
      
      void updateAllPoints () {
@@ -91,7 +109,7 @@ using TouchScript.Gestures.Simple;
              
              // Each spline sample is converted into this transform's local space and cut down to x
              // and y before it goes to the line and the collider.
-             Vector2 point = transform.InverseTransformPoint(_curve.spline.Interp(percent));
+             Vector2 point = sampleToLocal(percent);
              _line.SetPosition(i, point);
              _cachedPoints[i] = point;
          }
@@ -122,7 +140,7 @@ using TouchScript.Gestures.Simple;
              {
                  float percent = percentIterator * i;
                  
-                 Vector2 point = transform.InverseTransformPoint(_curve.spline.Interp(percent));
+                 Vector2 point = sampleToLocal(percent);
                  _line.SetPosition(i, point);
                  _cachedPoints[i] = point;
              }
