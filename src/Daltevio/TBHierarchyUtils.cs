@@ -68,7 +68,7 @@ namespace Daltevio {
 	        List<Transform> parents = new List<Transform>();
 	        while (t != null)
 	        {
-	            parents.Add(t.parent);
+	            parents.Add(t);
 	            t = t.parent;
 	        }
 	        return parents;
