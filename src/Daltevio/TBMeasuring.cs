@@ -91,7 +91,7 @@ public struct TBMeasuring
 	}
 
 	public static float worldDistanceToInches(float distance, Camera camera=null){
-		return worldVectorToInches(new Vector3(distance, 0, 0), camera).x;
+		return worldVectorToInches(new Vector3(distance, 0, 0), camera).x - worldVectorToInches(Vector3.zero, camera).x;
 	}
 
 	public static Vector3 inchesToWorldVector(Vector3 vector, Camera camera=null){
@@ -102,7 +102,8 @@ public struct TBMeasuring
 	}
 
 	public static float inchesToWorldDistance(float distance, Camera camera=null){
-		return inchesToWorldVector(new Vector3(distance, 0, 0), camera).x;
+		Vector3 originInches = worldVectorToInches(Vector3.zero, camera);
+		return (inchesToWorldVector(originInches + new Vector3(distance, 0, 0), camera) - inchesToWorldVector(originInches, camera)).magnitude * Mathf.Sign(distance);
 	}
 }
 }
