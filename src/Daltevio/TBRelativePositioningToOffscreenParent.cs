@@ -6,6 +6,7 @@ namespace Daltevio
 	{	
 		public override void updateCalculations()
 		{
+			transform.position -= transform.parent.position;
 			base.updateCalculations();
 			transform.position += transform.parent.position;
 		}
