@@ -20,12 +20,12 @@ namespace Daltevio
 		
 		void OnEnable() 
 		{
-			sizing.OnSizeChange += HandleOnSizeChange;
+			if(sizing != null) sizing.OnSizeChange += HandleOnSizeChange;
 		}
 		
 		void OnDisable() 
 		{
-			sizing.OnSizeChange -= HandleOnSizeChange;
+			if(sizing != null) sizing.OnSizeChange -= HandleOnSizeChange;
 		}
 		
 		void HandleOnSizeChange (TBRelativeSizing sizing)
