@@ -12,7 +12,7 @@ public class TBTextFormat
 	{
 		string[] words = Explode(str, splitChars);
 
-		int curLineLength = 1;
+		int curLineLength = 0;
 		int curLines = 1;
 
 		var strBuilder = new System.Text.StringBuilder();
