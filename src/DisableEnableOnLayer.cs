@@ -19,13 +19,13 @@ public class DisableEnableOnLayer : MonoBehaviour {
 	void HandleLayerEnabled (int index) {
 		if (index == targetLayerIndex) {
 			for (int i = 0; i < items.Length; i++) {
-				if (items[i]!=null && !items[i].activeSelf) {
+				if (items[i]!=null && items[i].activeSelf != toEnable) {
 					items [i].SetActive (toEnable);
 				}
 			}
 		} else {
 			for (int i = 0; i < items.Length; i++) {
-				if (items[i]!=null && items[i].activeSelf) {
+				if (items[i]!=null && items[i].activeSelf == toEnable) {
 					items [i].SetActive (!toEnable);
 				}
 			}
