@@ -33,7 +33,8 @@ public class EFFECT_Fade : MonoBehaviour
 
     public void Awake()
     {
-        if (_renderers.Length == 0)
+        _fadeAnimation = GetComponent<BasicAnimationColor>();
+        if (_renderers.Length == 0 || _fadeAnimation == null)
             SetUpFade();
     }
 
