@@ -368,12 +368,12 @@ public class Elevator : MonoBehaviour, IAudioVariable {
 
     //if the floor is "grey" we have to jump to the closest (floor+/-0.5f) so it wont get stuck mid way
     if(!elevatorBank.hasAccessToFloor(floorAtWhichToMove)) {
-      if(floatFloorIndex - Mathf.Abs(floatFloorIndex) < 0.5f)
+      if(floatFloorIndex - Mathf.Floor(floatFloorIndex) < 0.5f)
         floorAtWhichToMove             = Mathf.CeilToInt(floatFloorIndex);
       else 
         floorAtWhichToMove             = Mathf.FloorToInt(floatFloorIndex);
 
-      floorAtWhichToMove                = Mathf.Clamp(floorAtWhichToMove, 0, BuildingGenerator.sharedInstance.TopFloorNumber - 1);//just in case...
+      floorAtWhichToMove                = Mathf.Clamp(floorAtWhichToMove, 0, BuildingGenerator.sharedInstance.TopFloorNumber - numFloorsToSubstract);//just in case...
       if(!elevatorBank.hasAccessToFloor(floorAtWhichToMove)) {
         floorAtWhichToMove              = closestSelectableFloor(floorAtWhichToMove);
       }
@@ -667,6 +667,9 @@ public class Elevator : MonoBehaviour, IAudioVariable {
 
   public void reset(){
     CancelInvoke("checkCanMoveToNextDestinationAfterPauseOnFloor");
+    if(_moveTween != null && elevatorMoveLoopSource != null) {
+      elevatorMoveLoopSource.Stop();
+    }
     killTweens();
 
     //clear passengers
