@@ -268,6 +268,7 @@ public class ElevatorBank : MonoBehaviour
 			_shafts.RemoveAt( lastIndex );
 			if ( useShaftLights )
 			{
+				Destroy( _shaftLights[ lastIndex ] );
 				_shaftLights.RemoveAt( lastIndex );
 			}
 			Destroy( removedShaft );
@@ -307,12 +308,15 @@ public class ElevatorBank : MonoBehaviour
 	/// When retricting movement, we need to re-focus...
 	public void reset()
 	{
-		for ( int i = _shaftLights.Count, j = 0; j < i; j++ )
+		for ( int i = _shafts.Count, j = 0; j < i; j++ )
 		{
-			_shaftLights[ j ].SetActive( false );
+			if ( useShaftLights )
+			{
+				_shaftLights[ j ].SetActive( false );
+			}
 			_shafts[ j ].SetActive( true );
 
-			if ( spawnedElevator.elevatorNumber == 0 )
+			if ( useShaftLights && spawnedElevator.elevatorNumber == 0 )
 			{
 				_partyLights[ j ].SetActive( false );
 				_totalFloors[ j ].party.reset();
