@@ -147,6 +147,7 @@ public class ElevatorManager : MonoBehaviour
 			removeElevatorBank( elevatorBank );
 
 			elevatorBankMovedToFloor( overlappedBank, bottomMostFloor, topMostFloor.indexOfFloor + 1 - bottomMostFloor.indexOfFloor );
+			return true;
 		}
 
 		return false;
@@ -218,16 +219,16 @@ public class ElevatorManager : MonoBehaviour
 			sortableChoicesByDistance.Sort( (a, b) => 
 				{
 					float aDelta = Mathf.Abs( a.transform.position.x - b.transform.position.x );
-					if ( aDelta < 0.4f ) // close to the same range, then npc is geographically isolated, pick 1 or 2 "randomly"...
+					if ( aDelta < 0.4f ) // close to the same range, then npc is geographically isolated, treat them as equal...
 					{
-						return UnityEngine.Random.Range( -2, 2 );
+						return 0;
 					}
 					else
 					{
 						float aValue = Mathf.Abs( a.transform.position.x - call.caller.person.transform.position.x );
 						float bValue = Mathf.Abs( b.transform.position.x - call.caller.person.transform.position.x );
 
-						return aValue < bValue ? -1 : 1;
+						return aValue.CompareTo( bValue );
 					}
 				} );
 
