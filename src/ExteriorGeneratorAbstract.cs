@@ -153,7 +153,7 @@ public class ExteriorGeneratorAbstract : MonoBehaviour
 			}
 
 			tr.position = pos;
-			tr.gameObject.SetActive(i == 1 ? false : true);
+			tr.gameObject.SetActive(true);
 		}
 	}
 }
