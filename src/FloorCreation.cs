@@ -374,9 +374,9 @@ public class FloorCreation : MonoBehaviour
             var bathRoomPrefabs = floorType == BuildingEnums.FloorType.Office ? this.officeBathroomPrefabs : this.residentialBathroomPrefabs;
 
             //randomize order
-            System.Array.Sort(regularRoomPrefabs, (x, y) => Random.Range(-1, 2));
-            System.Array.Sort(bathRoomPrefabs, (x, y) => Random.Range(-1, 2));
-            System.Array.Sort(doubleRoomPrefabs, (x, y) => Random.Range(-1, 2));
+            shuffleArray(regularRoomPrefabs);
+            shuffleArray(bathRoomPrefabs);
+            shuffleArray(doubleRoomPrefabs);
 
             BuildingEnums.RoomType spawnedRoomType;
 
@@ -578,6 +578,16 @@ public class FloorCreation : MonoBehaviour
     }
     #endregion help spawn floors
 
+    private static void shuffleArray(GameObject[] array)
+    {
+        for (var i = array.Length - 1; i > 0; i--)
+        {
+            var j = Random.Range(0, i + 1);
+            var temp = array[i];
+            array[i] = array[j];
+            array[j] = temp;
+        }
+    }
 
     int[] uniqueStoreFrontsIndices(int numToSelect, int total)
     {
@@ -696,7 +706,7 @@ public class FloorCreation : MonoBehaviour
 
         GameObject particlePrefab = (utilityType == BuildingEnums.UtilityType.Electricity) ? sparksPrefab : waterParticlePrefab;
 
-        if (utilityType == BuildingEnums.UtilityType.Electricity)
+        if (utilityType == BuildingEnums.UtilityType.Electricity || utilityType == BuildingEnums.UtilityType.Water)
         {
             GameObject sparkRight = Instantiate(particlePrefab, downFlowPosition, Quaternion.identity) as GameObject;
             sparkRight.transform.parent = this.transform;
@@ -856,7 +866,7 @@ public class FloorCreation : MonoBehaviour
 
         //stop hazards on this floor
         var hazards = this.GetComponentsInChildren<WaterBreakHazard>();
-        if (hazards.Length > 1)
+        if (hazards.Length > 0)
         {
             for (int i = 0; i < hazards.Length; i++)
             {
@@ -887,9 +897,9 @@ public class FloorCreation : MonoBehaviour
                     var roomPosition = this.spawnedRooms[lowestRoomIndex].transform.position;
 
                     ParticleSystem particleSystem = this.brokenPipeParticles[i];
-                    var particlePosition = new Vector3(roomPosition.x - 0.5f, particleSystem.gameObject.transform.position.y, 0);
                     if (particleSystem != null)
                     {
+                        var particlePosition = new Vector3(roomPosition.x - 0.5f, particleSystem.gameObject.transform.position.y, 0);
                         particleSystem.transform.position = particlePosition;
                         particleSystem.Play();
                     }
