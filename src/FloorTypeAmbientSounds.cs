@@ -50,7 +50,7 @@ public class FloorTypeAmbientSounds : MonoBehaviour
 	{
 		int snapShotCount = zoomSnapshots.Count;
 
-		int normalizedCameraSnapshotIndex = Mathf.RoundToInt(Mathf.Min(normalizedCameraSize * snapShotCount, snapShotCount - 1));
+		int normalizedCameraSnapshotIndex = Mathf.FloorToInt(Mathf.Min(normalizedCameraSize * snapShotCount, snapShotCount - 1));
 
 		AudioMixerSnapshot snapShot = zoomSnapshots[normalizedCameraSnapshotIndex];
 
@@ -64,7 +64,7 @@ public class FloorTypeAmbientSounds : MonoBehaviour
 	{
 		int snapShotCount = trafficSnapshots.Count;
 
-		int normalizedCameraSnapshotIndex = Mathf.RoundToInt(Mathf.Min(normalizedCameraSize * snapShotCount, snapShotCount - 1));
+		int normalizedCameraSnapshotIndex = Mathf.FloorToInt(Mathf.Min(normalizedCameraSize * snapShotCount, snapShotCount - 1));
 
 		AudioMixerSnapshot snapShot = trafficSnapshots[normalizedCameraSnapshotIndex];
 
@@ -112,7 +112,7 @@ public class FloorTypeAmbientSounds : MonoBehaviour
 
 		int commercialSnapShotCount = commercialSnapshots.Count;
 
-		int normalizedCommercialFloorsIndex = Mathf.RoundToInt(Mathf.Min(normalizedCommercialFloors * commercialSnapShotCount, commercialSnapShotCount-1));
+		int normalizedCommercialFloorsIndex = Mathf.FloorToInt(Mathf.Min(normalizedCommercialFloors * commercialSnapShotCount, commercialSnapShotCount-1));
 
 		AudioMixerSnapshot snapShot = commercialSnapshots[normalizedCommercialFloorsIndex];
 
