@@ -295,7 +295,7 @@ public class FlyingObject : MonoBehaviour, IAudioVariable
 		    }			
 	    }           
 
-        moveImpulse = (float)currentDirection * new Vector2(Mathf.Abs(origMoveImpulse.x), Mathf.Abs(origMoveImpulse.y));
+        moveImpulse = new Vector2((float)currentDirection * Mathf.Abs(origMoveImpulse.x), origMoveImpulse.y);
         rigidbodyCompt.velocity = Vector2.zero;
         if (velocityBoostWhenTurnAround)
         {

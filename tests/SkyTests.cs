@@ -31,7 +31,7 @@ public class SkyTests
 
         Assert.Contains("Prefab Balloon Person(Clone) [active]", output);
         // The blimp has reached the far edge of the skyline and turned round (once, or twice and back).
-        Assert.Matches(@"Blimp \[active\][^\n]*\n[^\n]*moveImpulse=\((80\.0, 0\.0|-80\.0, -0\.0)\)", output);
+        Assert.Matches(@"Blimp \[active\][^\n]*\n[^\n]*moveImpulse=\(-?80\.0, 0\.0\)", output);
     }
 
     /// <summary>A time zone in which the local hour is the one asked for (the minutes are UTC's).</summary>
