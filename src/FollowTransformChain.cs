@@ -65,7 +65,7 @@ public class FollowTransformChain : MonoBehaviour {
     void setupAnimation ()
     {
         _delay = Random.Range(minDelay,maxDelay);
-        float expectedDuration = _currentDistance /_totalDistance/ rate;
+        float expectedDuration = _currentDistance / rate;
         _scaleSequence = DOTween.Sequence();
         _scaleSequence.AppendInterval(_delay);
         _scaleSequence.Append(transform.DOScale(_originalScale,scaleDuration).SetRecyclable(true));
