@@ -41,7 +41,9 @@ public class FoundationPillar : MonoBehaviour
     Vector3 v = gesture.WorldTransformCenter - startGesturePos;
     float   s = v.y;
     float directionSign = Mathf.Sign(s);
-    float delta = Mathf.Abs(s) % Mathf.Abs(MinWorldDeltaPan);
+    if (Mathf.Abs(s) < Mathf.Abs(MinWorldDeltaPan)) return;
+    float delta = Mathf.Abs(s);
+    startGesturePos = gesture.WorldTransformCenter;
     float y0 = transform.localScale.y;
     float y1 = y0 * (1f + PercentageGrowthPerDeltaPan * delta * directionSign * -1f );
     y1 = Mathf.Clamp(y1, MinScale, MaxScale);
