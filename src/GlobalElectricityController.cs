@@ -35,6 +35,7 @@ public class GlobalElectricityController : MonoBehaviour
     private int _roomsUserTurnedLightOn;
     private List<SingleRoom> userTurnedLightsOn = new List<SingleRoom>();
     private Coroutine _blackoutAnim;
+    private Coroutine _travelUpAnim;
 
 	public void Toggle()
 	{
@@ -44,9 +45,14 @@ public class GlobalElectricityController : MonoBehaviour
 
 	private void EnableGlobalSwitch(bool toBeOn)
 	{
+		if (_travelUpAnim != null)
+		{
+			StopCoroutine(_travelUpAnim);
+			_travelUpAnim = null;
+		}
 		if(toBeOn)
 		{
-			StartCoroutine(TravelUp());
+			_travelUpAnim = StartCoroutine(TravelUp());
 		}
 		else
 		{
@@ -128,7 +134,7 @@ public class GlobalElectricityController : MonoBehaviour
         float newRatio = GetRoomsWithLightsEnabledRatio();
 
         bool overLoadCondition1 = oldRatio < BLACKOUT_THRESHOLD && newRatio >= BLACKOUT_THRESHOLD;
-        bool overLoadCondition2 = userTurnedLightsOn.Count == maxNumRoomsUserTurnedOn;
+        bool overLoadCondition2 = userTurnedLightsOn.Count >= maxNumRoomsUserTurnedOn;
         bool overLoadCondition3 = newRatio >= .5f;
         bool overLoadCondition4 = overLoadCondition3 && overLoadCondition2;
 
@@ -253,6 +259,7 @@ public class GlobalElectricityController : MonoBehaviour
     {
         if (stateIndex == TargetStateIndex)
         {
+            CancelInvoke("RandomizeLightsOnOff");
             if (_blackoutAnim != null)
             {
                 StopCoroutine(_blackoutAnim);
