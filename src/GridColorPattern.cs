@@ -61,6 +61,7 @@ public class GridColorPattern : MonoBehaviour
             return;
 
         _hasActivePattern = true;
+        _timer = 0f;
 
         ColorPattern selectedPattern = patterns.RandomlySelectValue();
 
@@ -81,7 +82,7 @@ public class GridColorPattern : MonoBehaviour
                 //don't do anything if the color is black
                 if (targetColor != Color.black)
                 {
-                    setColorForMeshes(horizontalPatternGroups[i].meshesInGroup, targetColor);
+                    setColorForMeshes(horizontalPatternGroups[i].meshesInGroup, targetColor, true, animateDuration);
                 }
             }
         }
@@ -101,7 +102,7 @@ public class GridColorPattern : MonoBehaviour
 
                 if (targetColor != Color.black)
                 {
-                    setColorForMeshes(verticalPatternGroups[i].meshesInGroup, targetColor);                  
+                    setColorForMeshes(verticalPatternGroups[i].meshesInGroup, targetColor, true, animateDuration);
                 }
             }
         }
@@ -112,7 +113,7 @@ public class GridColorPattern : MonoBehaviour
 
                 Color targetColor = selectedPattern.colors.RandomlySelectValue();
 
-                setColorForMeshes(randomPatternGroups[i].meshesInGroup, targetColor ); 
+                setColorForMeshes(randomPatternGroups[i].meshesInGroup, targetColor, true, animateDuration);
             }
         }
     }
@@ -129,7 +130,7 @@ public class GridColorPattern : MonoBehaviour
                 }
                 else if (gameObject.activeSelf)
                 {
-                    StartCoroutine(AnimateTintColor(meshes[i], targetColor, 0.5f));
+                    StartCoroutine(AnimateTintColor(meshes[i], targetColor, animateDuration));
                 }
             }
         }
