@@ -16,15 +16,20 @@ public class HazardFixer : MonoBehaviour {
 	void Start () {
 		int n =  Physics2D.OverlapCircleNonAlloc (transform.position, raycastRadius, _raycastCache, targetLayer);
 		if (n > 0) {
+			bool found = false;
 			for (int i=0; i<n; i++) {
 				Collider2D coll = _raycastCache [i];
 				
 				UtilityHazardSign hazard = coll.GetComponent<UtilityHazardSign> ();
 				if (hazard != null) {
 					hazard.removeHazard ();
+					found = true;
 					animator.SetTrigger (animationTrigger);
 					Invoke ("DestroySelf", animationDuration);
 				}
+			}
+			if (!found) {
+				DestroySelf ();
 			}
 		} else {
 			DestroySelf ();
