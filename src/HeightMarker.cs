@@ -180,6 +180,7 @@ public class HeightMarker : MonoBehaviour , IAudioVariable {
 
 	private	void OnTap(TapGesture gesture) {
 		displayInFeet	=	!displayInFeet;
+		_lastDisplayHeight	=	-1;
 		updateText();
 		Sequence	s	=	DOTween.Sequence();
 		s.Append(counterScaleBounceTransform.DOScale(Vector3.one * 1.5f, 0.25f).SetEase(Ease.InOutSine));
