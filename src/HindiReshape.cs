@@ -10,7 +10,7 @@ public static class HindiReshape
             if (words[q].Contains("ि"))
             {
                 char[] charArray = words[q].ToCharArray();
-                for (int i = 1; i < charArray.Length - 1; i++)
+                for (int i = 1; i < charArray.Length; i++)
                 {
                     if (charArray[i] == 2367)
                     {
