@@ -60,11 +60,18 @@ public class ImageCollectionViewCell : TBCollectionViewCell
 		yield return www;
 
 		Texture2D texture = www.texture;
+		www.Dispose();
 		if(texture != null)
 		{
 			TBWeakTextureCache.setTexture(file, texture);
-			setImageTexture(texture);
+			if(file == _lastFile)
+			{
+				setImageTexture(texture);
+			}
 		}
-		_loadLastFileOnEnable = false;
+		if(file == _lastFile)
+		{
+			_loadLastFileOnEnable = false;
+		}
 	}
 }

@@ -4,9 +4,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        readonly byte[] data;
+        byte[] data;
 
         public WWW(string url)
         {
@@ -16,6 +16,8 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => false;
+
+        public void Dispose() => data = null;
 
         /// <summary>A PNG's size read from its header; the pixels are not decoded (nothing is drawn). Null for anything else.</summary>
         public Texture2D texture
