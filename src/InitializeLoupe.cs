@@ -15,10 +15,23 @@ public class InitializeLoupe : MonoBehaviour {
 	public	float		duration			=	0.4f;
 	[HideUnless("animate")]
 	public	float		kilterVertical		=	0.9f;
+
+	private	RenderTexture	rt					=	null;
+
+	private	void OnDestroy() {
+		if (rt != null) {
+			if (loupeCamera != null && loupeCamera.targetTexture == rt) {
+				loupeCamera.targetTexture	=	null;
+			}
+			rt.Release();
+			Destroy(rt);
+			rt	=	null;
+		}
+	}
 	
 	private	void Awake() {
 		if (createRenderTexture) {
-			RenderTexture rt = new RenderTexture(textureResolution, textureResolution, 24);
+			rt = new RenderTexture(textureResolution, textureResolution, 24);
 			loupeCamera.targetTexture	=	rt;
 			loupeRenderer.material.SetTexture("_MainTex", rt);
 		}

@@ -147,6 +147,7 @@ namespace UnityEngine
         public int depth { get; set; }
         public int antiAliasing { get; set; } = 1;
         public static RenderTexture active { get; set; }
+        public void Release() { }
     }
 
     public sealed class Sprite : Object
