@@ -1,7 +1,7 @@
 /*
  * Makes a chain follow target each Update. Bone 0 turns to face target, and the point one cached
  * length back along that heading becomes bone 1's aim, and so on down the chain. Then, from the
- * last bone down to bone 1, bones[i-1] is placed at bones[i]'s position plus _cachedLengths[i]
+ * last bone down to bone 1, bones[i-1] is placed at bones[i]'s position plus _cachedLengths[i-1]
  * along bones[i]'s heading.
  */
 using UnityEngine;
@@ -50,8 +50,8 @@ public class InverseKinematics : MonoBehaviour
 		Vector2 apos = bones[a].transform.position;
 		float rad = bones[a].transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
 
-		apos.x += Mathf.Cos(rad) * _cachedLengths[a];
-		apos.y += Mathf.Sin(rad) * _cachedLengths[a];
+		apos.x += Mathf.Cos(rad) * _cachedLengths[b];
+		apos.y += Mathf.Sin(rad) * _cachedLengths[b];
 		
 		bones[b].transform.position = apos;
 	}
