@@ -31,10 +31,11 @@ public class InverseKinematics2D : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		// Only bones and angleSpanLimits are reversed; angleLimitCenters[i] is read for the i-th
-		// bone in reversed order, and missing entries fall back to angleSpanLimit and 0.
+		// Bones, angleSpanLimits and angleLimitCenters are reversed together, and missing entries
+		// fall back to angleSpanLimit and 0.
 		System.Array.Reverse(bones);
 		System.Array.Reverse(angleSpanLimits);
+		System.Array.Reverse(angleLimitCenters);
 	}
 	
 	float getAngleLimitForIndex(int index)
@@ -99,8 +100,8 @@ public class InverseKinematics2D : MonoBehaviour
 					if (current.transform.parent != null)
 					{
 						targetPos = current.transform.parent.InverseTransformPoint(targetPos);
-						targetPos -= current.transform.localPosition;
 					}
+					targetPos -= current.transform.localPosition;
 						
 					// Multiply by weighting based on distance to respect button speed
 					wantedAngle = Daltevio.TBMath.angleOfVector(targetPos) - initialBoneAngle;
