@@ -37,10 +37,7 @@ public class LevelOfDetailObserver : MonoBehaviour {
        	{
 			float xFloat = x.minZoomLevelToEnable;
 			float yFloat = y.minZoomLevelToEnable;
-       	    if (xFloat > yFloat)
-       	        return 1;
-       	    else
-       	        return -1;
+       	    return xFloat.CompareTo(yFloat);
        	});
 
 		for (int i = 0; i< levelOfDetailsObjects.Length; i++) {
