@@ -52,6 +52,7 @@ public class LightningController : MonoBehaviour, IAudioVariable
     private bool _isDarkSkyEnabled;
     private ParticlePath _particlePath;
     private bool _didHitSpireLastTimeTriggerLightning;
+    private Tweener _skyRestoreTween;
     private bool _hasStartedInteraction;
 
     private GameObject _currentTop;
@@ -145,7 +146,7 @@ public class LightningController : MonoBehaviour, IAudioVariable
             _didHitSpireLastTimeTriggerLightning = false;
         } else
         {
-            _didHitSpireLastTimeTriggerLightning = true;
+            _didHitSpireLastTimeTriggerLightning = hitBuildingProbWin;
         }
 
         if (hitBuildingProbWin)
@@ -183,7 +184,7 @@ public class LightningController : MonoBehaviour, IAudioVariable
         }
         else
         {
-            if (isBuildingTopVisible)
+            if (isBuildingTopVisible && highestPointsOnSpire.Length > 0)
             {
                 if (defaultLightning != null)
                     defaultLightning.shouldUpdate = true;
@@ -202,7 +203,10 @@ public class LightningController : MonoBehaviour, IAudioVariable
 
         if (!_isDarkSkyEnabled)
         {
-            _colorBeforeLightning = targetCamera.backgroundColor;
+            if (_skyRestoreTween != null && _skyRestoreTween.IsActive())
+                _skyRestoreTween.Kill();
+            else
+                _colorBeforeLightning = targetCamera.backgroundColor;
             targetCamera.DOColor(colorWhenLightning, 1);
             _isDarkSkyEnabled = true;
         }
@@ -322,7 +326,7 @@ public class LightningController : MonoBehaviour, IAudioVariable
             {
                 _skyColorTimer = 0;
                 _isDarkSkyEnabled = false;
-                targetCamera.DOColor(_colorBeforeLightning, 1.2f);
+                _skyRestoreTween = targetCamera.DOColor(_colorBeforeLightning, 1.2f);
 
                 if (spireLighting != null)
                     spireLighting.shouldUpdate = false;
