@@ -66,7 +66,7 @@ public class ParticlePath : MonoBehaviour
             spark.transform.position = pos;
             spark.transform.parent = transform;
 
-            if (originalParticleSystem.simulationSpace == ParticleSystemSimulationSpace.World)
+            if (originalParticleSystem.simulationSpace == ParticleSystemSimulationSpace.Local)
             {
                 pos = originalParticleSystem.transform.worldToLocalMatrix.MultiplyPoint(pos);
             }
@@ -100,7 +100,7 @@ public class ParticlePath : MonoBehaviour
         for (int i = 0; i < numParticlesThisSection; i++)
         {
             var pos = Vector3.Lerp(startPos, endPos, (float)i / (float)numParticlesThisSection);
-            if (originalParticleSystem.simulationSpace == ParticleSystemSimulationSpace.World)
+            if (originalParticleSystem.simulationSpace == ParticleSystemSimulationSpace.Local)
             {
                 pos = originalParticleSystem.transform.worldToLocalMatrix.MultiplyPoint(pos);
             }
