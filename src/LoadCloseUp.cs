@@ -27,11 +27,15 @@ public class LoadCloseUp : MonoBehaviour
     Vector3 targetPos;
     float camSizeBeforeLoad;
     bool isLoaded;
+    Tweener returnTween, returnSizeTween;
 	
 
     public void Awake()
     {
-        CloseUpTray.SetActive(false);
+        if (CloseUpTray != null)
+        {
+            CloseUpTray.SetActive(false);
+        }
     }
 
     public void Start()
@@ -54,9 +58,23 @@ public class LoadCloseUp : MonoBehaviour
 	
     public void OnLoadCloseUp()
     {
-        camPosBeforeLoad = TargetCamera.transform.position;
+        if (returnTween != null && returnTween.IsActive() && returnTween.IsPlaying())
+        {
+            returnTween.Kill();
+        }
+        else
+        {
+            camPosBeforeLoad = TargetCamera.transform.position;
+        }
 
-        camSizeBeforeLoad = TargetCamera.orthographicSize;
+        if (returnSizeTween != null && returnSizeTween.IsActive() && returnSizeTween.IsPlaying())
+        {
+            returnSizeTween.Kill();
+        }
+        else
+        {
+            camSizeBeforeLoad = TargetCamera.orthographicSize;
+        }
 
         isLoaded = true;
         TargetCamera.transform.DOMove(targetPos, 1);
@@ -83,10 +101,10 @@ public class LoadCloseUp : MonoBehaviour
     {
         if (isLoaded)
         {
-            TargetCamera.transform.DOMove(camPosBeforeLoad, 1);
+            returnTween = TargetCamera.transform.DOMove(camPosBeforeLoad, 1);
             if (setCameraSize)
             {
-                DOTween.To(() => TargetCamera.orthographicSize, x => TargetCamera.orthographicSize = x, camSizeBeforeLoad, 0.5f);
+                returnSizeTween = DOTween.To(() => TargetCamera.orthographicSize, x => TargetCamera.orthographicSize = x, camSizeBeforeLoad, 0.5f);
             }
             if (CloseUpContentContainer != null)
             {
