@@ -169,8 +169,8 @@ public class MainScenePeopleManager : PeopleManager, IAudioVariable {
 	{
 		_raycastCacheCount = Physics2D.OverlapCircleNonAlloc(pos, radius, _raycastCache, peopleLayer);
 
-		Debug.DrawLine(pos - Vector3.left * radius, pos + Vector3.right*radius);
-		Debug.DrawLine(pos - Vector3.down * radius, pos + Vector3.up*radius);
+		Debug.DrawLine(pos + Vector3.left * radius, pos + Vector3.right*radius);
+		Debug.DrawLine(pos + Vector3.down * radius, pos + Vector3.up*radius);
 	}
 
 	private void HandleFireSpreadGlobal(Hazard hazard, float fireRadius)
