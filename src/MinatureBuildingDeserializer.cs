@@ -87,11 +87,11 @@ public class MinatureBuildingDeserializer : MonoBehaviour, IAudioVariable {
 
 	// Use this for initialization
 	void Start() {
-		startPositioning();
 		_camera = Camera.main;
 		_cameraOriginalPosition = _camera.transform.position;
 		setRandomBackgroundList();
 		spawnBackground(true);
+		startPositioning();
 	}
 
 	void setRandomBackgroundList () {
@@ -228,9 +228,11 @@ public class MinatureBuildingDeserializer : MonoBehaviour, IAudioVariable {
 
 					initBuildingInstance(building.gameObject, record.buildingIdentifier);
 					//Adds MoveAndDeleteSkyscraper that is attached to the buttons for each skyscrapers
-					setupMoveAndDelete(building.gameObject, i);
+					int listIndex = _moveAndDeleteObjects.Count;
+					setupMoveAndDelete(building.gameObject, listIndex);
+					_moveAndDeleteObjects[listIndex].serializeIndex = i;
 
-					Vector3 pos = new Vector3(left + (i + 1) * spacing, groundTransform.position.y, 0);
+					Vector3 pos = new Vector3(left + (listIndex + 1) * spacing, groundTransform.position.y, 0);
 					building.transform.position = pos;
 					_spawnPositions.Add(pos);
 
