@@ -28,7 +28,7 @@ public class PerformActionOnSwipe : MonoBehaviour, IOnTouchScriptPan {
 	public virtual void OnPan(SimplePanGesture gesture) {
 		if (_canStartGesture) {
 			_scrollAmount += gesture.WorldDeltaPosition;
-			if (Mathf.Abs(_scrollAmount.x) >= PAN_THRESHOLD && Mathf.Abs (_scrollAmount.x) > PAN_THRESHOLD && _canPerformAction) {
+			if (Mathf.Abs(_scrollAmount.x) >= PAN_THRESHOLD && Mathf.Abs (_scrollAmount.x) > Mathf.Abs (_scrollAmount.y) && _canPerformAction) {
 				if (_scrollAmount.x < 0) {
 					_directionComingFrom = SwipeDirection.Left;
 				} else {
