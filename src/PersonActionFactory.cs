@@ -78,7 +78,7 @@ public class PersonActionFactory : MonoBehaviour
             }
         }
 
-        if (roomsOnSight.Count > 1)
+        if (roomsOnSight.Count > 0)
         {
             SingleRoom randomRoom = roomsOnSight[Random.Range(0, roomsOnSight.Count)];
 
@@ -279,10 +279,12 @@ public class PersonActionFactory : MonoBehaviour
         const float maxWalkDistanceFromPos = 3.0f;
         float safeZone = sfloor.floorCreator.roomWidth * 0.75f;
         float rightBound = sfloor.floorBounds.max.x - safeZone;
+        float leftBound = sfloor.floorBounds.min.x + safeZone;
         float sign = toRight ? 1 : -1;
         float randWalkDist = Random.Range(1f, maxWalkDistanceFromPos) * sign;
         float randomPersonPosX = person.transform.position.x + randWalkDist;
         randomPersonPosX = randomPersonPosX > rightBound ? rightBound : randomPersonPosX;
+        randomPersonPosX = randomPersonPosX < leftBound ? leftBound : randomPersonPosX;
 
         return new MoveToPersonAction(person, randomPersonPosX);
     }
