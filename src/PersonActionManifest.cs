@@ -145,7 +145,7 @@ public class PersonActionManifest {
 		if (node != null) {
 			plzReplace = node.Value.cancel ();
 			if (plzReplace) {
-				_actions.Clear ();
+				destroyActions ();
 			} else {
 				LinkedListNode<AbstractPersonAction> del = node.Next;
 				while(del != null && del.Value.dependentOnPreviousAction) {
