@@ -41,7 +41,7 @@ public class PersonEmotion : MonoBehaviour {
 	}
 
 	public void addEmotion(float add) {
-		_add = add;
+		_add += add;
 	}
 
 	public void resetToResting() {
