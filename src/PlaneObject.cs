@@ -31,6 +31,7 @@ public class PlaneObject : SimpleLocomotion, IAudioVariable
 
 	
 	private AudioSource planeAudioSource;
+	private Coroutine volumeFade;
 
 	public override void Update () 
 	{
@@ -81,11 +82,17 @@ public class PlaneObject : SimpleLocomotion, IAudioVariable
 		{
 			setHeight();
 			if(isInMotion && planeAudioSource.volume < 1f)
-				StartCoroutine(fadeVolume(true));
+			{
+				if(volumeFade != null)
+					StopCoroutine(volumeFade);
+				volumeFade = StartCoroutine(fadeVolume(true));
+			}
 		} else {
 			if(isInMotion && planeAudioSource.volume > 0f)
 			{
-				StartCoroutine(fadeVolume(false));
+				if(volumeFade != null)
+					StopCoroutine(volumeFade);
+				volumeFade = StartCoroutine(fadeVolume(false));
 			}
 		}
 	}
@@ -170,7 +177,7 @@ public class PlaneObject : SimpleLocomotion, IAudioVariable
 			
 			if(toFadeIn)
 			{
-				float i = 0;
+				float i = planeAudioSource.volume;
 				while(i < targetVol)
 				{
 					i += Time.deltaTime;
@@ -181,7 +188,7 @@ public class PlaneObject : SimpleLocomotion, IAudioVariable
 					yield return new WaitForEndOfFrame();
 				}
 			} else {
-				float i = 1;
+				float i = planeAudioSource.volume;
 				while(i > targetVol)
 				{
 					i -= Time.deltaTime;
