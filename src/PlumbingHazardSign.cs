@@ -56,13 +56,15 @@ public class PlumbingHazardSign : UtilityHazardSign {
 			wrenchAnimator.SetTrigger ("Action");
 		}
 		
-		fixingParticles.Play ();
+		if (fixingParticles != null) fixingParticles.Play ();
 		
 		yield return new WaitForSeconds(5f);
 		
-		fixingParticles.Stop ();
-		wrenchFade.SetTargetColor(new Color(1f,1f,1f,0f));
-		wrenchFade.Fade (1f);
+		if (fixingParticles != null) fixingParticles.Stop ();
+		if (wrenchFade != null) {
+			wrenchFade.SetTargetColor(new Color(1f,1f,1f,0f));
+			wrenchFade.Fade (1f);
+		}
 		
 		StartCoroutine (fadeThenRemoveHazard());
 	}
