@@ -119,6 +119,8 @@ namespace Prinovio
 		{
 			float old_height = m_rowHeights [row];
 			m_rowHeights [row] = m_dataSource.GetHeightForRowInTableView (this, row);
+			if (row > 0)
+				m_rowHeights [row] += m_gridLayoutGroup.spacing.y;
 			// Cumulative sums before this row stay valid and later ones are recomputed on demand;
 			// the content height then changes by the same delta as the row.
 			m_cleanCumulativeIndex = Mathf.Min (m_cleanCumulativeIndex, row - 1);
@@ -126,6 +128,8 @@ namespace Prinovio
 			if (m_visibleRowRange.Contains (row)) {
 				TableViewCell[] cell = GetCellsAtRow (row);
 				foreach(TableViewCell c in cell){
+					if (c == null)
+						continue;
 					LayoutElement e = c.GetComponent<LayoutElement> ();
 					e.preferredHeight = m_rowHeights [row];
 					if (row > 0)
@@ -270,6 +274,9 @@ namespace Prinovio
 		private void AddRow(int row, bool atEnd){
 			Debug.Log ("Adding row: " + row);
 			TableViewCell[] cells = m_dataSource.GetCellsForRowInTableView (this, row);
+			if (!m_visibleCells.ContainsKey (row))
+				m_visibleCells.Add (row, new TableViewCell[columns]);
+			int placed = 0;
 			for (int i = 0; i < cells.Length; i++) {
 				TableViewCell cell = cells [i];
 				if (cell == null) {
@@ -300,7 +307,8 @@ namespace Prinovio
 				if (atEnd)
 					cell.transform.SetSiblingIndex (m_scrollRect.content.childCount - 2);
 				else
-					cell.transform.SetSiblingIndex (1);
+					cell.transform.SetSiblingIndex (1 + placed);
+				placed++;
 				
 				onCellVisibilityChanged.Invoke (row, true);
 			}
