@@ -251,6 +251,11 @@ public class PrintSunsetInformation : MonoBehaviour
             }
         }
 
+        if (gradientIndex < 0)
+        {
+            gradientIndex = loopStart % sunGradients.Length;
+        }
+
         _indexToUse = gradientIndex;
 
         return gradientIndex;
