@@ -9,6 +9,7 @@ public class SerializeStateMinatureBuilding : SerializeStateAbstract
 	private int _floorCount;
 	private int _facadeIndex;
 	private Theme _theme;
+	private GameObject _facadeInstance;
 
 	public override void Awake() {
 		base.Awake();
@@ -23,7 +24,11 @@ public class SerializeStateMinatureBuilding : SerializeStateAbstract
 		}
 		
 		if(facades.Length > 0) {
+			if(_facadeInstance != null) {
+				Destroy(_facadeInstance);
+			}
 			GameObject facadeGO = Instantiate(facades[_facadeIndex],Vector3.zero,Quaternion.identity) as GameObject;
+			_facadeInstance = facadeGO;
 			
 			facadeGO.transform.parent = transform;
 			
