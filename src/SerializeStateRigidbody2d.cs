@@ -89,8 +89,7 @@ public class SerializeStateRigidbody2d : SerializeStateAbstract, ISerializeState
                 // applied.
                 if (vx != null && vy != null && va != null)
                 {
-                    _velocity = serializeRigidbody.velocity;
-                    _angularVelocity = serializeRigidbody.angularVelocity;
+                    matchCacheToCurrent();
 
                     _velocity.x = vx.f;
                     _velocity.y = vy.f;
