@@ -31,9 +31,9 @@ public class SetTextToUsername : MonoBehaviour
                 float adjustedFlagWidth = meshWith + textBuffer;
                 float ratio = (adjustedFlagWidth) / flagSpriteWidth;
 
-                Vector2 prevScale = flagMesh.gameObject.transform.localScale;
+                Vector3 prevScale = flagMesh.gameObject.transform.localScale;
 
-                flagMesh.gameObject.transform.localScale = new Vector2(prevScale.x * ratio, prevScale.y);
+                flagMesh.gameObject.transform.localScale = new Vector3(prevScale.x * ratio, prevScale.y, prevScale.z);
 
                 Vector3 prevFlagPos = textMesh.gameObject.transform.position;
                 textMesh.gameObject.transform.position = new Vector3(flagMesh.bounds.center.x, prevFlagPos.y, prevFlagPos.z);
