@@ -31,6 +31,7 @@ public static class SkyscraperBuildingIndex
 
 	static List<FileRecord> _fileRecords;
 	static System.DateTime _modificationDate;
+	static bool _indexReadFailed;
 
 	public static int gameCount
 	{
@@ -258,6 +259,23 @@ public static class SkyscraperBuildingIndex
 
 	public static void save()
 	{
+		if(_indexReadFailed)
+		{
+			// The last read failed: read the index again and keep this session's records in it,
+			// rather than overwrite it with them alone or drop them.
+			List<FileRecord> pending = _fileRecords;
+			load();
+			if(_indexReadFailed)
+			{
+				_fileRecords = pending;
+				return;
+			}
+			for(int i = 0; i < pending.Count; i++)
+			{
+				if(!gameIDExists(pending[i].buildingIdentifier))
+					_fileRecords.Insert(Mathf.Min(i, _fileRecords.Count), pending[i]);
+			}
+		}
 
 		JSONObject obj = new JSONObject(JSONObject.Type.ARRAY);
 		for(int i =0; i < _fileRecords.Count; i++)
@@ -295,7 +313,7 @@ public static class SkyscraperBuildingIndex
 			outfile.Write(currentIndex);
 			outfile.Close();
 		}
-		_modificationDate = File.GetCreationTime(path);
+		_modificationDate = File.GetLastWriteTime(path);
 	}
 
 	public static bool indexFileHasBeenUpdated(bool checkIndividualFiles)
@@ -305,7 +323,7 @@ public static class SkyscraperBuildingIndex
 
 		if(File.Exists(path))
 		{
-			System.DateTime creationDate = File.GetCreationTime(path);
+			System.DateTime creationDate = File.GetLastWriteTime(path);
 			if(_modificationDate != creationDate)
 			{
 				return true;
@@ -340,13 +358,14 @@ public static class SkyscraperBuildingIndex
 
 	private static JSONObject ReadIndex()
 	{
+		_indexReadFailed = false;
 		try
 		{
 			string docsFolder = iosCloudDocumentsPath();
 			string path = Path.Combine(docsFolder, INDEX_FILENAME+NavigationState.userIdentifier+INDEX_FILETYPE);	
 			if(File.Exists(path))
 			{
-				_modificationDate = File.GetCreationTime(path);
+				_modificationDate = File.GetLastWriteTime(path);
 				StreamReader txt = new StreamReader(path);
 				string contents = txt.ReadToEnd();
 				txt.Close();
@@ -357,6 +376,8 @@ public static class SkyscraperBuildingIndex
 		}
 		catch(System.Exception)
 		{
+			_indexReadFailed = true;
+			_modificationDate = default(System.DateTime);
 			return new JSONObject(JSONObject.Type.ARRAY);
 		}
 	}
