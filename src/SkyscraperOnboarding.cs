@@ -75,6 +75,7 @@ public class SkyscraperOnboarding : MonoBehaviour {
 
 	void OnScissorPercentChangeControls_ScissorToRight ()
 	{
+		_buildingGenerator = BuildingGenerator.sharedInstance;
 		_canCountdownRoomPan = true;
 	}
 
