@@ -227,7 +227,7 @@ namespace Scenes
             bounds.maxOrthoSizeCurvePerPanBoundMax = new RangeCurve { Min = 8, Max = 36, Curve = AnimationCurve.Linear(0, 0, 1, 1) };
         }
 
-        /// <summary>Four of five buried objects at four of five places under the ground, picked by the building's seed.</summary>
+        /// <summary>Three of five buried objects at three of five places under the ground, picked by the building's seed.</summary>
         static void Underground(NavigationController nav, BuildingGenerator building)
         {
             var go = Scenes.Build.Child("Underground Objects", null, building.ground.position.x, building.ground.position.y - 2);

@@ -51,7 +51,7 @@ public class SpawnUndergroundObjects : MonoBehaviour
             SpawnUndergroundObjects.shuffleList(this.spawnPositions);
             SpawnUndergroundObjects.shuffleList(this.spawnableUndergroundObjects);
 
-            for(int i = 0; i <= numberToSpawn; i++)
+            for(int i = 0; i < numberToSpawn; i++)
             {                
                 GameObject undergroundObject = Instantiate(
                     this.spawnableUndergroundObjects[i],
@@ -70,7 +70,7 @@ public class SpawnUndergroundObjects : MonoBehaviour
         while (n > 1)
         {
             n--;
-            int k = Random.Range(0, n);
+            int k = Random.Range(0, n + 1);
             T value = list[k];
             list[k] = list[n];
             list[n] = value;
