@@ -89,6 +89,7 @@ public class TBCameraScreenshot : MonoBehaviour
 			RenderTexture.active = previous;
 			
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy (screenShot);
 			string fullpath = screenshotPath(resWidth, resHeight, filename);
 			System.IO.File.WriteAllBytes(fullpath, bytes);
 
