@@ -20,7 +20,10 @@ public class TBCulledEventResetManager : MonoBehaviour
 		int count = Physics2D.OverlapAreaNonAlloc(center - extents - padding, center + extents + padding, _results, 1 << culledLayer);
 		for (int i = 0; i < count; i++)
 		{
-			TBCulledEvent culledEvent = _results[i].attachedRigidbody.GetComponent<TBCulledEvent>();
+			Rigidbody2D body = _results[i].attachedRigidbody;
+			if (body == null)
+				continue;
+			TBCulledEvent culledEvent = body.GetComponent<TBCulledEvent>();
 			if (culledEvent != null)
 				culledEvent.resetCulledActions();
 		}
