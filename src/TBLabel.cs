@@ -57,7 +57,7 @@ public class TBLabel : MonoBehaviour {
 		singleTapGesture.Tapped            += Label_singleTapGesture_Tapped;
 	}
 
-	void OnDestroy() {
+	void OnDisable() {
 		touchBehavior.TransformMoveStarted -= TouchBehavior_TransformMoveStarted;
 		touchBehavior.TransformMoved       -= TouchBehavior_TransformMoved;
 		touchBehavior.TransformMoveEnded   -= TouchBehavior_TransformMoveEnded;
