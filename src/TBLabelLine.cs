@@ -17,6 +17,7 @@ public class TBLabelLine : MonoBehaviour
 		set {
 			if(_mode != value || _dirty){
 				_mode = value;
+				_dirty = false;
 				var t = line.right.transform;
 				t.DOKill();
 				if(_mode == Mode.Invisible){
