@@ -345,7 +345,7 @@ public class TBPanZoomController : MonoBehaviour
 					// Dividing by scale shrinks the view when the fingers spread: size 2 with
 					// scale 1.25 becomes 1.6. The result is clamped to the limits widened by the
 					// bounce margins.
-					orthoSize = Camera.main.orthographicSize / scale;
+					orthoSize = panZoomCamera.orthographicSize / scale;
 					panZoomCamera.orthographicSize = Mathf.Clamp(orthoSize, minimumOrthoSize - orthoBounceMinBy, maximumOrthoSize + orthoBounceMaxBy);
 
 					// World point under center of two touches, after zoom (camera has changed since it's an ortho camera)
