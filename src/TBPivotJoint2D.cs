@@ -53,7 +53,7 @@ public class TBPivotJoint2D : MonoBehaviour
 	void FixedUpdate()
 	{
 		if(connectedBody != null){
-			if(body_b == null)
+			if(body_b == null || body_b.body != connectedBody)
 			{
 				body_b = new TBBody2D(connectedBody);
 			}
@@ -86,15 +86,18 @@ public class TBPivotJoint2D : MonoBehaviour
 		//needs -r1,-r2 when rotating
 		r1 = Daltevio.TBMath.vectorRotate(anchor, A.transform.rotation * Vector3.right);
 		r2 = Daltevio.TBMath.vectorRotate(connectedAnchor, B.transform.rotation * Vector3.right);
+		Vector2 p1 = A.worldCenterOfMass;
+		Vector2 p2 = B.worldCenterOfMass;
+		r1 += (Vector2)A.transform.position - p1;
+		r2 += (Vector2)B.transform.position - p2;
 
 		//NOTE: 
 		//k = k[0] k[2]
 		//    k[1] k[3]
 		k = k_tensor(body_a, body_b, r1, r2);
 		
-		Vector2 p1 = (Vector2)A.transform.position;
-		Vector2 p2 = (Vector2)B.transform.position;
 		Vector2 error = p2+r2-(p1+r1);
+		jAcc = Vector2.zero;
 
 		bias = Vector2.ClampMagnitude(error * -bias_coef(errorBias, dt) / dt, maxBias);
     }

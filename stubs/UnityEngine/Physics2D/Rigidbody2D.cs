@@ -151,6 +151,7 @@ namespace UnityEngine
             get { return hasCenter ? centerValue : body != null ? new Vector2(body.LocalCenter.X, body.LocalCenter.Y) : Vector2.zero; }
             set { hasCenter = true; centerValue = value; ApplyMass(); }
         }
+        public Vector2 worldCenterOfMass => body != null ? new Vector2(body.WorldCenter.X, body.WorldCenter.Y) : (Vector2)transform.TransformPoint(centerOfMass);
 
         public Vector2 velocity
         {
