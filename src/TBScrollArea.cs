@@ -357,7 +357,7 @@ public class TBScrollArea : MonoBehaviour
         constrainBounds();
         bounce( Time.deltaTime );
       }
-      else if ( velocitySqr > 0.0001f && snapIndices.Count != 0 && _dragTimer > snapMinimumDelay )
+      else if ( velocitySqr > 0.0f && snapIndices.Count != 0 && _dragTimer > snapMinimumDelay )
       {
         int minimumIndex = closestSnapIndex();
         snapToIndex( minimumIndex );
