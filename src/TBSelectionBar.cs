@@ -234,9 +234,15 @@ public class TBSelectionBar : TBScrollArea {
 		
 		Vector2 xyPos = new Vector2(_prefabsWidth, barH/2 + heightOffset) - centerOffset;
 		
-		TBSelectionBarItem item = clonePrefab(currSBItems,scale, transform.parent.TransformPoint(xyPos));
+		int prefabIndex = itemPrefabs.IndexOf(pFab);
+		if (prefabIndex < 0) {
+			prefabIndex = itemPrefabs.Count;
+			itemPrefabs.Add(pFab);
+		}
+		TBSelectionBarItem item = clonePrefab(pFab, prefabIndex, scale, transform.parent.TransformPoint(xyPos));
 		
 		item.gameObject.transform.localPosition = (Vector3)xyPos;
+		item.barPosition = item.gameObject.transform.localPosition;
 
 		if (setupSnapIndicesForItems) {
 			snapIndices.Add(xyPos);
@@ -311,7 +317,7 @@ public class TBSelectionBar : TBScrollArea {
 		Vector2 closeMatchScreenPos = selectionBarCamera.ScreenToWorldPoint(gesture.ScreenPosition);
 		GameObject closest = closestItemToPosition(closeMatchScreenPos);
 
-		if (closest != null) {
+		if (closest != null && ((Vector2)closest.transform.position - closeMatchScreenPos).sqrMagnitude <= touchItemRadius * touchItemRadius) {
 			// Send tapped message to the item
 			closest.SendMessage(TappedItemMessage,gesture, SendMessageOptions.DontRequireReceiver);
 		}
@@ -399,7 +405,9 @@ public class TBSelectionBar : TBScrollArea {
 		if (item as TBSelectionBarItemProxy != null) {
 			currentObj = clonePrefab(((TBSelectionBarItemProxy)item).actualPrefab, item.prefabIndex, item.barScale.x, item.transform.position).gameObject;
 			SimplePanGesture panGesture = currentObj.GetComponentInChildren<SimplePanGesture>();
-			panGesture.enabled = true;
+			if (panGesture != null) {
+				panGesture.enabled = true;
+			}
 		} else {
 			_items.Remove(item);
 		}
@@ -443,10 +451,10 @@ public class TBSelectionBar : TBScrollArea {
 		} else {
 
 			Vector3 originalPos = _selectedItem.currentMovingObject.transform.position;
-			Vector3 scale = _selectedItem.currentMovingObject.transform.localScale;
+			float scale = item.barScale.x / item.originalScale.x;
 			// reset the object that was lifted off to its bar position
 			Vector3 newPosition = new Vector3(originalPos.x, originalPos.y - 5, originalPos.z);
-			TBSelectionBarItem sbItem = clonePrefab(item.prefabIndex, Mathf.Abs(scale.x), newPosition);
+			TBSelectionBarItem sbItem = clonePrefab(item.prefabIndex, Mathf.Abs(scale), newPosition);
 			_items.Add(sbItem);
 			
 			sbItem.GetComponent<TBSelectionBarItem>().barPosition = item.barPosition;
