@@ -129,7 +129,7 @@ public class TBSelectionBarItemDisposalArea : TBSelectionBarItemDisposalLayers
       else
         position = mapPositionToNewCamera( obj.transform.position, tb.disposalCamera, tb.worldCamera );
       
-      if ( ! area.OverlapPoint( position ) )
+      if ( ! area.OverlapPoint( position ) && ! anyAreaContains( obj ) )
       {
         TBLayerUtils.setLayerRecursively( obj, tb.worldLayer );
         TBLayerUtils.setSortingLayerRecursively( obj, tb.worldSortingLayer );
@@ -167,6 +167,19 @@ public class TBSelectionBarItemDisposalArea : TBSelectionBarItemDisposalLayers
       } // fi
     } // fi
   } // method updateGameObjectMoved
+  
+  static bool anyAreaContains( GameObject obj )
+  {
+    for ( int i = 0; i < _areas.Count; i++ )
+    {
+      var a = _areas[ i ];
+      var t = a.layersForObject( obj );
+      Vector3 p = a.areaLivesOnDisposalLayer ? obj.transform.position : a.mapPositionToNewCamera( obj.transform.position, t.disposalCamera, t.worldCamera );
+      if ( a.area.OverlapPoint( p ) )
+        return true;
+    } // for
+    return false;
+  } // method anyAreaContains
   
   protected Vector3 mapPositionToNewCamera( Vector3 oldPos, Camera oldCam, Camera newCam )
   {
