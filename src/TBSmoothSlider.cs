@@ -62,7 +62,9 @@ public class TBSmoothSlider : MonoBehaviour
         var bOffset = anchorB.TransformPoint(anchorBOffset);
         var span = bOffset - aOffset;
 
-        thumb.transform.position = aOffset + span * _value;
+        var p = aOffset + span * _value;
+        p.z = thumb.transform.position.z;
+        thumb.transform.position = p;
         _smoothValue = _value;
     }
 
@@ -188,7 +190,11 @@ public class TBSmoothSlider : MonoBehaviour
         // update smooth value for visual
         _smoothValue =  Mathf.SmoothDamp(_smoothValue, _value, ref _currVel, SmoothAmount);
 
-        thumb.transform.position = new Vector2(anchorA.position.x + (anchorB.position.x - anchorA.position.x) * _smoothValue, anchorA.position.y);
+        var thumbA = anchorA.TransformPoint(anchorAOffset);
+        var thumbB = anchorB.TransformPoint(anchorBOffset);
+        var thumbPos = thumbA + (thumbB - thumbA) * _smoothValue;
+        thumbPos.z = thumb.transform.position.z;
+        thumb.transform.position = thumbPos;
     }
     
     private void OnDrawGizmos()
