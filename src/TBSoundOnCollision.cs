@@ -20,12 +20,14 @@ public class TBSoundOnCollision : MonoBehaviour
 
 	void OnCollisionEnter2D(Collision2D coll)
     {
-        playSound(coll.collider);
+        if (listenForOnCollision)
+            playSound(coll.collider);
     }
     
 	void OnTriggerEnter2D (Collider2D collider)
 	{
-		playSound(collider);
+		if (listenForOnTrigger)
+			playSound(collider);
 	}
 
     protected bool materialMatches(PhysicsMaterial2D mat)
