@@ -72,6 +72,9 @@ public class TBTrayItem : MonoBehaviour, IAudioVariable
 			{
 				TBTrayItem childItem = childItems[i];
 
+				//stop any pending collapse animation so it can't hide the item afterwards
+				childItem.transform.DOKill();
+
 				//force the object on to get the bounds
 				childItem.gameObject.SetActive (true);
 				childItem.transform.localScale = childItem.expandedItemScale;
