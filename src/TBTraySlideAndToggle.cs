@@ -213,7 +213,7 @@ public class TBTraySlideAndToggle : MonoBehaviour, IAudioVariable
 			_tweener = null;
 		});
 
-		if (TrayMoved != null) TrayMoved(this, slideToOpen, li);
+		if (TrayMoved != null) TrayMoved(this, slideToOpen, duration);
 		
 		if (slideToOpen && _trayOpenAudio != null)
 		{
