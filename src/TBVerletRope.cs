@@ -27,7 +27,7 @@ public class TBVerletRope : MonoBehaviour
 		_particles.Clear();
 		
 		_lineRenderer = transform.GetComponent<LineRenderer>();
-		_lineRenderer.SetVertexCount(numSegments);
+		_lineRenderer.SetVertexCount(numSegments + 1);
 		_lineRenderer.useWorldSpace = false; // If true, creates a spike, gl origin is not rotated along.
 		
 		
@@ -64,7 +64,7 @@ public class TBVerletRope : MonoBehaviour
 		Vector3 startPoint = transform.InverseTransformPoint(cableStart.position);
 		Vector3 endPoint = transform.InverseTransformPoint(cableEnd.position);
 		_lineRenderer.SetPosition(0, startPoint);
-		_lineRenderer.SetPosition(numSegments - 1, endPoint);
+		_lineRenderer.SetPosition(numSegments, endPoint);
 		
 		TBVerletRopeParticle particleA = _particles[0];
 		particleA.position = particleA.oldPosition = startPoint;
@@ -134,7 +134,7 @@ public class TBVerletRope : MonoBehaviour
 		{
 			_taut = true;
 			
-			Vector3 chunkOfDistanceFromStartToEndOfCable = exactDistanceFromStartToEndOfCable/(float)(numSegments-1);
+			Vector3 chunkOfDistanceFromStartToEndOfCable = exactDistanceFromStartToEndOfCable/(float)numSegments;
 			
 			for (int i = 0; i < numSegments; i++)
 			{
