@@ -32,7 +32,7 @@ public class Test_LevelOfDetail : MonoBehaviour {
 			small.SetActive (true);
 			mid.SetActive (false);
 			large.SetActive (false);
-		} else if (camSize > camSizeMid && camSize < camSizeSmall) {
+		} else if (camSize > camSizeMid && camSize <= camSizeSmall) {
 			small.SetActive (false);
 			mid.SetActive (true);
 			large.SetActive (false);
