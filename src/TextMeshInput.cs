@@ -39,7 +39,7 @@ public class TextMeshInput : MonoBehaviour
 	{
 		if(_keyboard != null)
 		{
-			if(_keyboard.active && _keyboard.text != textMesh.text)
+			if(_keyboard.active && formatLineWidths(_keyboard.text) != textMesh.text)
 			{
 				if(_keyboard.text.Length > maxCharacters)
 				{
