@@ -81,7 +81,7 @@ public class TouchStretch : MonoBehaviour
         return;
 
       Vector3 direction = targetMeshFilter.transform.InverseTransformPoint(gesture.WorldTransformCenter);
-      DeformMesh(direction, gesture.WorldDeltaPosition, intensity * Time.deltaTime, radiusDeform);
+      DeformMesh(direction, targetMeshFilter.transform.InverseTransformVector(gesture.WorldDeltaPosition), intensity * Time.deltaTime, radiusDeform);
     }
   }
 
