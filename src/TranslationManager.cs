@@ -208,7 +208,7 @@ public class TranslationManager : MonoBehaviour
             string[] items = text.Split('\n');
             foreach (string item in items)
             {
-                string removeend = item.TrimEnd(';');
+                string removeend = item.TrimEnd('\r').TrimEnd(';');
                 string[] pair = removeend.Split('=');
                 if (pair.Length == 2)
                 {
