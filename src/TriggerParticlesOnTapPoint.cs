@@ -74,7 +74,7 @@ public class TriggerParticlesOnTapPoint : MonoBehaviour, IAudioVariable {
             }
 
             newParticle.Play();
-            StartCoroutine(destroyParticle(newParticle));
+            GameObject.Destroy(newParticle.gameObject, newParticle.duration + 0.5f);
 
 
 
