@@ -96,7 +96,7 @@ namespace UnicodeForPersian
 		    new int[]{1633,11,1633,1633,1633,1633},
 		    new int[]{1634,11,1634,1634,1634,1634},
 		    new int[]{1635,11,1635,1635,1635,1635},
-		    new int[]{1636,11,1637,1636,1636,1636},
+		    new int[]{1636,11,1636,1636,1636,1636},
 		    new int[]{1637,11,1637,1637,1637,1637},
 		    new int[]{1638,11,1638,1638,1638,1638},
 		    new int[]{1639,11,1639,1639,1639,1639},
@@ -595,7 +595,7 @@ namespace UnicodeForPersian
                             else
                                 if (whatCaseN == PersianReshape.TASHKEEL)
                                 {
-                                    chT = str.Substring(index + 3, 1)[0];
+                                    chT = str.Substring(index - 1, 1)[0];
                                     charState = PersianReshape.getCase(chT);
                                     if ((charState & PersianReshape.RIGHT_NOLEFT_CHAR_MASK) == PersianReshape.RIGHT_NOLEFT_CHAR_MASK)
                                     {
