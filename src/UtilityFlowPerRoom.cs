@@ -30,6 +30,9 @@ public class UtilityFlowPerRoom : MonoBehaviour
 
 	private float fillSpeed;
 
+	private bool? vertFlowFilling;
+	private Coroutine vertFlowRoutine;
+
 	public void Awake()
 	{
 		horzMaterialPropertyBlock = new MaterialPropertyBlock();
@@ -56,6 +59,7 @@ public class UtilityFlowPerRoom : MonoBehaviour
 	
 	public void clearToEmpty()
 	{
+		vertFlowFilling = null;
 		if(horzMaterialPropertyBlock == null)
 		{
 			return;
@@ -119,14 +123,26 @@ public class UtilityFlowPerRoom : MonoBehaviour
 			{
 				if (waterX > vertPipe.gameObject.transform.position.x)
 				{
-					if(toFill)
+					if (vertFlowFilling != toFill)
 					{
-						fillVertPipe();
+						vertFlowFilling = toFill;
+						if (vertFlowRoutine != null)
+						{
+							StopCoroutine(vertFlowRoutine);
+						}
+						if(toFill)
+						{
+							fillVertPipe();
+						}
+						else
+						{
+							EmptyVertPipe();
+						}
 					}
-					else
-					{
-						EmptyVertPipe();
-					}
+				}
+				else
+				{
+					vertFlowFilling = null;
 				}
 			}
 		}
@@ -142,12 +158,12 @@ public class UtilityFlowPerRoom : MonoBehaviour
 
 	private void fillVertPipe()
 	{
-		StartCoroutine(fillVert());
+		vertFlowRoutine = StartCoroutine(fillVert());
 	}
 
 	private void EmptyVertPipe()
 	{
-		StartCoroutine(emptyVert());
+		vertFlowRoutine = StartCoroutine(emptyVert());
 	}
 
 	private IEnumerator fillVert()
