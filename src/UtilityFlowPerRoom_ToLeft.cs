@@ -29,6 +29,8 @@ public class UtilityFlowPerRoom_ToLeft : MonoBehaviour {
 	float endX, startX;
 	float startVertPipeY, endVertPipeY;
 	float fillSpeed;
+	bool vertFlowStarted;
+	bool vertFlowToFill;
 	MaterialPropertyBlock horzMaterialPropertyBlock;
 	MaterialPropertyBlock vertMaterialPropertyBlock0;
 	MaterialPropertyBlock vertMaterialPropertyBlock1;
@@ -56,6 +58,7 @@ public class UtilityFlowPerRoom_ToLeft : MonoBehaviour {
 		if (horzMaterialPropertyBlock == null) {
 			return;
 		}
+		vertFlowStarted = false;
 		horzMaterialPropertyBlock.SetFloat ("_FillRightToLeft", 1f);
 		horzMaterialPropertyBlock.SetFloat ("_FlowX", clearX);
 		horzPipe.SetPropertyBlock (horzMaterialPropertyBlock);
@@ -83,6 +86,7 @@ public class UtilityFlowPerRoom_ToLeft : MonoBehaviour {
 		}
 		horzMaterialPropertyBlock.SetFloat ("_FillRightToLeft", 1f);
 
+		vertFlowStarted = false;
 		float filledX = clearX * -1;
 		horzMaterialPropertyBlock.SetFloat ("_FlowX", filledX);
 		horzPipe.SetPropertyBlock (horzMaterialPropertyBlock);
@@ -109,7 +113,10 @@ public class UtilityFlowPerRoom_ToLeft : MonoBehaviour {
 			horzPipe.SetPropertyBlock (horzMaterialPropertyBlock);
 
 			if (hasOutlet) {
-				if (waterX >= endX) {
+				if (waterX >= endX && (!vertFlowStarted || vertFlowToFill != toFill)) {
+					vertFlowStarted = true;
+					vertFlowToFill = toFill;
+					StopAllCoroutines ();
 					if (toFill == true) {
 						fillVertPipe ();
 					} else {

@@ -173,6 +173,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine c) => Engine.StopCoroutines(this, x => x == c);
         public void StopCoroutine(IEnumerator e) => Engine.StopCoroutines(this, x => x.root == e);
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, x => x.methodName == methodName);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this, x => true);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
