@@ -35,7 +35,7 @@ public class VerticesColorPaletteChooser : ColorPaletteChooser
 
 		// overwrite the mesh
 		Color[] colors = meshFilter.sharedMesh.colors;
-		for (int i = 0; _verts!=null && i < _verts.Length; ++i) {
+		for (int i = 0; _verts!=null && i < _verts.Length && i < colors.Length; ++i) {
 			
 			int index = _verts [i];
 			if (index >= 0 && index < cp.categories.Count) {
