@@ -129,5 +129,7 @@ public class WaterCloseUpPeopleManager : PeopleManager
 		base.removeEventListeners(person);
 		
 		person.PersonTapped -= handlePersonTapped;
+		
+		_personsTappedToStartWalking.Remove(person);
 	}
 }
