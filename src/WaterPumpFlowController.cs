@@ -96,6 +96,9 @@ public class WaterPumpFlowController : MonoBehaviour
 		vertIn.material.SetFloat("_SectionFlowWorldY", clearTopY);
 		tank.material.SetFloat("_SectionFlowWorldY", clearTopY);
 
+		shortVertOutTank.material.SetFloat("_FillBottomUp", 0);
+		shortVertOutTank.material.SetFloat("_SectionFlowWorldY", clearTopY);
+
 		//3
 		horzOutTank.material.SetFloat("_FillRightToLeft", 0);		
 		horzOutTank.material.SetFloat("_FlowX", clearLeftX);
@@ -209,6 +212,7 @@ public class WaterPumpFlowController : MonoBehaviour
 		horzIn.material.SetFloat("_FlowX", endHorzInXPos);
 		vertIn.material.SetFloat("_SectionFlowWorldY", endVertInYPos);
 		tank.material.SetFloat("_SectionFlowWorldY", endTankYPos);
+		shortVertOutTank.material.SetFloat("_SectionFlowWorldY", endShortVertOutTankYPos);
 
 		horzOutTank.material.SetFloat("_FlowX", endHorzOutTankXPos);
 		vertOut.material.SetFloat("_SectionFlowWorldY", endVertOutYPos);
