@@ -188,7 +188,7 @@ public class WeightObject_CloseUp : FloorOccupant
 		{
 			skeleton.gameObject.GetComponent<MeshRenderer>().enabled = true;
 			skeleton.SetTargetColor(Color.white);
-			skeleton.Fade (original.duration);
+			skeleton.Fade (original != null ? original.duration : skeleton.duration);
 		}
 	}
 
