@@ -42,6 +42,7 @@ public class Wrench_SpawnedTrayItem : SpawnedTrayItem
 						}
 
 						StartCoroutine(fixHazard(sign));
+						break;
 					}
 				}
 			}
