@@ -28,7 +28,7 @@ public class iTweenRelativePath : MonoBehaviour
   {
     var p = points();
     for( var i = 0; p != null && i < p.Length; i++ )
-      p[i] = transform.parent.TransformPoint( p[i] );
+      p[i] = transform.parent != null ? transform.parent.TransformPoint( p[i] ) : p[i];
     return p;
   }
 
@@ -45,7 +45,7 @@ public class iTweenRelativePath : MonoBehaviour
     {
       var pathCache = nodes.ToArray();
       for( var i = 0; i < pathCache.Length; i++ )
-        pathCache[i] = transform.parent.TransformPoint( pathCache[i] );
+        pathCache[i] = transform.parent != null ? transform.parent.TransformPoint( pathCache[i] ) : pathCache[i];
 
       iTween.DrawPath( pathCache, pathColor );
     }
