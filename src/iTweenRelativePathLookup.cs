@@ -27,13 +27,13 @@ public class iTweenRelativePathLookup : MonoBehaviour
     {
       var childPaths = GetComponentsInChildren<iTweenRelativePath>();
       foreach( var path in childPaths )
-        _pathLookup.Add( path.pathName, path );
+        _pathLookup[path.pathName] = path;
     }
     else
     {
       var paths = GetComponents<iTweenRelativePath>();
       foreach( var path in paths )
-        _pathLookup.Add( path.pathName, path );
+        _pathLookup[path.pathName] = path;
     }
   }
 
