@@ -146,7 +146,7 @@ public class TBTray : TBScrollArea
         TBTrayItem child;
 
         var closest = closestItemToPosition(worldTap, out child);
-        if (closest != null)
+        if (closest != null && ((Vector2)child.transform.position - worldTap).sqrMagnitude <= touchItemRadius * touchItemRadius)
         {
             closest.SendMessage(TBTray.TAP_MESSAGE, gesture, SendMessageOptions.DontRequireReceiver);
         }
