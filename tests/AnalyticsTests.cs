@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J19, analytics (scenes/Analytics.cs): the scenes' and layers' enter and exit events with their durations on the
+// Analytics (scenes/Analytics.cs): the scenes' and layers' enter and exit events with their durations on the
 // game's clock, the first-time discoveries kept per user, and the Play button's trigger chain on the home screen.
 // At 1024x768 a new building's facade shows at 660,357.
 public class AnalyticsTests

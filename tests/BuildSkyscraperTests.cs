@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J3 in "Skyscraper" at 1024x768 (scenes/SkyscraperScene.cs, scenes/SkyscraperTray.cs). A floor item is dropped with
+// "Skyscraper" at 1024x768 (scenes/SkyscraperScene.cs, scenes/SkyscraperTray.cs). A floor item is dropped with
 // the finger at the bottom of the floor it goes in under (that floor's "Elevator Queue" sits there); 100,40 is on the
 // dumpster for a floor grabbed in the building and dragged there in half a second.
 public class BuildSkyscraperTests

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J23: the cloud container's records (the iCloud stand-in's folder iCloud/<user>/<record>/) come into the building
+// The cloud container's records (the iCloud stand-in's folder iCloud/<user>/<record>/) come into the building
 // index; CloudDataCheck reloads on a change of user or index; the hosts' messages by name reach their receivers.
 public class CloudRecordsTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J11, "CloseUp Electricity" at 1024x768 (scenes/CloseUpElectricity.cs), reached from "Skyscraper" the way the loupe goes
+// "CloseUp Electricity" at 1024x768 (scenes/CloseUpElectricity.cs), reached from "Skyscraper" the way the loupe goes
 // (NavigationController.navigateToCloseUp saves the building and keeps its id): the camera at (0,3.5) size 4 shows 96 px a
 // unit; floor 2 stands at y = 1, its appliances at y = 1.13-1.18, its people at z = -0.5 in front of them.
 public class ElectricityCloseUpTests

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J10 in "Skyscraper" at 1024x768 (scenes/SkyscraperElectricity.cs): the camera at (0,5) size 7 shows 54.86 px a unit;
+// "Skyscraper" at 1024x768 (scenes/SkyscraperElectricity.cs): the camera at (0,5) size 7 shows 54.86 px a unit;
 // floors 1-9 hold six room places each, 1.05 apart from x = -2.625. A room whose light a tap turns on sparks at once
 // (its sparks are its children for a second).
 public class ElectricityLayerTests

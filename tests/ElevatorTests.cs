@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J8, elevators in "Skyscraper" (scenes/Elevators.cs): the default banks, people calling, riding and getting off, the
+// Elevators in "Skyscraper" (scenes/Elevators.cs): the default banks, people calling, riding and getting off, the
 // elevator tray item, the patterns and their saving.
 public class ElevatorTests
 {

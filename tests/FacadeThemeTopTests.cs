@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J4 in "Skyscraper" at 1024x768 (scenes/SkyscraperExterior.cs): a new building's facade shows in the exterior strip
+// "Skyscraper" at 1024x768 (scenes/SkyscraperExterior.cs): a new building's facade shows in the exterior strip
 // at 660,357, the top of a new building at 512,713, the Yellow swatch at 402,46.
 public class FacadeThemeTopTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J18, the labels (scenes/Labels.cs) in "Skyscraper" at 1024x768: the roof label starts right of the roof (its text at
+// The labels (scenes/Labels.cs) in "Skyscraper" at 1024x768: the roof label starts right of the roof (its text at
 // 4.91, 11.31) and has a second anchor on the middle of the roof ("Building/Top" is 0.5 below it); 900,100 is far from
 // every anchor.
 public class LabelsTests

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J20 at 1024x768 (scenes/Onboarding.cs): a new user's first run through "DetermineOpeningScene" (PlayerRun with
+// At 1024x768 (scenes/Onboarding.cs): a new user's first run through "DetermineOpeningScene" (PlayerRun with
 // firstRun), then the same data folder again. The demo floor flies in at once and lands after 1.25 s; a pan hint
 // starts after 5 s left alone and moves for 1.5 s.
 public class OnboardingTests

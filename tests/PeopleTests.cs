@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J7 in "Skyscraper" (scenes/People.cs): people on the floors, taps and drags on them, floors added and removed.
+// "Skyscraper" (scenes/People.cs): people on the floors, taps and drags on them, floors added and removed.
 public class PeopleTests
 {
     const string Floor = "Building/Prefab SingleFloor(Clone) ";

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J17, the settings tray (scenes/SettingsTray.cs) in "Skyscraper": the gear slides it, its buttons switch audio,
+// The settings tray (scenes/SettingsTray.cs) in "Skyscraper": the gear slides it, its buttons switch audio,
 // labels, the next language and the next colour, kept through External in the data folder.
 public class SettingsTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J21 in "Skyline" and "Skyscraper" at 1024x768 (scenes/Sky.cs). The skyline is reached as a new user reaches it: the
+// "Skyline" and "Skyscraper" at 1024x768 (scenes/Sky.cs). The skyline is reached as a new user reaches it: the
 // opening scene opens a new building, whose home button saves it and leads there. A tap pushes the birds within three
 // units of the finger away. The flyers' order is shuffled anew each run, so the balloon is tapped every ten seconds
 // until it has surely crossed.

@@ -6,9 +6,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J22 (scenes/Sounds.cs): the game's components pulse and set their audio variables, whose sound objects the player
+// Sounds (scenes/Sounds.cs): the game's components pulse and set their audio variables, whose sound objects the player
 // reports as "[audio] NAME"; the floor mix follows the office and residential floors on screen ("[audio] MIXER -> SNAPSHOT").
-// "Skyscraper" at 1024x768; the zoomed-in view shows about seven floors; the Yellow swatch is at 402,46 (J4).
+// "Skyscraper" at 1024x768; the zoomed-in view shows about seven floors; the Yellow swatch is at 402,46.
 public class SoundTests
 {
     const string OfficeItem = "Add Floor Panel/Tray/Content/Office(Clone)/Icon";

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J15 in "CloseUp Structure" at 1024x768 (scenes/CloseUpStructure.cs). Until the first swipe the camera stands at (0, -1)
+// "CloseUp Structure" at 1024x768 (scenes/CloseUpStructure.cs). Until the first swipe the camera stands at (0, -1)
 // with size 4 (96 pixels a unit): 766,528 is the rightmost room of floor 1, 600,240 -> 300,240 a swipe on the soil (it
 // zooms the camera out), 600,200 the soil. The soil's opening slide ends after 5 s; the building's top is 10 floors up.
 public class StructureCloseUpTests

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J14 in "Skyscraper" at 1024x768 (scenes/SkyscraperStructure.cs): 150,600 is sky left of the building (the full-screen
+// "Skyscraper" at 1024x768 (scenes/SkyscraperStructure.cs): 150,600 is sky left of the building (the full-screen
 // touch surface); a swipe there and back leaves the camera in place. Eight floors dropped in make the building 18 high.
 public class StructureTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J16, "CloseUp Transport"'s own content (scenes/CloseUpTransport.cs): two banks under manual control, the lobby queue,
+// "CloseUp Transport"'s own content (scenes/CloseUpTransport.cs): two banks under manual control, the lobby queue,
 // people heading for the elevator, back to the same building.
 public class TransportCloseUpTests
 {

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// J9 in "Skyscraper" at 1024x768 (scenes/SkyscraperLayers.cs, SkyscraperViews.cs, CloseUpScene.cs). 300,650 is empty
+// "Skyscraper" at 1024x768 (scenes/SkyscraperLayers.cs, SkyscraperViews.cs, CloseUpScene.cs). 300,650 is empty
 // sky; the slider thumb sits near the bottom (y 77); a pinch by 3 at the centre zooms in to the limit.
 public class ViewsAndNavigationTests
 {

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J13 in "CloseUp Water" (scenes/CloseUpWater.cs) at 1024x768, seed 1: floors 2 and 3 have residential bathrooms (with
+// "CloseUp Water" (scenes/CloseUpWater.cs) at 1024x768, seed 1: floors 2 and 3 have residential bathrooms (with
 // a bathtub) as their first room; the toilet stands at x -2.4, the basin at -2.7, the queue starts at -1.9; the waste
 // pipe runs down at x -2.11. The tray (toy, plunger) is on the camera's right edge, where a release fades the item away.
 public class WaterCloseUpTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J12 in "Skyscraper" (scenes/SkyscraperWater.cs): the water layer's pumps, breaks, wrench, fire and taps. The new
+// "Skyscraper" (scenes/SkyscraperWater.cs): the water layer's pumps, breaks, wrench, fire and taps. The new
 // building has ten floors; floor 10 is its utility floor (the one tank); the water tray sits at the bottom of the UI camera.
 public class WaterTests
 {
