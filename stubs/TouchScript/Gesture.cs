@@ -48,7 +48,7 @@ namespace TouchScript.Gestures
             return sum / activeTouches.Count;
         }
 
-        internal void cachePositions() { var a = ScreenPosition; var b = PreviousScreenPosition; }
+        internal void cachePositions() { _ = ScreenPosition; _ = PreviousScreenPosition; }
         internal bool IsActive => this != null && enabled && gameObject.activeInHierarchy;
         internal static bool Live(GestureState s) => s == GestureState.Possible || s == GestureState.Began || s == GestureState.Changed;
         protected static float Dpcm => TouchManager.Dpcm;

@@ -46,7 +46,7 @@ namespace TouchScript
 
         public static int Begin(Vector2 screenPosition)
         {
-            var unused = TouchManager.Instance;
+            _ = TouchManager.Instance;
             var id = nextId++;
             pending.Add((Kind.Begin, id, screenPosition));
             return id;

@@ -577,7 +577,7 @@ namespace UnityEngine
         public void Expand(Vector3 amount) => extents += amount * 0.5f;
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
-        public bool IntersectRay(Ray r) { float d; return IntersectRay(r, out d); }
+        public bool IntersectRay(Ray r) => IntersectRay(r, out _);
         public bool IntersectRay(Ray r, out float distance)
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
