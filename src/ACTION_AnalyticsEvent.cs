@@ -22,9 +22,9 @@ public class ACTION_AnalyticsEvent : ActionEvent
 			Dictionary<string, object> analytics = new Dictionary<string, object>{
 				{ ParameterName, Parameter }
 			};
-			string foo = "Analytics " + EventName + "\n";
+			string logText = "Analytics " + EventName + "\n";
 			foreach (KeyValuePair<string, object> pair in analytics) {
-				foo = foo + pair.ToString() + "\n";
+				logText = logText + pair.ToString() + "\n";
 			}
 			Amplitude.Instance.logEvent(EventName, analytics);
 		}

@@ -34,10 +34,10 @@ public class ACTION_AnalyticsEventLevel : ActionEvent
 				{ "Duration (seconds)", secondsForAnalytics(rawSeconds) },
 				{ ParameterName, Parameter }
 			};
-			string foo = EventNamePrepend + Application.loadedLevelName + "\n";
+			string logText = EventNamePrepend + Application.loadedLevelName + "\n";
 			foreach (KeyValuePair<string, object> pair in analytics)
 			{
-				foo = foo + pair.ToString() + "\n";
+				logText = logText + pair.ToString() + "\n";
 			}
 			Amplitude.Instance.logEvent(EventNamePrepend + Application.loadedLevelName, analytics);
 		}
