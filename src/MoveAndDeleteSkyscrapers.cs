@@ -87,11 +87,11 @@ public class MoveAndDeleteSkyscrapers : MonoBehaviour, IGestureDelegate {
 	bool IGestureDelegate.ShouldBegin(Gesture gesture)
 	{
 		Vector2 diff = gesture.ScreenPosition - gesture.PreviousScreenPosition;
-		bool horn1 = Mathf.Abs(diff.x) < MinPanThresholdXAxis;
-		bool horn2 = Mathf.Abs(diff.y) >= MaxPanThresholdYAxis;
-		bool horn = !horn1 || !horn2;
-        horn = false;
-		if (horn)
+		bool underXThreshold = Mathf.Abs(diff.x) < MinPanThresholdXAxis;
+		bool pastYThreshold = Mathf.Abs(diff.y) >= MaxPanThresholdYAxis;
+		bool cancelPan = !underXThreshold || !pastYThreshold;
+        cancelPan = false;
+		if (cancelPan)
 		{
 			gesture.Cancel( false, true );
 		}
@@ -104,7 +104,7 @@ public class MoveAndDeleteSkyscrapers : MonoBehaviour, IGestureDelegate {
 				StartMovingSkyscraper();
 			}
 		}
-		return !horn;
+		return !cancelPan;
 	}	
 	bool IGestureDelegate.ShouldRecognizeSimultaneously(Gesture first, Gesture second)
 	{
