@@ -4,7 +4,7 @@
 // (the floor prefab of "Skyscraper", default floors as the close-ups make them; NavigationState keeps the id of the
 // building the user came from), the NavigationCloseupController with its fades, the back button to "Skyscraper" (also
 // the device's back button) and the home button (the dashboard request). Each close-up's own content comes from its
-// hook below.
+// builder, named in Register.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -28,24 +28,15 @@ namespace Scenes
     {
         public const string Electricity = "CloseUp Electricity", Water = "CloseUp Water", Structure = "CloseUp Structure", Transport = "CloseUp Transport";
 
-        // Each close-up's own content: a builder in its own file, `public static void Build(CloseUp closeUp)`, named
-        // here in its hook (one line, e.g. `= CloseUpElectricity.Build;`). It runs after the shared part, before the
-        // scene wakes, so it may still change what the shared part set (building, camera set-up, layer).
-
-        static readonly Action<CloseUp> ElectricityContent = CloseUpElectricity.Build;
-
-        static readonly Action<CloseUp> WaterContent = CloseUpWater.Build;
-
-        static readonly Action<CloseUp> StructureContent = CloseUpStructure.Build;
-
-        static readonly Action<CloseUp> TransportContent = CloseUpTransport.Build;
-
+        // Each close-up's own content: a builder in its own file, `public static void Build(CloseUp closeUp)`. It runs
+        // after the shared part, before the scene wakes, so it may still change what the shared part set (building,
+        // camera set-up, layer).
         public static void Register()
         {
-            SceneManager.Register(Electricity, () => Build(Electricity, SkyscraperScene.ElectricityState, ElectricityContent));
-            SceneManager.Register(Water, () => Build(Water, SkyscraperScene.WaterState, WaterContent));
-            SceneManager.Register(Structure, () => Build(Structure, SkyscraperScene.StructureState, StructureContent));
-            SceneManager.Register(Transport, () => Build(Transport, SkyscraperScene.TransportState, TransportContent));
+            SceneManager.Register(Electricity, () => Build(Electricity, SkyscraperScene.ElectricityState, CloseUpElectricity.Build));
+            SceneManager.Register(Water, () => Build(Water, SkyscraperScene.WaterState, CloseUpWater.Build));
+            SceneManager.Register(Structure, () => Build(Structure, SkyscraperScene.StructureState, CloseUpStructure.Build));
+            SceneManager.Register(Transport, () => Build(Transport, SkyscraperScene.TransportState, CloseUpTransport.Build));
         }
 
         /// <summary>The close-up scene of a layer state.</summary>
