@@ -113,8 +113,7 @@ public class CatmullRomLattice2D {
 		var cr4 = InterpolateSegment(subY, p03, p13, p23, p33);
 
 		var result = InterpolateSegment(subX, cr1, cr2, cr3, cr4);
-		var result2 = result;
-		return result2;
+		return result;
 	}
 	
 	protected Vector2 InterpolateSegment(float t, Vector2 a, Vector2 b, Vector2 c, Vector2 d)

@@ -24,8 +24,8 @@ public class CloseUpSetUpMultiRes : MonoBehaviour
 	}
 
 	void RecalculateCameraSizeAndPos(){
-		float width = (float)Screen.width;
-		float height = (float)Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		float ratio = width / height;
 
 		if (ratio < .57f) {

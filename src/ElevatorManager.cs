@@ -20,7 +20,7 @@ public class ElevatorManager : MonoBehaviour
 		{
 			if ( _instance == null )
 			{
-				_instance = FindObjectOfType<ElevatorManager>() as ElevatorManager;
+				_instance = FindObjectOfType<ElevatorManager>();
 			}
 			return _instance;
 		}

@@ -105,9 +105,9 @@ public class FloorTypeAmbientSounds : MonoBehaviour
 		}
 
 		float normalizedCommercialFloors = 0.0f;
-		float residentialAndCommercialFloors = (float)(residentialFloors + commercialFloors);
+		float residentialAndCommercialFloors = residentialFloors + commercialFloors;
 		if (residentialAndCommercialFloors != 0.0f) {
-			normalizedCommercialFloors = (float)commercialFloors / (float)residentialAndCommercialFloors;
+			normalizedCommercialFloors = commercialFloors / residentialAndCommercialFloors;
 		}
 
 		int commercialSnapShotCount = commercialSnapshots.Count;

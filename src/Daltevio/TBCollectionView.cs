@@ -198,7 +198,7 @@ namespace Daltevio {
 		
 		protected Vector2 positionForIndex (int index) {
 			var numCols = _dataSource.numberOfColumnsForCollectionView(this);
-			var row = (int)(index / numCols);
+			var row = index / numCols;
 			var col = index % numCols;
 			return positionForRowAndColumn(row,col);
 		}
