@@ -7,7 +7,7 @@
 // Cells are named after what they show (the caller's label), so the dump tells which rows are laid out.
 using System;
 using Daltevio;
-using Prinovio;
+using Tacticsoft;
 using TouchScript.Gestures;
 using TouchScript.Gestures.Simple;
 using UnityEngine;

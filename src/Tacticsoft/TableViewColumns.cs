@@ -15,7 +15,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
-namespace Prinovio
+namespace Tacticsoft
 {
 	[RequireComponent (typeof (ScrollRect))]
 	public class TableViewColumns : MonoBehaviour

@@ -1,5 +1,5 @@
 // The game's own interface (missing from the first commit): what a TableViewColumns asks of its data source.
-namespace Prinovio
+namespace Tacticsoft
 {
     public interface ITableViewColumnsDataSource
     {

@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 
-namespace Prinovio
+namespace Tacticsoft
 {
     //Base class for Table View cells. Used to enable finding cell classes without knowing their identifier
     public class TableViewCell : MonoBehaviour

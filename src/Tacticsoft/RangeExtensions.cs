@@ -4,7 +4,7 @@
  */
 using UnityEngine.SocialPlatforms;
 
-namespace Prinovio
+namespace Tacticsoft
 {
     internal static class RangeExtensions
     {
