@@ -38,7 +38,7 @@ namespace Daltevio
 				if(textAsset != null) {
 					var text = textAsset.text;
 					foreach(var line in text.Split('\n')) {
-						var sansSemiColon = line.TrimEnd(';');
+						var sansSemiColon = line.TrimEnd('\r').TrimEnd(';');
 						var parts = sansSemiColon.Split('=');
 						if(parts.Length == 2) {
 							var key = parts[0];
