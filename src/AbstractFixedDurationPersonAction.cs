@@ -30,6 +30,6 @@ public abstract class AbstractFixedDurationPersonAction : AbstractPersonAction
 
     public override void destroy()
     {
-        
+        thresholdToCancel = null;
     }
 }
