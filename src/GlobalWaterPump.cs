@@ -60,6 +60,7 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 	public List<WaterAction> waterActions = new List<WaterAction>();
 
 	private AudioVariableInfo waterLoopAudio;
+	private Coroutine waterLoopFade;
 	private AudioVariableInfo dropBrokenPipeSignAudio;
 	private AudioVariableInfo dropBrokenPumpSignAudio;
 	[ReadOnly]
@@ -216,7 +217,7 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		}
 		else if(waterLoopAudio != null && waterLoopAudio.value > 0)
 		{
-			StartCoroutine(fadeVolume(false, waterLoopAudio));
+			fadeWaterLoop(false);
 		}
 	}
 
@@ -414,7 +415,7 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		targetFillLevel = endLevel;
 		userPumpedWaterLevel = startLevel;
 		isFilling = true;
-		StartCoroutine(fadeVolume(true, waterLoopAudio));
+		fadeWaterLoop(true);
 	}
 
 	private void triggerEmpty(float startLevel, float endLevel)
@@ -423,7 +424,13 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		isPumpingWater = true;
 		targetFillLevel = endLevel;
 		userPumpedWaterLevel = startLevel;
-		StartCoroutine(fadeVolume(false, waterLoopAudio));
+		fadeWaterLoop(false);
+	}
+
+	private void fadeWaterLoop(bool toFadeIn)
+	{
+		if(waterLoopFade != null) StopCoroutine(waterLoopFade);
+		waterLoopFade = StartCoroutine(fadeVolume(toFadeIn, waterLoopAudio));
 	}
 
 	private IEnumerator fadeVolume(bool toFadeIn, AudioVariableInfo audio)
@@ -431,7 +438,7 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		float targetVol = toFadeIn ? 1f : 0f;
 		if(toFadeIn)
 		{
-			float vol = 0;
+			float vol = audio != null ? audio.value : 0f;
 			while(vol < targetVol)
 			{
 				vol += Time.deltaTime;
@@ -444,7 +451,7 @@ public class GlobalWaterPump : MonoBehaviour, IAudioVariable
 		}
 		else
 		{
-			float vol = 1f;
+			float vol = audio != null ? audio.value : 1f;
 			while (vol > targetVol)
 			{
 				vol -= Time.deltaTime;
