@@ -23,12 +23,12 @@ namespace Daltevio
 
 		private void OnEnable ()
 		{
-			sizing.OnSizeChange += HandleOnSizeChange;
+			if (sizing != null) sizing.OnSizeChange += HandleOnSizeChange;
 		}
 
 		private void OnDisable ()
 		{
-			sizing.OnSizeChange -= HandleOnSizeChange;
+			if (sizing != null) sizing.OnSizeChange -= HandleOnSizeChange;
 		}
 
 		private void HandleOnSizeChange (TBRelativeSizing sizing)
