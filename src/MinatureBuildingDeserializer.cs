@@ -250,7 +250,7 @@ public class MinatureBuildingDeserializer : MonoBehaviour, IAudioVariable {
 		int numBuildingsForCalculation = Mathf.Max(numBuildingsBuilt, minNumBuildingCalculatePanBounds);
 		int buffer = 2;
 
-		tbPanZoomController.bounds.extents = new Vector3(numBuildingsForCalculation * spacing / 2 + buffer, tbPanZoomController.bounds.size.y, tbPanZoomController.bounds.size.z);
+		tbPanZoomController.bounds.extents = new Vector3(numBuildingsForCalculation * spacing / 2 + buffer, tbPanZoomController.bounds.extents.y, tbPanZoomController.bounds.extents.z);
 		float newCenter = tbPanZoomController.bounds.extents.x - cameraWidth;
 		tbPanZoomController.bounds.center = new Vector3(newCenter < 0 ? 0f : newCenter, tbPanZoomController.bounds.center.y, tbPanZoomController.bounds.center.z);
 

@@ -34,9 +34,11 @@ public class SkylineTests
     public void SavedBuildingsAreListedOpenedReorderedAndDeleted()
     {
         using var run = new PlayerRun();
-        var first = run.Play("DetermineOpeningScene", "wait 2", "tap Main Camera/Home Button", "wait 3", "dump Skyline");
+        var first = run.Play("DetermineOpeningScene", "wait 2", "tap Main Camera/Home Button", "wait 3", "dump Skyline", "dump Main Camera");
         Assert.Contains("[scene] Skyline", first);
         Assert.Equal(1, Miniatures(first));
+        // The row widens the pan bounds; their height and depth stay the scene's 10 and 1.
+        Assert.Matches(@"Extents: \([\d.]+, 5\.0, 0\.5\)", first);
         var a = IndexIds(run).Single();
         var aFile = Path.Combine(run.Data, a + ".skyscraper");
         var aFloors = File.ReadAllText(aFile);
