@@ -85,7 +85,7 @@ public class BuildingGenerator : MonoBehaviour, IAudioVariable {
 
 	public float TopFloorWorldPositionY {
 		get { return currentBuildingHeight.y; }
-		set { TopFloorWorldPositionY = value; }
+		set { ground.SetPositionY(value - floorCount*floorHeight); }
 	}
 
 	public int TopFloorNumber {
