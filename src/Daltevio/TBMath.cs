@@ -18,7 +18,7 @@ namespace Daltevio
 			if (startAngle > 0) {
 				startAngle = Mathf.Repeat (startAngle, 360);
 			} else {
-				startAngle = Mathf.Repeat (startAngle, -360);
+				startAngle = -Mathf.Repeat (-startAngle, 360);
 			}
 			float delta = targetAngle - startAngle;
 			if (delta > 180) {
