@@ -11,8 +11,9 @@ namespace Daltevio
 	{
 		public TBRelativeCameraOrthoSizeRelativeWidth cameraRelativeSize;
 
-		private void Awake ()
+		protected override void Awake ()
 		{
+			base.Awake ();
 			cameraRelativeSize.CameraSizeChanged += HandleCameraSizeChangedEvent;
 		}
 
