@@ -374,9 +374,9 @@ public class FloorCreation : MonoBehaviour
             var bathRoomPrefabs = floorType == BuildingEnums.FloorType.Office ? this.officeBathroomPrefabs : this.residentialBathroomPrefabs;
 
             //randomize order
-            shuffleArray(regularRoomPrefabs);
-            shuffleArray(bathRoomPrefabs);
-            shuffleArray(doubleRoomPrefabs);
+            SpawnUndergroundObjects.shuffleList(regularRoomPrefabs);
+            SpawnUndergroundObjects.shuffleList(bathRoomPrefabs);
+            SpawnUndergroundObjects.shuffleList(doubleRoomPrefabs);
 
             BuildingEnums.RoomType spawnedRoomType;
 
@@ -578,16 +578,6 @@ public class FloorCreation : MonoBehaviour
     }
     #endregion help spawn floors
 
-    private static void shuffleArray(GameObject[] array)
-    {
-        for (var i = array.Length - 1; i > 0; i--)
-        {
-            var j = Random.Range(0, i + 1);
-            var temp = array[i];
-            array[i] = array[j];
-            array[j] = temp;
-        }
-    }
 
     int[] uniqueStoreFrontsIndices(int numToSelect, int total)
     {

@@ -64,7 +64,7 @@ public class SpawnUndergroundObjects : MonoBehaviour
         }
     }
 
-    static void shuffleList<T> (IList<T> list)
+    internal static void shuffleList<T> (IList<T> list)
     {
         int n = list.Count;
         while (n > 1)
