@@ -80,10 +80,4 @@ public class TriggerParticlesOnTapPoint : MonoBehaviour, IAudioVariable {
 
         }
     }
-
-    IEnumerator destroyParticle(ParticleSystem system)
-    {
-        yield return new WaitForSeconds(system.duration + 0.5f);
-        GameObject.Destroy(system.gameObject);
-    }
 }
